@@ -1,0 +1,108 @@
+using UnityEngine;
+
+namespace CALMENO
+{
+    /// <summary>
+    /// Unlike most key enums in this set, eNone is 0 and not -1. So default(CardCmd) is eNone, and
+    /// eSpAstrologerMon starts at 1.
+    /// </summary>
+    public enum CardCmd
+    {
+        eNone,
+        eSpAstrologerMon,
+        eMonComposeChoice,
+        eRebirthStoreUnlock,
+        eRebirthStoreDetail,
+        eMonModiMaterial,
+        eMonModi,
+        eMonSucc,
+        eRoomSucc,
+        eRoomModi,
+        eBuildDeck,
+        eEquipmentDetail,
+        eMonEquipmentSet,
+        eEquipment,
+        eRareEquipment,
+        eMWComposeItem,
+        eMWCompose,
+        eMonCompose,
+        eMonComposeItem,
+        /// <summary>
+        /// The three unlock commands are kept in a row, so their values are consecutive.
+        /// </summary>
+        eUserLvUpUnlockRoom,
+        eUserLvUpUnlockRelic,
+        eUserLvUpUnlockUnit,
+        eBattleReward,
+        eMonDestroy,
+        eMonChange,
+        eRoomDestroy,
+        eRoomDetail,
+        eRoom,
+        eAction,
+        eRelicDetail,
+        eRelic,
+        eRareRelic,
+        eEgg,
+        eUnitDetail,
+        eCulture,
+        ePlayerMonsterDetail,
+        ePlayerRoomDetail,
+        eDungeon,
+        eRest,
+        eRoomUpgrade,
+        eMonUpgrade,
+        eRoomUpgradeItem,
+        eRoomChangeItem,
+        eRoomDestroyItem,
+        ePlayerMonView,
+        eMonUpgradeItem,
+        eMonChangeItem,
+        eMonDestroyItem,
+        eStore,
+        eActionSelect,
+        eMonPromote,
+        eMonPromoteItem,
+        eRelicDestroy,
+        eRelicDestroyItem,
+        eMonSkillChange,
+        eRoomExchange,
+        eHeroUpgrade,
+        eMonSale,
+        eMonSaleItem,
+        eReadBook,
+        eBook,
+        eConsciousness,
+        eMonConsciousness,
+        ePrisoner,
+        ePlayerPrisonerView,
+        eTorture,
+        eMaterialPrisoner,
+        eMaterialTortureTool,
+        eMaterialTortureMonster,
+        eDecadence,
+        ePrisonerDeca,
+        eSacrifice,
+        ePrisonerSacrifice,
+        ePrisonerDestroy,
+        eMonsterLvUp,
+        eMonsterLvUpItem,
+        eRoomLvUp,
+        eRoomLvUpItem,
+        eEquipPack,
+        eEquipChange,
+        eEquipRemove,
+        eEquipChangeItem,
+        eEquipSaleItem,
+        eRoomPromote,
+        eRoomPromoteItem,
+        /// <summary>
+        /// A destroy after a failed promotion has its own card and item entries, separate from
+        /// eRoomDestroy and eRoomDestroyItem.
+        /// </summary>
+        eRoomDestroyPromoteFail,
+        eRoomDestroyPromoteFailItem,
+        ePrisonerNowFallen,
+        eSimpleDetail
+    }
+}
