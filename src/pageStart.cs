@@ -2,7 +2,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
-using CC.UI;
 
 public class pageStart : UIMgr
 {

@@ -3,11 +3,15 @@ using UnityEngine;
 namespace CALMENO
 {
     /// <summary>
-    /// Two values sit below zero: eNext = -2 and eNone = -1. The real commands begin at
-    /// eRandomGainMonster = 0.
+    /// Three values sit below zero: eLeave = -3, eNext = -2 and eNone = -1. The real commands
+    /// begin at eRandomGainMonster = 0.
     /// </summary>
     public enum EventCmd
     {
+        /// <summary>
+        /// eLeave runs nothing; it names the leave choice ("COMMAND_eLeave" in EventDistItem).
+        /// </summary>
+        eLeave = -3,
         eNext = -2,
         eNone = -1,
         eRandomGainMonster,

@@ -1,8 +1,7 @@
 namespace CALMENO
 {
     /// <summary>
-    /// eNone is -1, so the shop sections run 0 (eAbility) to 17 (eUnlockTorture). Append new
-    /// sections only.
+    /// eNone is -1, so the shop sections run 0 (eAbility) to 19 (eUp). Append new sections only.
     /// </summary>
     public enum RebirthStoreCategory
     {
@@ -24,6 +23,8 @@ namespace CALMENO
         eWakeMW,
         eUnlockSkin,
         eSkinPack,
-        eUnlockTorture
+        eUnlockTorture,
+        ePublic,
+        eUp
     }
 }

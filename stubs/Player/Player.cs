@@ -1,0 +1,109 @@
+// Stand-in for the Unity player: it starts the game at scene 0_Start and plays typed commands, one a
+// line, in place of the touch screen and of the buttons that the scenes (not here) wire to handlers.
+// Its scene and prefab tables stand in for the scene and prefab files.
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using EngineStandIn;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class Player
+{
+    public const string Usage = "commands: tap | tap NAME | call Type.Method [arg] | key Escape | wait SECONDS | show";
+
+    /// <summary>Sets the tables and loads the first scene.</summary>
+    public static void Boot()
+    {
+        Loop.Reset();
+        Loop.gameAssemblies.Clear();
+        Loop.gameAssemblies.Add(Assembly.Load("Game"));
+        Loop.sceneTable["0_Start"] = "pageStart";
+        Loop.sceneTable["1_Title"] = "pageTitle";
+        Loop.sceneTable["2_Defence"] = "pageDefence";
+        Loop.prefabTable["PopupHeroUpgrade"] = "PopupHeroUpgarde";
+        Loop.prefabTable["PopupCongratulation"] = "popupCongratulation";
+        Loop.LoadSceneNow("0_Start");
+    }
+
+    /// <summary>Plays one command, then runs at least one frame.</summary>
+    public static void Do(string line)
+    {
+        var words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0) return;
+        string arg = words.Length > 1 ? words[1].Trim() : null;
+        switch (words[0])
+        {
+            case "tap":
+                GameObject target = null;
+                if (arg != null && (target = Find(arg)) == null) { Loop.Log("no active object named " + arg); break; }
+                Input.FeedPress(target);
+                Loop.Frame();
+                Input.FeedRelease();
+                break;
+            case "call": Call(arg); break;
+            case "key":
+                if (Enum.TryParse<KeyCode>(arg, out var key)) Input.FeedKey(key);
+                else Loop.Log("unknown key " + arg);
+                break;
+            case "wait":
+                Loop.Run(float.Parse(arg ?? "1", CultureInfo.InvariantCulture));
+                return;
+            case "show": Loop.output?.Invoke(Show()); break;
+            default: Loop.Log(Usage); break;
+        }
+        Loop.Frame();
+    }
+
+    static GameObject Find(string name) =>
+        Loop.AllObjects().FirstOrDefault(g => g.activeInHierarchy && (g.name == name || Path(g) == name || Path(g).EndsWith("/" + name)));
+
+    static string Path(GameObject g) => g.transform.parent == null ? g.name : Path(g.transform.parent.gameObject) + "/" + g.name;
+
+    /// <summary>What a scene-wired button does: a public method on the live component of that type.</summary>
+    static void Call(string arg)
+    {
+        var parts = (arg ?? "").Split(' ', 2);
+        int dot = parts[0].LastIndexOf('.');
+        var type = dot > 0 ? Loop.FindType(parts[0].Substring(0, dot)) : null;
+        var target = type == null ? null : Loop.AllObjects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent(type)).FirstOrDefault(c => c != null);
+        var method = type?.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
+            .FirstOrDefault(m => m.Name == parts[0].Substring(dot + 1) && m.GetParameters().Length == (parts.Length > 1 ? 1 : 0));
+        if (method == null || (target == null && !method.IsStatic)) { Loop.Log("nothing live answers " + arg); return; }
+        object[] args = parts.Length > 1 ? new[] { Convert(parts[1].Trim(), method.GetParameters()[0].ParameterType) } : null;
+        try { method.Invoke(method.IsStatic ? null : target, args); }
+        catch (Exception ex) { Loop.Log($"{(ex.InnerException ?? ex).GetType().Name}: {(ex.InnerException ?? ex).Message}"); }
+    }
+
+    static object Convert(string value, Type type) =>
+        type.IsEnum ? Enum.Parse(type, value) : System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
+
+    /// <summary>The screen: every active object that shows something, with its text or sprite.</summary>
+    public static string Show()
+    {
+        var sb = new StringBuilder($"-- scene {Loop.sceneName} --\n");
+        foreach (var g in Loop.AllObjects().Where(g => g.activeInHierarchy))
+        {
+            var graphic = g.GetComponent<Graphic>();
+            if (graphic == null || !graphic.enabled) continue;
+            string what = graphic is Text text ? $"\"{text.text}\"" : graphic is Image image ? $"[{(image.sprite == null ? "blank" : image.sprite.name)}]" : "";
+            sb.Append(Path(g)).Append(": ").Append(what);
+            if (graphic.color.a <= 0) sb.Append(" (transparent)");
+            sb.Append('\n');
+        }
+        return sb.ToString().TrimEnd();
+    }
+
+    public static void Main()
+    {
+        Boot();
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            Console.WriteLine("> " + line);
+            Do(line);
+        }
+    }
+}

@@ -1,0 +1,43 @@
+using System.IO;
+using EngineStandIn;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>The game as the Player starts it: scene 0_Start, then typed commands.</summary>
+public static class Game
+{
+    public static void Boot()
+    {
+        Loop.dataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + System.Guid.NewGuid().ToString("N"));
+        Loop.output = null;
+        Player.Boot();
+    }
+
+    public static void Play(params string[] commands)
+    {
+        foreach (var c in commands) Player.Do(c);
+    }
+}
+
+public class StartTests
+{
+    [Fact]
+    public void TapAfterTheIntroChangesToTheTitle()
+    {
+        Game.Boot();
+        Game.Play("wait 4");
+        Assert.Contains("pageStart/textStart: \"Tap to start\"", Player.Show());
+        Game.Play("tap", "wait 3");
+        Assert.Equal("1_Title", Loop.sceneName);
+        Assert.Contains("scene 1_Title: its root pageTitle is not in the build yet", Loop.log);
+    }
+
+    [Fact]
+    public void TapDuringTheIntroIsIgnored()
+    {
+        Game.Boot();
+        Game.Play("wait 1", "tap", "wait 3");
+        Assert.Equal("0_Start", Loop.sceneName);
+    }
+}
