@@ -1,5 +1,4 @@
 using CALMENO;
-using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;

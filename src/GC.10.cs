@@ -7,7 +7,6 @@ using CALMENO;
 using LitJson;
 using CodeStage.AntiCheat.ObscuredTypes;
 #if UNITY_IOS
-using UnityEngine.SocialPlatforms.GameCenter;
 #endif
 
 public partial class GC : MonoBehaviour

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Networking;
 using System.Collections.Generic;
 using System;
 using CALMENO; // 사용자 라이브러리

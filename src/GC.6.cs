@@ -5,7 +5,6 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using CodeStage.AntiCheat.Storage;
 using CALMENO;
 using UnityEngine.Purchasing;
-using UnityEngine.Purchasing.Security;
 using UnityEngine.UI;
 
 

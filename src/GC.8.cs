@@ -55,9 +55,9 @@ public partial class GC : MonoBehaviour
     }
 
     public static void SetSimpleTooltip(List<string> strTitle, List<string> strDesc, RectTransform trParent, RectTransform rtTopParent, bool bRev = false,
-       RectTransform rtPopup = null, float height = 0f, bool bCenterBottom = false, bool bBottom = false)
+       RectTransform rtPopup = null, float height = 0f, bool bCenterBottom = false, bool bBottom = false, bool bForceGenerate = false)
     {
-        if (tooltipScroll == null)
+        if (tooltipScroll == null || bForceGenerate)
         {
             var obj = Instantiate(ResourceMgr.GetEtcPrefab("TooltipScroll"));
             tooltipScroll = obj.GetComponent<TooltipScroll>();

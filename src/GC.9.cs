@@ -1,12 +1,8 @@
-using DG.Tweening;
 using System;
 using System.Collections.Generic;
 using CALMENO;
 using CodeStage.AntiCheat.ObscuredTypes;
-using Gpm.Ui;
-using I2.Loc;
 using LitJson;
-using SimpleJSON;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
-using CC = CustomCode;
+using CC = CALMENO;
 
 public partial class pageDefence : UIMgr {
 

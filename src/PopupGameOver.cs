@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
-using GUIAnimator;
 using UnityEngine;
 using UnityEngine.UI;
 

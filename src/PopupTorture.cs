@@ -1,4 +1,4 @@
-using System; using System.Collections; using System.Linq; using System.Collections.Generic; using System.Collections.Specialized; using System.Text.RegularExpressions; using UnityEngine; using UnityEngine.EventSystems; using UnityEngine.Events; using UnityEngine.UI; using pumpkin.util;using CALMENO;
+using System; using System.Collections; using System.Linq; using System.Collections.Generic; using System.Collections.Specialized; using System.Text.RegularExpressions; using UnityEngine; using UnityEngine.EventSystems; using UnityEngine.Events; using UnityEngine.UI;using CALMENO;
 using CodeStage.AntiCheat.ObscuredTypes;
 
 /// <summary>

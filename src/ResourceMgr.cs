@@ -19,4 +19,44 @@ public class ResourceMgr
     {
         return Resources.Load<Sprite>("Unit/Mawang/" + strName);
     }
+
+    public static Sprite GetEtcSprite(string strName)
+    {
+        return Resources.Load<Sprite>("Etc/" + strName);
+    }
+
+    public static Sprite GetBuffIcon(string strName)
+    {
+        return Resources.Load<Sprite>("Buff/" + strName);
+    }
+
+    public static Sprite GetRoomSprite(string strName)
+    {
+        return Resources.Load<Sprite>("Room/" + strName);
+    }
+
+    public static Sprite GetQuestIcon(string strName)
+    {
+        return Resources.Load<Sprite>("Quest/" + strName);
+    }
+
+    public static Font GetFont(string strName)
+    {
+        return Resources.Load<Font>("Font/" + strName);
+    }
+
+    public static RuntimeAnimatorController GetUnitController(string strName)
+    {
+        return Resources.Load<RuntimeAnimatorController>("Controller/" + strName);
+    }
+
+    public static GameObject GetEtcPrefab(string strName)
+    {
+        return Resources.Load<GameObject>("Prefab/" + strName);
+    }
+
+    public static GameObject GetMapPrefab(string strName)
+    {
+        return Resources.Load<GameObject>("Map/" + strName);
+    }
 }

@@ -612,6 +612,24 @@ public class ScrollItemCard : FontMgr
 		gameObject.SetActive(true);
 	}
 
+	// 행동력 트리 카드 초기화 (트리의 x, y 노드).
+	public void InitActionCard(ActionData data, int x, int y)
+	{
+		ResetCard();
+		eCardCmd = CardCmd.eAction;
+		dataAction = data;
+		nActionCardIdxX = x;
+		nActionCardIdxY = y;
+
+		txtName.text = data.strName;
+		txtDesc.text = data.strDesc;
+		textType.text = BData.GetStrings("UI0145"); // 행동
+
+		imgCompose.gameObject.SetActive(true);
+		imgCompose.sprite = data.spriteMini;
+		gameObject.SetActive(true);
+	}
+
 	// 월드 잠금해제 카드 초기화.
 	public void InitWorldCard(CardCmd _eCardCmd, WorldKey eWorld)
 	{

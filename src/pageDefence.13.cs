@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using CALMENO;
-using CC.UI;
 
 public partial class pageDefence : UIMgr
 {

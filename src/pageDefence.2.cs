@@ -4,9 +4,6 @@ using System.Collections.Generic;
 using System.Text;
 using CALMENO;
 using CodeStage.AntiCheat.ObscuredTypes;
-using DG.Tweening;
-using EasyMobile;
-using EasyMobile.Demo;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,11 +1,8 @@
-using CC.ExtensionMethods;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Purchasing.MiniJSON;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine.UI;
 using System.Linq;
-using DG.Tweening;
 
 public partial class pageDefence : UIMgr
 {

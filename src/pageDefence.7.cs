@@ -142,7 +142,7 @@ public partial class pageDefence : UIMgr
         }
         if (GC.CheckRelic(RelicKey.eUnknowRelic20))
         {
-            AddGold(GC.GetRelicValue01(RelicKey.eUnknowRelic20));
+            AddGold((long)GC.GetRelicValue01(RelicKey.eUnknowRelic20));
         }
     }
 

@@ -2,35 +2,10 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using Spine;
-using Spine.Unity;
 
 public partial class pageDefence : UIMgr
 {
-    public bool isFocusedMain { get { return panelMain.Equals(focusedPanel); } }
     public ParticleElt psUpgrade;
-    public ScrollItemCard NextShowCard
-    {
-        // Each read pulls a fresh card, so callers must read it once per card shown; reading it
-        // twice consumes two cards.
-        get
-        {
-            ScrollItemCard itemCard = null;
-            if (ImLocalBattle)
-            {
-                itemCard = FakeHub.GetInstance().itemCard;
-                itemCard.GetComponent<Canvas>().sortingOrder = 1000;
-            }
-            else
-            {
-                itemCard = gkitMain.GetItem(true).GetComponent<ScrollItemCard>();
-                // Sorted one above the kit's canvas so the shown card draws over it; the
-                // local-battle card uses a fixed 1000 instead.
-                itemCard.GetComponent<Canvas>().sortingOrder = gkitMain.CanvasValue + 1;
-            }
-            return itemCard;
-        }
-    }
 
     public void ShowUpgradeMonster(CALMENO.PlayerMonsterData data)
     {
@@ -161,8 +136,6 @@ public partial class pageDefence : UIMgr
     
     [HideInInspector]
     public bool bAutoAtk;
-    [HeaderAttribute("ViewRoomMonsterBatchAni")]
-    public List<long> listBatchParticleArea;
 
     public void RefreshMana()
     {
@@ -189,10 +162,6 @@ public partial class pageDefence : UIMgr
             }
         }
     }
-    [HideInInspector]
-    public CALMENO.PowerKey eSelectedPower;
-    [HideInInspector]
-    public CALMENO.PowerKey eLastClickPower;
     public void OnReadyPower(CALMENO.PowerKey eID)
     {
         eSelectedPower = eID;
@@ -224,13 +193,12 @@ public partial class pageDefence : UIMgr
                 return true;
         }
     }
-    private Unit unitCloseMW { get { return listAllHero.Find(u => u.bLayerMW); } }
     public void OnClickBackground()
     {
         if (!GC.eDungeonUIType.Equals (CALMENO.UIActionType.eBattle))
             return;
 
-        // The hero on the MW layer is the target; Find yields null when none is on it, and that
+        // The hero closest to the MW is the target; it is null when every hero is dead, and that
         // null is passed on.
         Unit unitHero = unitCloseMW;
         // The selected power fires before the buff tooltip and selection are cleared.
@@ -245,12 +213,7 @@ public partial class pageDefence : UIMgr
         }
     }
 
-    [HideInInspector]
-    public System.Collections.Generic.Dictionary<long, Area> dictArea;
-    [HideInInspector]
-    public List<Unit> listAllHero;
 
-    private Dictionary<CALMENO.PowerKey, string> dictPowerDesc;
     private string GetPowerDesc(CALMENO.PowerKey eID)
     {
         // Descriptions are cached per power on first use, so later changes to MWUnit.fFixAtk are

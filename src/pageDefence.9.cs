@@ -3,13 +3,13 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using CALMENO;
-using Easing;
+using static Easing;
 
 /// <summary>
 /// Defence screen controller. It applies spell powers to heroes, animates the battle panels,
 /// handles room material selection for room upgrades, and pages through tutorials.
 /// </summary>
-public class pageDefence : UIMgr
+public partial class pageDefence : UIMgr
 {
 	#region vars
 
@@ -32,8 +32,6 @@ public class pageDefence : UIMgr
 	public RectTransform rtManaPanel;
 	public RectTransform rtPowerPanel;
 
-	[HideInInspector]
-	public Unit MWUnit;
 
 	[Header("Tutorial")]
 	public GameObject goTutorial;
@@ -77,23 +75,6 @@ public class pageDefence : UIMgr
 		}
 	}
 
-	[HideInInspector]
-	public PowerKey eSelectedPower;
-	[HideInInspector]
-	public Dictionary<long, Area> dictArea;
-	[HideInInspector]
-	public Dictionary<long, Room> dictRoom;
-	[HideInInspector]
-	public List<Unit> listAllMonster;
-	[HideInInspector]
-	public List<Unit> listAllHero;
-
-	List<Unit> listUnitBattleTemp;
-
-	List<Unit> listUnitMovingTemp;
-
-	List<string> tutorialTextList;
-	List<Sprite> tutorialImageList;
 
 	/// <summary>
 	/// Returns the shared listUnitBattleTemp buffer, which listUnitBattleMonster also clears and

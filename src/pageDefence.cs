@@ -1,17 +1,11 @@
 using CALMENO;
 using CodeStage.AntiCheat.ObscuredTypes;
-using DG.Tweening;
-using GameData;
-using Spine;
-using Spine.Unity;
 using System;
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.Networking;
 using UnityEngine.UI;
-using UnityStandardAssets.ImageEffects;
 
 public partial class pageDefence : UIMgr
 {

@@ -30,7 +30,7 @@ public class StartTests
         Assert.Contains("pageStart/textStart: \"Tap to start\"", Player.Show());
         Game.Play("tap", "wait 3");
         Assert.Equal("1_Title", Loop.sceneName);
-        Assert.Contains("scene 1_Title: its root pageTitle is not in the build yet", Loop.log);
+        Assert.NotNull(pageTitle.obj);
     }
 
     [Fact]

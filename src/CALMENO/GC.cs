@@ -6,27 +6,14 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using UnityEngine.EventSystems;
-using UnityEngine.Assertions;
 using UnityEngine.Purchasing;
 
-using DG.Tweening;
 
-using CodeStage.PopupBox;
 using CodeStage.AntiCheat.ObscuredTypes;
 
-using UTIL;
-using UTIL.OBJECT;
-using UTIL.OBJECT.UI;
-using UTIL.UNITEFFECT;
-using CC.BTN;
-using CC.OBJECT;
 using CALMENO;
-using GUIAnimator;
 
-using UniRx;
 
-namespace CALMENO
-{
 	public partial class GC : MonoBehaviour {
 		/// <summary>
 		/// Rebuilds every global modifier from relics, hero upgrades, rebirth perks, world effects,
@@ -767,4 +754,3 @@ namespace CALMENO
 			if(GC.current.fMWHP > GC.statMW.fCalcHP) GC.current.fMWHP = GC.statMW.fCalcHP;
 		}
 	}
-}

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace CALMENO
@@ -11,18 +12,38 @@ namespace CALMENO
         public short sID;
         public string strName;
         public UnitType eUnitType;
+        public Race eRace;
+        public byte byGrade;
+        public byte byShowGrade;
+        public bool bEvent;
+        public bool bLock;
+        public bool bInherit;
+        public bool bBeEquip;
+        public int nMetal;
+        public string strController;
+        public List<short> listRecipe = new List<short>();
+        public List<SkillKey> listStartSkill = new List<SkillKey>();
+
+        public float fHPBase;
+        public float fHPGrow;
+        public float fATKBase;
+        public float fATKGrow;
+        public float fDEFBase;
+        public float fDEFGrow;
 
         public string strIcon;
         public string strSprite;
         public string strSpriteDead;
         public string strPrisoner;
         public string strAtk;
+        public string strSymbol;
 
         public Sprite imgIcon;
         public Sprite imgIdle;
         public Sprite imgDie;
         public Sprite imgPrisoner;
         public Sprite imgAtk;
+        public Sprite imgSymbol;
 
         public bool isHero
         {

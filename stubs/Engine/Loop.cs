@@ -28,6 +28,10 @@ namespace EngineStandIn
         public static readonly Dictionary<string, string> prefabTable = new Dictionary<string, string>();
         /// <summary>"Type.field" to the number of list elements the inspector gives (default 1).</summary>
         public static readonly Dictionary<string, int> listCounts = new Dictionary<string, int>();
+        /// <summary>"Type" (the object holding that game component, or one derived from it) or "Type.field" (the
+        /// object made for that field) to the engine components the scene or prefab also gives that object
+        /// (the Player's table). A field of such a component's type refers to the object's own one.</summary>
+        public static readonly Dictionary<string, string[]> objectComponents = new Dictionary<string, string[]>();
         public static readonly List<Assembly> gameAssemblies = new List<Assembly>();
         public static string dataPath = Environment.GetEnvironmentVariable("GAME_DATA_PATH") ?? Path.Combine(Directory.GetCurrentDirectory(), "data");
         /// <summary>Every message and exception the game logs.</summary>
@@ -142,7 +146,7 @@ namespace EngineStandIn
                 return;
             }
             var root = new GameObject(typeName, false);
-            Inspector.Fill(root.AddComponent(type), 0);
+            Inspector.Fill(root.AddComponent(type));
             root.SetActive(true);
         }
 
@@ -224,7 +228,8 @@ namespace EngineStandIn
     /// <summary>What Unity's inspector, scenes and prefabs give a component's serialized fields.</summary>
     static class Inspector
     {
-        const int MaxDepth = 2;
+        /// <summary>Own components are nested at most this deep below a scene root or prefab.</summary>
+        const int MaxDepth = 4;
         static readonly Assembly engine = typeof(Object).Assembly;
         static readonly HashSet<string> internalFields = new HashSet<string> { "children", "_parent" };
 
@@ -236,7 +241,7 @@ namespace EngineStandIn
         }
 
         static bool Serialized(FieldInfo f) =>
-            f.DeclaringType.Assembly == engine ? !internalFields.Contains(f.Name) : f.IsPublic && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute));
+            !f.IsDefined(typeof(NonSerializedAttribute)) && (f.DeclaringType.Assembly == engine ? !internalFields.Contains(f.Name) : f.IsPublic && !f.IsInitOnly);
 
         public static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
         {
@@ -263,21 +268,25 @@ namespace EngineStandIn
 
         static bool IsSceneObject(Type t) => t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t);
 
-        public static void Fill(Component c, int depth)
+        /// <summary>Fills c's null fields; a field of an owner's type (path: the owners of c) points back at that owner.</summary>
+        public static void Fill(Component c, List<Component> path = null)
         {
-            foreach (var f in Fields(c.GetType()).Where(f => f.DeclaringType.Assembly != engine && Serialized(f)))
+            path = new List<Component>(path ?? new List<Component>()) { c };
+            for (var t = c.GetType(); t != typeof(MonoBehaviour) && t != null; t = t.BaseType) AddListed(c.gameObject, t.Name);
+            foreach (var f in Fields(c.GetType()).Where(f => f.DeclaringType.Assembly != engine && Serialized(f) && !f.IsDefined(typeof(HideInInspector))))
             {
                 if (f.GetValue(c) != null) continue;
                 var t = f.FieldType;
                 var elem = t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
                 if (t == typeof(string)) f.SetValue(c, "");
-                else if (t == typeof(Sprite) || t == typeof(Font)) f.SetValue(c, Resources.Placeholder(t, f.Name));
-                else if (IsSceneObject(t)) f.SetValue(c, Child(c, f.Name, t, depth));
+                else if (Resources.IsArt(t)) f.SetValue(c, Resources.Placeholder(t, f.Name));
+                else if (t.Assembly == engine && !typeof(Transform).IsAssignableFrom(t) && c.gameObject.GetComponent(t) is Component own) f.SetValue(c, own);
+                else if (IsSceneObject(t)) f.SetValue(c, path.Take(path.Count - 1).LastOrDefault(t.IsInstanceOfType) ?? Child(c, f.Name, t, path));
                 else if (elem != null)
                 {
-                    int n = IsSceneObject(elem) && (elem.Assembly == engine || depth < MaxDepth)
+                    int n = IsSceneObject(elem) && (elem.Assembly == engine || path.Count < MaxDepth)
                         ? Loop.listCounts.GetValueOrDefault(c.GetType().Name + "." + f.Name, 1) : 0;
-                    var items = Enumerable.Range(0, n).Select(i => Child(c, f.Name, elem, depth)).ToArray();
+                    var items = Enumerable.Range(0, n).Select(i => Child(c, f.Name, elem, path)).ToArray();
                     if (t.IsArray)
                     {
                         var arr = Array.CreateInstance(elem, n);
@@ -294,16 +303,26 @@ namespace EngineStandIn
             }
         }
 
-        static object Child(Component owner, string name, Type type, int depth)
+        static void AddListed(GameObject go, string key)
         {
-            if (type.Assembly != engine && depth >= MaxDepth) return null;
+            foreach (var name in Loop.objectComponents.GetValueOrDefault(key, Array.Empty<string>()))
+            {
+                var t = engine.GetType("UnityEngine." + name) ?? engine.GetType("UnityEngine.UI." + name) ?? Loop.FindType(name);
+                if (t != null && go.GetComponent(t) == null) go.AddComponent(t);
+            }
+        }
+
+        static object Child(Component owner, string name, Type type, List<Component> path)
+        {
+            if (type.Assembly != engine && path.Count >= MaxDepth) return null;
             if (type.IsAbstract) return null;
             var go = new GameObject(name);
             go.transform.SetParent(owner.transform, false);
+            AddListed(go, owner.GetType().Name + "." + name);
             if (type == typeof(GameObject)) return go;
             if (typeof(Transform).IsAssignableFrom(type)) return go.transform;
-            var comp = go.AddComponent(type);
-            if (type.Assembly != engine) Fill(comp, depth + 1);
+            var comp = go.GetComponent(type) ?? go.AddComponent(type);
+            if (type.Assembly != engine) Fill(comp, path);
             return comp;
         }
     }

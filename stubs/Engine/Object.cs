@@ -119,6 +119,7 @@ namespace UnityEngine
     public class Behaviour : Component
     {
         bool _enabled = true;
+        public bool isActiveAndEnabled => _enabled && gameObject.activeInHierarchy;
         public bool enabled
         {
             get => _enabled;

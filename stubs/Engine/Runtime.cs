@@ -30,6 +30,13 @@ namespace UnityEngine
     }
 
     public enum KeyCode { None = 0, Escape = 27 }
+    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+
+    public struct Touch
+    {
+        public int fingerId;
+        public TouchPhase phase;
+    }
 
     public static class Input
     {
@@ -43,15 +50,26 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button) => button == 0 && up;
         public static bool GetMouseButton(int button) => button == 0 && held;
         public static bool GetKeyDown(KeyCode key) => keys.Contains(key);
+        /// <summary>The Player's tap is a mouse click, so there are no touches (and none is handled twice).</summary>
+        public static int touchCount => 0;
+        public static Touch GetTouch(int index) => throw new ArgumentException("Index out of bounds.");
 
         /// <summary>The Player's touch: press this frame (on a named object or the screen's centre).</summary>
-        public static void FeedPress(GameObject on) { target = on; held = down = true; }
+        public static void FeedPress(GameObject on)
+        {
+            target = on;
+            held = down = true;
+            EventSystems.EventSystem.current.currentSelectedGameObject = on != null && EventSystems.EventSystem.IsUI(on) ? on : null;
+        }
         public static void FeedRelease() { held = false; up = true; }
         public static void FeedKey(KeyCode key) => keys.Add(key);
 
         internal static void SendMouseEvents()
         {
             if (target == null || !target.activeInHierarchy || EventSystems.EventSystem.IsUI(target) || !(down || up)) return;
+            // A world object whose colliders are all off gets no mouse message.
+            var colliders = target.GetComponentsInChildren<Component>().Where(c => c is Collider || c is Collider2D).ToList();
+            if (colliders.Count > 0 && !colliders.Any(c => c is Collider c3 ? c3.enabled : ((Collider2D)c).enabled)) return;
             foreach (var mb in target.components.OfType<MonoBehaviour>().ToList())
                 mb.Send(down ? "OnMouseDown" : "OnMouseUpAsButton");
         }
@@ -67,9 +85,15 @@ namespace UnityEngine
         internal static bool OverUI => (held || up) && target != null && EventSystems.EventSystem.IsUI(target);
     }
 
+    /// <summary>One world unit is one pixel, and the camera's position is the screen's centre.</summary>
     public class Camera : Behaviour
     {
         public static Camera main { get; internal set; }
+        public float fieldOfView = 60;
+        public int pixelHeight => Screen.height;
+
+        public Vector3 WorldToScreenPoint(Vector3 p) => new Vector3(p.x - transform.position.x + Screen.width / 2f, p.y - transform.position.y + Screen.height / 2f, p.z - transform.position.z);
+        public Ray ScreenPointToRay(Vector3 p) => new Ray(new Vector3(p.x - Screen.width / 2f + transform.position.x, p.y - Screen.height / 2f + transform.position.y, transform.position.z), new Vector3(0, 0, 1));
     }
 
     public static class Screen
@@ -81,6 +105,10 @@ namespace UnityEngine
     public static class Application
     {
         public static string persistentDataPath => Loop.dataPath;
+        public static string version => "1.0.0";
+        public static string identifier => "com.DefaultCompany.Game";
+        /// <summary>No browser or store here: the request is logged.</summary>
+        public static void OpenURL(string url) => Loop.Log("open URL " + url);
     }
 
     public static class Debug
@@ -134,7 +162,7 @@ namespace UnityEngine
         public TextAsset(string text) { this.text = text; }
     }
 
-    /// <summary>Art is not here: every sprite is a blank placeholder named after its path.</summary>
+    /// <summary>Art is not here: every sprite, font and animator controller is a blank placeholder named after its path.</summary>
     public class Sprite : Object { }
 
     public class Font : Object { }
@@ -155,10 +183,12 @@ namespace UnityEngine
                 var file = new[] { ".json", ".txt", "" }.Select(ext => Path.Combine(Folder, path + ext)).FirstOrDefault(File.Exists);
                 if (file != null) found = new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) };
             }
-            else if (type == typeof(Sprite) || type == typeof(Font)) found = Placeholder(type, Path.GetFileName(path));
+            else if (IsArt(type)) found = Placeholder(type, Path.GetFileName(path));
             else if (type == typeof(GameObject)) found = Prefab(Path.GetFileName(path));
             return cache[(type, path)] = found;
         }
+
+        internal static bool IsArt(Type type) => type == typeof(Sprite) || type == typeof(Font) || type == typeof(RuntimeAnimatorController);
 
         internal static Object Placeholder(Type type, string name)
         {
@@ -174,7 +204,7 @@ namespace UnityEngine
             if (type == null) return null;
             var go = new GameObject(name, true) { asset = true };
             Loop.roots.Remove(go);
-            Inspector.Fill(go.AddComponent(type), 0);
+            Inspector.Fill(go.AddComponent(type));
             return go;
         }
     }
@@ -194,6 +224,8 @@ namespace UnityEngine.EventSystems
     public class EventSystem
     {
         public static EventSystem current { get; } = new EventSystem();
+        /// <summary>The UI object the last press was on, or null after a press elsewhere.</summary>
+        public GameObject currentSelectedGameObject { get; internal set; }
 
         /// <summary>True only while the Player's tap is on a UI object.</summary>
         public bool IsPointerOverGameObject(int pointerId = -1) => Input.OverUI;

@@ -10,7 +10,7 @@ using EngineStandIn;
 using UnityEngine;
 using UnityEngine.UI;
 
-public static class Player
+public static partial class Player
 {
     public const string Usage = "commands: tap | tap NAME | call Type.Method [arg] | key Escape | wait SECONDS | show";
 
@@ -20,11 +20,7 @@ public static class Player
         Loop.Reset();
         Loop.gameAssemblies.Clear();
         Loop.gameAssemblies.Add(Assembly.Load("Game"));
-        Loop.sceneTable["0_Start"] = "pageStart";
-        Loop.sceneTable["1_Title"] = "pageTitle";
-        Loop.sceneTable["2_Defence"] = "pageDefence";
-        Loop.prefabTable["PopupHeroUpgrade"] = "PopupHeroUpgarde";
-        Loop.prefabTable["PopupCongratulation"] = "popupCongratulation";
+        SetTables();
         Loop.LoadSceneNow("0_Start");
     }
 
@@ -80,21 +76,33 @@ public static class Player
     static object Convert(string value, Type type) =>
         type.IsEnum ? Enum.Parse(type, value) : System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
 
-    /// <summary>The screen: every active object that shows something, with its text or sprite.</summary>
+    /// <summary>The screen: every active object that shows something, with its text or sprite, and the open pages.</summary>
     public static string Show()
     {
         var sb = new StringBuilder($"-- scene {Loop.sceneName} --\n");
         foreach (var g in Loop.AllObjects().Where(g => g.activeInHierarchy))
         {
-            var graphic = g.GetComponent<Graphic>();
-            if (graphic == null || !graphic.enabled) continue;
-            string what = graphic is Text text ? $"\"{text.text}\"" : graphic is Image image ? $"[{(image.sprite == null ? "blank" : image.sprite.name)}]" : "";
-            sb.Append(Path(g)).Append(": ").Append(what);
-            if (graphic.color.a <= 0) sb.Append(" (transparent)");
-            sb.Append('\n');
+            string what = Shown(g);
+            if (what != null) sb.Append(Path(g)).Append(": ").Append(what).Append('\n');
         }
+        if (UIMgr.listPage.Count > 0) sb.Append("pages: ").Append(string.Join(" > ", UIMgr.listPage.Select(p => p.name)));
         return sb.ToString().TrimEnd();
     }
+
+    /// <summary>An object's text or sprite; null when it shows nothing (no text, no sprite, or transparent).</summary>
+    static string Shown(GameObject g)
+    {
+        var graphic = g.GetComponent<Graphic>();
+        var mesh = g.GetComponent<TextMesh>();
+        var sprite = g.GetComponent<SpriteRenderer>();
+        if (graphic != null && graphic.enabled && graphic.color.a > 0)
+            return graphic is Text text ? Quote(text.text) : graphic is Image image && image.sprite != null ? $"[{image.sprite.name}]" : null;
+        if (mesh != null && mesh.color.a > 0) return Quote(mesh.text);
+        if (sprite != null && sprite.enabled && sprite.color.a > 0 && sprite.sprite != null) return $"[{sprite.sprite.name}]";
+        return null;
+    }
+
+    static string Quote(string text) => string.IsNullOrEmpty(text) ? null : $"\"{text}\"";
 
     public static void Main()
     {
