@@ -118,7 +118,8 @@ public partial class BData
 
         SetSprites();
 
-        nActionTotalRate = dictAction.Values.Sum(d => d.nRate);
+        // The tree draws no boss or sub card at random (Gc.2 SetActionTree), so their rates are left out.
+        nActionTotalRate = dictAction.Values.Where(d => d.eKey != TaskKey.eBossBattle && d.eType != TaskType.eSub).Sum(d => d.nRate);
         listBasicTortureTool = dictTortureTool.Values.Where(d => d.bBasic).Select(d => d.eKey).ToList();
         listLearableSkill = dictSkill.Values.Where(d => d.bLearn && d.bMonster).Select(d => d.eID).ToList();
         listRareEquipment = dictEquipment.Values.Where(d => d.byGrade >= 3 && !d.bEvent && !d.bLock).ToList();

@@ -668,10 +668,11 @@ public partial class pageTitle : UIMgr
         // Rebirth keeps the table it is given, so it gets a copy.
         Dictionary<BeyondTSKey, int> dictBeyond = GC.GetMWRebirthData(eSelectedMawang).isBeyond ? new Dictionary<BeyondTSKey, int>(dictSetBeyondStat) : null;
 
-        GC.bNewGame = true;
-        GC.eDungeonUIType = UIActionType.eStartOption;
         GC.SetStartData(eSelectBattleMode, eSelectedMawang, nTempDiff, dictMWSkin[eSelectedMawang],
             bChallenge ? eSelectChallengeKey : ChallengeBattleKey.eNone, bChallenge ? nSelectChallengeDiff : -1, dictBeyond);
+        // After SetStartData, whose new action tree sets the tree screen: a new run opens on its start options.
+        GC.bNewGame = true;
+        GC.eDungeonUIType = UIActionType.eStartOption;
 
         UIMgr.ChangeScene("2_Defence", 1.0f, 0.5f, Color.black);
     }

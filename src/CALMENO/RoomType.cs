@@ -6,6 +6,7 @@ namespace CALMENO
     /// </summary>
     public enum RoomType
     {
+        eNone = -1,
         eFight,
         eFunction,
         eTrap,

@@ -1,11 +1,20 @@
 namespace CALMENO
 {
     /// <summary>
-    /// eNone (-1) is no skin, so eIreaWake is 0.
+    /// eNone (-1) is no skin, so eIreaWake is 0. Each demon lord's default skin follows.
     /// </summary>
     public enum UnitSkinKey
     {
         eNone = -1,
-        eIreaWake
+        eIreaWake,
+        eLilith,
+        eElizabeth,
+        eRebecca,
+        eEmma,
+        eTania,
+        eFlorial,
+        eMaryelle,
+        eIrea,
+        eViper
     }
 }

@@ -89,10 +89,11 @@ namespace EngineStandIn
             for (int i = 0; i < frames; i++) Frame();
         }
 
-        internal static void Report(Exception ex)
+        public static void Report(Exception ex)
         {
             if (ex is TargetInvocationException tie && tie.InnerException != null) ex = tie.InnerException;
-            var at = (ex.StackTrace ?? "").Split('\n').FirstOrDefault()?.Trim();
+            var lines = (ex.StackTrace ?? "").Split('\n');
+            var at = string.Join(" < ", lines.Where(l => l.Contains(".cs:line")).Take(3).Select(l => l.Trim().Substring(3)).DefaultIfEmpty(lines[0].Trim()));
             Log($"{ex.GetType().Name}: {ex.Message} {at}");
         }
 

@@ -62,15 +62,15 @@ public static partial class Player
     static void Call(string arg)
     {
         var parts = (arg ?? "").Split(' ', 2);
-        int dot = parts[0].LastIndexOf('.');
+        int dot = parts[0].LastIndexOf('.'), given = parts.Length - 1;
         var type = dot > 0 ? Loop.FindType(parts[0].Substring(0, dot)) : null;
         var target = type == null ? null : Loop.AllObjects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent(type)).FirstOrDefault(c => c != null);
         var method = type?.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
-            .FirstOrDefault(m => m.Name == parts[0].Substring(dot + 1) && m.GetParameters().Length == (parts.Length > 1 ? 1 : 0));
+            .FirstOrDefault(m => m.Name == parts[0].Substring(dot + 1) && m.GetParameters().Count(p => !p.IsOptional) <= given && m.GetParameters().Length >= given);
         if (method == null || (target == null && !method.IsStatic)) { Loop.Log("nothing live answers " + arg); return; }
-        object[] args = parts.Length > 1 ? new[] { Convert(parts[1].Trim(), method.GetParameters()[0].ParameterType) } : null;
+        var args = method.GetParameters().Select((p, i) => i < given ? Convert(parts[1].Trim(), p.ParameterType) : p.DefaultValue).ToArray();
         try { method.Invoke(method.IsStatic ? null : target, args); }
-        catch (Exception ex) { Loop.Log($"{(ex.InnerException ?? ex).GetType().Name}: {(ex.InnerException ?? ex).Message}"); }
+        catch (Exception ex) { Loop.Report(ex); }
     }
 
     static object Convert(string value, Type type) =>

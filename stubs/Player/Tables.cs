@@ -32,5 +32,11 @@ public static partial class Player
         // The 28 attendance steps
         Loop.listCounts["PopupAttend.listDay"] = 28;
         Loop.listCounts["PopupAttend.listCheck"] = 28;
+
+        // Engine components an object carries beside the one its field names
+        Loop.objectComponents["BattleText"] = new[] { "TextMesh" };
+        Loop.objectComponents["ScrollItemCard.imgMonEquipment"] = new[] { "Button" };
+        // The monster pool's units are monsters (GetMonsterPrefab clones them as Monster)
+        Loop.objectComponents["pageDefence.listMonsterPool"] = new[] { "Monster" };
     }
 }
