@@ -2,6 +2,7 @@
 // line, in place of the touch screen and of the buttons that the scenes (not here) wire to handlers.
 // Its scene and prefab tables stand in for the scene and prefab files.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
@@ -35,7 +36,7 @@ public static partial class Player
             case "tap":
                 GameObject target = null;
                 if (arg != null && (target = Find(arg)) == null) { Loop.Log("no active object named " + arg); break; }
-                Input.FeedPress(target);
+                Input.FeedPress(lastTap = target);
                 Loop.Frame();
                 Input.FeedRelease();
                 break;
@@ -53,8 +54,16 @@ public static partial class Player
         Loop.Frame();
     }
 
+    /// <summary>The object last tapped by name: a call goes to its component (or its parents') first.</summary>
+    static GameObject lastTap;
+
     static GameObject Find(string name) =>
         Loop.AllObjects().FirstOrDefault(g => g.activeInHierarchy && (g.name == name || Path(g) == name || Path(g).EndsWith("/" + name)));
+
+    static IEnumerable<GameObject> Ancestors(GameObject g)
+    {
+        for (var t = g.transform; t != null; t = t.parent) yield return t.gameObject;
+    }
 
     static string Path(GameObject g) => g.transform.parent == null ? g.name : Path(g.transform.parent.gameObject) + "/" + g.name;
 
@@ -64,7 +73,8 @@ public static partial class Player
         var parts = (arg ?? "").Split(' ', 2);
         int dot = parts[0].LastIndexOf('.'), given = parts.Length - 1;
         var type = dot > 0 ? Loop.FindType(parts[0].Substring(0, dot)) : null;
-        var target = type == null ? null : Loop.AllObjects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent(type)).FirstOrDefault(c => c != null);
+        var tapped = lastTap != null && lastTap.activeInHierarchy ? Ancestors(lastTap) : Enumerable.Empty<GameObject>();
+        var target = type == null ? null : tapped.Concat(Loop.AllObjects().Where(g => g.activeInHierarchy)).Select(g => g.GetComponent(type)).FirstOrDefault(c => c != null);
         var method = type?.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
             .FirstOrDefault(m => m.Name == parts[0].Substring(dot + 1) && m.GetParameters().Count(p => !p.IsOptional) <= given && m.GetParameters().Length >= given);
         if (method == null || (target == null && !method.IsStatic)) { Loop.Log("nothing live answers " + arg); return; }

@@ -1,0 +1,64 @@
+using System.Linq;
+using CALMENO;
+using EngineStandIn;
+using Xunit;
+
+/// <summary>The title wizard and a new run, played as the Player plays them.</summary>
+public class RunTests
+{
+    static void ToTitle()
+    {
+        Game.Boot();
+        UnityEngine.Random.InitState(7);
+        Game.Play("wait 4", "tap", "wait 3");
+    }
+
+    static void NewRun()
+    {
+        ToTitle();
+        // main menu → demon lord → battle mode (normal) → difficulty → preview → start
+        Game.Play("call pageTitle.OnNext", "call pageTitle.OnNext", "call pageTitle.SelectNormalBattle",
+            "call pageTitle.OnNext", "call pageTitle.OnNext", "wait 1", "call pageTitle.OnNext", "wait 4");
+    }
+
+    static EventDistItem[] Offers() =>
+        Loop.AllObjects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<EventDistItem>()).Where(e => e != null && e.textName.text != "").ToArray();
+
+    [Fact]
+    public void WizardGoesNextAndBack()
+    {
+        ToTitle();
+        Assert.True(pageTitle.obj.goMainMenu.activeSelf);
+        Game.Play("call pageTitle.OnNext");
+        Assert.True(pageTitle.obj.goCharSelect.activeSelf);
+        Assert.Contains("pageTitle/txtMWName: \"Lilith\"", Player.Show());
+        Game.Play("call pageTitle.OnBack");
+        Assert.False(pageTitle.obj.goCharSelect.activeSelf);
+        Assert.True(pageTitle.obj.goMainMenu.activeSelf);
+    }
+
+    [Fact]
+    public void NewRunOpensTheDefenceOnItsStartOptions()
+    {
+        NewRun();
+        Assert.Equal("2_Defence", Loop.sceneName);
+        Assert.True(GC.current.bActive);
+        Assert.Equal(MawangKey.eMWTest, GC.current.eMawang);
+        Assert.Equal(UIActionType.eStartOption, GC.eDungeonUIType);
+        Assert.Equal(3, Offers().Length);
+        Assert.DoesNotContain(Loop.log, l => l.Contains("Exception"));
+    }
+
+    [Fact]
+    public void StartOptionLeadsToTheActionTree()
+    {
+        NewRun();
+        var offer = Offers().First(e => e.txtDesc.text.Contains("relic") || e.txtDesc.text.Contains("gold"));
+        long uGold = GC.nGold;
+        offer.OnSelect();
+        Game.Play("wait 3");
+        Assert.True(pageDefence.obj.actionTreeCanvas.gameObject.activeInHierarchy);
+        Assert.Contains("actionTreeCanvas/listActionCard/txtName: \"Battle\"", Player.Show());
+        Assert.True(GC.current.dictRelic.Count > 0 || GC.nGold > uGold);
+    }
+}
