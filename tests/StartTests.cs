@@ -11,6 +11,9 @@ public static class Game
     {
         Loop.dataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + System.Guid.NewGuid().ToString("N"));
         Loop.output = null;
+        // A fresh install: no save in the new folder, so the run state starts empty.
+        GC.current = new CALMENO.SaveData();
+        GC.option = new CALMENO.SaveOption();
         Player.Boot();
     }
 
