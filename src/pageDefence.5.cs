@@ -111,8 +111,8 @@ public partial class pageDefence : UIMgr
         }
         int j = 0;
         List<long> list = null;
-        if ( mgrSortMonsterSet.objItems == null )
-            mgrSortMonsterSet.objItems = mgrSortMonsterSet.objItems;
+        // The list is every owned monster, taken anew so that monsters gained since are in it.
+        mgrSortMonsterSet.objItems = new List<long>(GC.current.dictMonster.Keys);
 
         list = (List<long>)mgrSortMonsterSet.objItems;
         mgrSortMonsterSet.Sort(list, ItemType.ePlayerMonster);
