@@ -248,9 +248,9 @@ public partial class GC : MonoBehaviour
 		get
 		{
 			List<SkillKey> list = new List<SkillKey>();
-			// A skill that is both learnable and unlocked appears twice.
+			// A skill that is both learnable and unlocked is listed once, so Remove below takes it out.
 			list.AddRange(BData.listLearableSkill);
-			list.AddRange(current.listUnlockSkill);
+			list.AddRange(current.listUnlockSkill.FindAll(k => !list.Contains(k)));
 			for (int i = 0; i < listAbsentSkill.Count; i++)
 			{
 				list.Remove(listAbsentSkill[i]);

@@ -842,8 +842,7 @@ public partial class pageDefence : UIMgr {
 						List<CC.UnitData> listhero = BData.GetHeroByGrade(CC.TaskKey.eGeneralBattle);
 
 						// The prisoner count is checked against nDungeonPrisoner before each one
-						// is made. The full price is charged even when fewer than five, or none,
-						// fit.
+						// is made. The price is for five, and only the ones that fit are charged.
 						int nTmpCount = GC.GetPlayerPrisonerList(false).Count;
 						List<CC.PlayerPrisonerData> listTmpPrisoner = new List<CC.PlayerPrisonerData>();
 						for (int j = 0; j < 5; ++j) {
@@ -856,7 +855,7 @@ public partial class pageDefence : UIMgr {
 
 						// The price uses the same rising multiplier as relics, shared by the
 						// 5-prisoner and 10-prisoner purchases.
-						GC.nGold -= (GC.GetInt(CC.ValueKey.eBuyPrisonerByEvent) + 1) * int.Parse(aryCmd[1]);
+						GC.nGold -= (GC.GetInt(CC.ValueKey.eBuyPrisonerByEvent) + 1) * int.Parse(aryCmd[1]) * listTmpPrisoner.Count / 5;
 						GC.AddInt(CC.ValueKey.eBuyPrisonerByEvent, 1);
 
 						if (listTmpPrisoner.Count > 0) {
@@ -876,7 +875,7 @@ public partial class pageDefence : UIMgr {
 							++nTmpCount;
 						}
 
-						GC.nGold -= (GC.GetInt(CC.ValueKey.eBuyPrisonerByEvent) + 1) * int.Parse(aryCmd[1]);
+						GC.nGold -= (GC.GetInt(CC.ValueKey.eBuyPrisonerByEvent) + 1) * int.Parse(aryCmd[1]) * listTmpPrisoner.Count / 10;
 						GC.AddInt(CC.ValueKey.eBuyPrisonerByEvent, 1);
 						if (listTmpPrisoner.Count > 0) {
 							ShowAcquirePrisoner(listTmpPrisoner);

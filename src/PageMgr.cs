@@ -61,8 +61,8 @@ public class PageMgr : FontMgr
         this.objItems = objItems;
         this.after = refresh;
         this.nOnePageCount = nOnPageCount;
-        // This is integer division before rounding, so a partial last page is dropped: 12 items at
-        // 5 per page gives 2. RefreshPage uses float division and gives 3.
+        // nOnePageCount is a float, so a partial last page counts: 12 items at 5 per page gives 3,
+        // as in RefreshPage.
         nMaxPageNum = Mathf.CeilToInt(nItemCount / nOnePageCount);
         if (bRefreshPage)
         {

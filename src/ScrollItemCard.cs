@@ -488,8 +488,7 @@ public class ScrollItemCard : FontMgr
 			for (int i = 0; i < listSkill.Count; i++)
 			{
 				textNewSkillDesc.text += BData.GetSkill(listSkill[i]).strName + "(" + GC.GetSkillGrade(BData.GetSkill(listSkill[i]).nGrade) + ")" + (i != listSkill.Count - 1 ? "\n" : string.Empty);
-				// Each pass overwrites strTooltip, so only the last skill remains as the tooltip.
-				strTooltip = "SkillKey" + listSkill[i].ToString() + ",";
+				strTooltip += "SkillKey" + listSkill[i].ToString() + ",";
 			}
 		}
 	}
@@ -522,8 +521,7 @@ public class ScrollItemCard : FontMgr
 			{
 				textMonDescL.text += "\n" + BData.GetStrings("UI0001"); // 스킬
 				textMonDescR.text += "\n" + BData.GetSkill(listSkill[i]).strName + "(" + GC.GetSkillGrade(BData.GetSkill(listSkill[i]).nGrade) + ")";
-				// As in the new layout, only the last skill ends up in strTooltip.
-				strTooltip = "SkillKey" + listSkill[i].ToString() + ",";
+				strTooltip += "SkillKey" + listSkill[i].ToString() + ",";
 			}
 		}
 	}
@@ -1653,10 +1651,8 @@ public class ScrollItemCard : FontMgr
 
 			rtTransform.localScale = vDefSize * fSize;
 
-			// fTime is clamped to 1 but fTimeClickAni is 10, so this test never passes and the
-			// loop keeps running until the coroutine is stopped. The code after the loop is only
-			// reached if fTimeClickAni is 1 or less.
-			if (fTime >= fTimeClickAni)
+			// fTime is clamped to 1, so the loop ends when the ramp is complete.
+			if (fTime >= 1f)
 			{
 				break;
 			}
@@ -1880,13 +1876,6 @@ public class ScrollItemCard : FontMgr
 		imgEquipment.sprite = data.sprite;
 
 		gameObject.SetActive(true);
-
-		// The skill entries are appended after the stat text has already set strTooltip to its
-		// last skill, so that skill appears twice.
-		for (int i = 0; i < data.listSkill.Count; i++)
-		{
-			strTooltip += "SkillKey" + data.listSkill[i] + ",";
-		}
 	}
 
 	// 마방 데이터 갱신.

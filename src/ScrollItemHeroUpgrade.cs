@@ -178,11 +178,10 @@ public class ScrollItemHeroUpgrade : FontMgr {
 
 	private void RefreshCardFrame() {
 		if (isClick) {
-			// crClick is never assigned, so this check does not stop the running ClickAnimation;
-			// that loop ends by itself once isClick is false.
+			// A running ClickAnimation is stopped before a new one starts.
 			if (crClick != null) StopCoroutine(crClick);
 
-			StartCoroutine(ClickAnimation());
+			crClick = StartCoroutine(ClickAnimation());
 		}
 		else {
 			imgCardFrame.color = new Color(0.56f, 0.33f, 0.19f);

@@ -39,9 +39,8 @@ public partial class pageTitle : UIMgr
     }
     public void InitState()
     {
-        // Starts from the full unlocked count and subtracts one for each condition a unit meets,
-        // so a unit meeting two conditions is subtracted twice. The unlock-ban page is added only
-        // while the result stays above zero.
+        // Starts from the full unlocked count and subtracts one for each unit that meets any of the
+        // conditions. The unlock-ban page is added only while the result stays above zero.
         int illegalUnitCntU = GC.current.listUnlockUnit.Count;
         for (int i = 0; i < GC.current.listUnlockUnit.Count; i++)
         {
@@ -49,11 +48,11 @@ public partial class pageTitle : UIMgr
             {
                 illegalUnitCntU--;
             }
-            if (BData.GetUnit(GC.current.listUnlockUnit[i]).bEvent)
+            else if (BData.GetUnit(GC.current.listUnlockUnit[i]).bEvent)
             {
                 illegalUnitCntU--;
             }
-            if (BData.GetUnit(GC.current.listUnlockUnit[i]).eUnitType == CALMENO.UnitType.eHeroFallen)
+            else if (BData.GetUnit(GC.current.listUnlockUnit[i]).eUnitType == CALMENO.UnitType.eHeroFallen)
             {
                 illegalUnitCntU--;
             }
@@ -66,7 +65,7 @@ public partial class pageTitle : UIMgr
             {
                 illegalRoomCntU--;
             }
-            if (BData.GetRoom(GC.current.listUnlockRoom[i]).bEvent)
+            else if (BData.GetRoom(GC.current.listUnlockRoom[i]).bEvent)
             {
                 illegalRoomCntU--;
             }
@@ -81,7 +80,7 @@ public partial class pageTitle : UIMgr
             {
                 illegalEquipCntU--;
             }
-            if (BData.GetEquipment(GC.current.listUnlockEquip[i]).bEvent)
+            else if (BData.GetEquipment(GC.current.listUnlockEquip[i]).bEvent)
             {
                 illegalEquipCntU--;
             }
@@ -386,9 +385,9 @@ public partial class pageTitle : UIMgr
 
         int nOrigin = dictSetBeyondStat[eKey];
 
-        // The cap check reads the cached nCategory_N_TotalStatCnt, which this method never
-        // updates. Only RefreshBeyondCategoryTotalStatCnt recomputes it from the widgets. A
-        // category index outside 1 to 4 skips the cap check.
+        // The cap check reads the cached category total, which RefreshBeyondCategoryTotalStatCnt
+        // recomputes from the widgets. Each change kept below is added to it too, so several calls
+        // before a refresh stay under the cap. Categories are 1 to 4.
         if (nCate == 1 && nCategory_1_TotalStatCnt + nVal > GC.GetBeyondCategoryMax(nCate))
         {
             return dictSetBeyondStat[eKey];
@@ -419,6 +418,10 @@ public partial class pageTitle : UIMgr
             nOrigin += nVal;
         }
 
+        if (nCate == 1) nCategory_1_TotalStatCnt += nOrigin - dictSetBeyondStat[eKey];
+        else if (nCate == 2) nCategory_2_TotalStatCnt += nOrigin - dictSetBeyondStat[eKey];
+        else if (nCate == 3) nCategory_3_TotalStatCnt += nOrigin - dictSetBeyondStat[eKey];
+        else if (nCate == 4) nCategory_4_TotalStatCnt += nOrigin - dictSetBeyondStat[eKey];
         dictSetBeyondStat[eKey] = nOrigin;
 
         return dictSetBeyondStat[eKey];
@@ -768,9 +771,8 @@ public partial class pageTitle : UIMgr
         if (GPGSMgr.isLogin)
             crUploadQuest = StartCoroutine(UploadQuest());
 
-        // The flag is set whether or not the upload started, so later calls return early even when
-        // the player was not logged in the first time.
-        bUploadQuest = true;
+        // The flag is set only when the upload started, so a later call after logging in uploads.
+        bUploadQuest = GPGSMgr.isLogin;
     }
     IEnumerator UploadQuest()
     {

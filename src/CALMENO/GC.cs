@@ -341,16 +341,6 @@ using CALMENO;
 			GC.fMWBonusDef = 1f * (1f + fBonusComposeStat) * (1f - GC.GetRelicValue01(RelicKey.eAsceticMark)) * (1f + GC.GetRelicValue01(RelicKey.eAsceticToken1));
 
 			if(GC.CheckMWRebirth(MWRebirthKey.eIreaAttackAddShock)) GC.fMWBonusAtk *= 1f + GC.GetMWRebirthValue(MWRebirthKey.eIreaAttackAddShock);
-			// arrRoomCount at this point still holds the counts from the previous call, because
-			// the room loop below replaces it with a new array. A change in rooms shows up in
-			// these multipliers only on the next refresh.
-			if(GC.CheckRelic(RelicKey.eBrokenPromise)) GC.fMWBonusAtk *= 1f + (GC.arrRoomCount[1] + GC.arrRoomCount[2]) * GC.GetRelicValue01(RelicKey.eBrokenPromise);
-			// Index 2 counts trap rooms and index 0 counts fight rooms, matching the room-type
-			// switch further down.
-			if(GC.CheckRelic(RelicKey.eBluePrint)) GC.fMWBonusDef *= 1f + GC.arrRoomCount[2] * GC.GetRelicValue01(RelicKey.eBluePrint);
-
-			if(GC.CheckRelic(RelicKey.eMawangAtkByTrapCnt)) GC.fMWBonusAtk *= 1f + GC.arrRoomCount[2] * GC.GetRelicValue01(RelicKey.eMawangAtkByTrapCnt);
-			if(GC.CheckRelic(RelicKey.eMawangAtkByBattleCnt)) GC.fMWBonusAtk *= 1f + GC.arrRoomCount[0] * GC.GetRelicValue01(RelicKey.eMawangAtkByBattleCnt);
 
 			GC.fMawangRdcDmg = 1f;
 
@@ -524,6 +514,12 @@ using CALMENO;
 				if(BData.GetRoom(listAreaBlueprint[i].eRoomID).bAlter) GC.bHaveAlter = true;
 				else if(BData.GetRoom(listAreaBlueprint[i].eRoomID).bPrison) GC.bHavePrison = true;
 			}
+			// These multipliers come after the room loop, so they read this call's room counts.
+			// Index 2 counts trap rooms and index 0 counts fight rooms.
+			if(GC.CheckRelic(RelicKey.eBrokenPromise)) GC.fMWBonusAtk *= 1f + (GC.arrRoomCount[1] + GC.arrRoomCount[2]) * GC.GetRelicValue01(RelicKey.eBrokenPromise);
+			if(GC.CheckRelic(RelicKey.eBluePrint)) GC.fMWBonusDef *= 1f + GC.arrRoomCount[2] * GC.GetRelicValue01(RelicKey.eBluePrint);
+			if(GC.CheckRelic(RelicKey.eMawangAtkByTrapCnt)) GC.fMWBonusAtk *= 1f + GC.arrRoomCount[2] * GC.GetRelicValue01(RelicKey.eMawangAtkByTrapCnt);
+			if(GC.CheckRelic(RelicKey.eMawangAtkByBattleCnt)) GC.fMWBonusAtk *= 1f + GC.arrRoomCount[0] * GC.GetRelicValue01(RelicKey.eMawangAtkByBattleCnt);
 			// The soul pot relic is applied after the loop, so it scales whatever the altar room
 			// left, including 0.
 			if(GC.CheckRelic(RelicKey.eSoulPot))
