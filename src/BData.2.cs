@@ -14,6 +14,8 @@ public partial class BData
 
     public static void RefreshGameData()
     {
+        // The store's counts and factors first: the demon lords the store sold are read from them.
+        GC.RefreshRebirthStoreFactor();
         SaveData data = GC.current;
         SetUnlockList(u => !u.bLock || data.listUnlockUnit.Contains(u.sID) || data.listUnlockUnitForEvent.Contains(u.sID) || IsMWUnlocked(u),
             r => !r.bLock || data.listUnlockRoom.Contains(r.eRoomKey) || data.listUnlockRoomForEvent.Contains(r.eRoomKey),

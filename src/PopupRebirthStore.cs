@@ -68,6 +68,11 @@ public class PopupRebirthStore : UIPage
         for (int i = 0; i < listItem.Count; i++)
             listItem[i].gameObject.SetActive(false);
 
+        // Packs opened so far (maseog packs bought), which unlock the packs that need them (nNeedOpen).
+        GC.nTotalPackOpen = 0;
+        foreach (RebirthStorePackData data in BData.GetRebirthStorePackByCategory(RebirthStoreCategory.eMaseog))
+            GC.nTotalPackOpen += GC.GetPlayerRebirthStoreData(data.eKey) != null ? GC.GetPlayerRebirthStoreData(data.eKey).nBuyCnt : 0;
+
         foreach (ValueKey eKey in BData.dictRebirthStorePack.Keys)
             nextItem.InitItem(BData.GetRebirthStorePackData(eKey));
 

@@ -36,6 +36,8 @@ public class SaveManager
         GC.current = Load<SaveData>(strDataFile) ?? GC.current;
         GC.option = Load<SaveOption>(strOptionFile) ?? GC.option;
         CopyToDictTortureEffect2();
+        // The unlocks and the store's factors follow the loaded save.
+        BData.RefreshGameData();
     }
 
     public static void PlayerDataSave()

@@ -72,6 +72,8 @@ public partial class pageDefence : UIMgr
     public List<ScrollItemPlayerBuff> listMWBuff;
     public List<ScrollItemMessageBox> listMessageBox;
     public Tooltip tooltip;
+    // The scene's shutter (Shutter.single), which fades the screen between the day's actions.
+    public Shutter shutter;
     [HideInInspector]
     public bool bTopActionCardMenu = false;
 

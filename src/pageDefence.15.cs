@@ -120,6 +120,7 @@ public partial class pageDefence : UIMgr
             case UIActionType.eMonsterSet:
                 SettingRightCard(ItemType.eRoom);
                 nSelectBatchMonsterPos = 0;
+                mgrSortMonsterSet.Init(mgrSortMonsterSet.listMonsterSortStan, SortMgr.SortType.eNone, "MonsterSet", () => RefreshBatchMonsterListSort(false));
                 RefreshBatchMonsterListSort(true);
                 break;
             case UIActionType.eEndBossBattle:
@@ -478,7 +479,111 @@ public partial class pageDefence : UIMgr
                     GetCardSelectItem().InitEquipmentCard(eCmd, GC.CreateNewPlayerEquipment());
                 }
                 break;
+            case CardCmd.eReadBook:
+                // The books the demon lord has and has not finished.
+                foreach (PlayerBookData data in GC.current.dictBook.Values)
+                {
+                    if (!data.isAllRead) GetCardSelectItem().InitBookCard(CardCmd.eBook, data.eKey);
+                }
+                break;
         }
+    }
+
+    /// <summary>
+    /// The card selector's confirm: the picked reward is taken, or the picked dungeon action opens.
+    /// A reward taken at once goes on with NextScene; the others go on from their own screens.
+    /// </summary>
+    public void OnCardSelectSave()
+    {
+        goCardSelectSave.SetActive(false);
+        switch (eCardSelectCmd)
+        {
+            case CardCmd.eRoom:
+                GC.listDungeonSetData.Add((PlayerAreaData)objSeleItem);
+                SettingUI(UIActionType.eDungeonSet);
+                return;
+            case CardCmd.eEgg:
+                GC.CreateNewPlayerMonster(GC.GetNewPlayerMonsterData(GC.sRandomMonster));
+                SettingUI(UIActionType.eMonsterSet);
+                return;
+            case CardCmd.eCulture:
+                GC.CreateNewPlayerMonster((PlayerMonsterData)objSeleItem);
+                SettingUI(UIActionType.eMonsterSet);
+                return;
+            case CardCmd.eEquipment:
+            case CardCmd.eRareEquipment:
+                GC.dataTempEquipment = (PlayerEquipmentData)objSeleItem;
+                SettingUI(UIActionType.eCompareAndList);
+                InitCompareList(CardCmd.eEquipmentDetail, GC.dataTempEquipment, CardCmd.eMonEquipmentSet);
+                SetTopDesc(true, BData.GetStrings("UI0157"));
+                return;
+            case CardCmd.eMonCompose:
+                SettingUI(UIActionType.eMonsterCompose);
+                return;
+            case CardCmd.eRelic:
+                // GetRelic goes on by itself when the relic is not taken.
+                GetRelic((RelicKey)objSeleItem);
+                if (!bGetRelicAni) return;
+                break;
+            case CardCmd.eBook:
+                // A reward book is one not had yet; a book had is read.
+                if (GC.current.dictBook.ContainsKey((BookKey)objSeleItem)) GC.ReadBook((BookKey)objSeleItem);
+                else GC.AddBook((BookKey)objSeleItem);
+                break;
+            case CardCmd.ePrisoner:
+                GC.CreateNewPlayerPrisoner((short)objSeleItem);
+                break;
+            case CardCmd.eRest:
+                goCardSelectSave.SetActive(true);
+                SetYesOrNo("Rest", BData.GetStrings("UI0075").Replace("[1]", "<color='#00ff00'>" + (GC.statMW.fCalcHP * 0.3f).ToString("N0") + "</color>"));
+                return;
+            case CardCmd.eRoomUpgrade:
+                SettingUI(UIActionType.eRoomUpgrade);
+                return;
+            case CardCmd.eMonUpgrade:
+                SettingUI(UIActionType.eViewCardList);
+                InitPlayerCardList(CardCmd.eMonUpgrade);
+                return;
+            case CardCmd.eReadBook:
+                GC.listCardSelector.Insert(0, CardCmd.eReadBook.ToString());
+                SettingUI(UIActionType.eCardSelector);
+                return;
+            case CardCmd.eRoomExchange:
+                SettingUI(UIActionType.eRoomExchange);
+                return;
+            default:
+                goCardSelectSave.SetActive(true);
+                return;
+        }
+        SetSelectItem(ItemType.eNone, null, true);
+        NextScene();
+    }
+
+    public void OnCardSelectSkip()
+    {
+        SetSelectItem(ItemType.eNone, null, true);
+        NextScene();
+    }
+
+    /// <summary>
+    /// The confirm of the player's card list: the picked monster is upgraded, then the flow goes on.
+    /// </summary>
+    public void OnPlayerCardListSelect()
+    {
+        goPlayerCardListSelect.SetActive(false);
+        if (eCardSelectCmd == CardCmd.eMonUpgradeItem)
+        {
+            GC.UpgradePlayerMonster((PlayerMonsterData)objSeleItem);
+            ShowUpgradeMonster((PlayerMonsterData)objSeleItem);
+        }
+        SetSelectItem(ItemType.eNone, null, true);
+        WaitAndActionEnter(1.5f, "NextScene");
+    }
+
+    public void OnPlayerCardListNext()
+    {
+        SetSelectItem(ItemType.eNone, null, true);
+        NextScene();
     }
 
     /// <summary>

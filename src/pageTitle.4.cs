@@ -267,6 +267,20 @@ public partial class pageTitle : UIMgr
         SettingLanguage();
         SetPanel((State)StateMgr.nowState);
     }
+
+    // 회귀 상점, 퀘스트, 도감: 출석, 레시피와 같은 메인 메뉴 버튼
+    public void OpenRebirthStore()
+    {
+        UIMgr.AddPage("PopupRebirthStore");
+    }
+    public void OpenQuest()
+    {
+        UIMgr.AddPage("PopupQuest");
+    }
+    public void OpenDic()
+    {
+        UIMgr.AddPage("PopupDic");
+    }
     #endregion
 
     #region 마왕 선택

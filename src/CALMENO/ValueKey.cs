@@ -180,6 +180,12 @@ namespace CALMENO
         /// Every ShopID is turned into the ValueKey of the same name (GC.4 LockRebirthStoreItem,
         /// Gc.2), so each ShopID member needs a member here too.
         /// </summary>
-        eOriBoostPack
+        eOriBoostPack,
+        /// <summary>
+        /// GC.BuyUnitSkin records a skin bought on the character page a second time, under its pack
+        /// and item names + "Dummy".
+        /// </summary>
+        eAwkIreaPackDummy,
+        eIreaWakeDummy
     }
 }

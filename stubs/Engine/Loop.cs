@@ -32,6 +32,11 @@ namespace EngineStandIn
         /// object made for that field) to the engine components the scene or prefab also gives that object
         /// (the Player's table). A field of such a component's type refers to the object's own one.</summary>
         public static readonly Dictionary<string, string[]> objectComponents = new Dictionary<string, string[]>();
+        /// <summary>"Prefab.field" to the value the prefab file gives that field of the prefab's component
+        /// (the Player's table).</summary>
+        public static readonly Dictionary<string, object> prefabValues = new Dictionary<string, object>();
+        /// <summary>"Type.field": the objects the scene or prefab file saves inactive (the Player's table).</summary>
+        public static readonly HashSet<string> savedInactive = new HashSet<string>();
         public static readonly List<Assembly> gameAssemblies = new List<Assembly>();
         public static string dataPath = Environment.GetEnvironmentVariable("GAME_DATA_PATH") ?? Path.Combine(Directory.GetCurrentDirectory(), "data");
         /// <summary>Every message and exception the game logs.</summary>
@@ -276,7 +281,8 @@ namespace EngineStandIn
             for (var t = c.GetType(); t != typeof(MonoBehaviour) && t != null; t = t.BaseType) AddListed(c.gameObject, t.Name);
             foreach (var f in Fields(c.GetType()).Where(f => f.DeclaringType.Assembly != engine && Serialized(f) && !f.IsDefined(typeof(HideInInspector))))
             {
-                if (f.GetValue(c) != null) continue;
+                // A list the code initializes empty still gets the prefab's rows when the Player's table counts them.
+                if (f.GetValue(c) != null && !(f.GetValue(c) is IList { Count: 0 } && Loop.listCounts.ContainsKey(c.GetType().Name + "." + f.Name))) continue;
                 var t = f.FieldType;
                 var elem = t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
                 if (t == typeof(string)) f.SetValue(c, "");
@@ -320,6 +326,7 @@ namespace EngineStandIn
             var go = new GameObject(name);
             go.transform.SetParent(owner.transform, false);
             AddListed(go, owner.GetType().Name + "." + name);
+            if (Loop.savedInactive.Contains(owner.GetType().Name + "." + name)) go.SetActive(false);
             if (type == typeof(GameObject)) return go;
             if (typeof(Transform).IsAssignableFrom(type)) return go.transform;
             var comp = go.GetComponent(type) ?? go.AddComponent(type);

@@ -204,7 +204,10 @@ namespace UnityEngine
             if (type == null) return null;
             var go = new GameObject(name, true) { asset = true };
             Loop.roots.Remove(go);
-            Inspector.Fill(go.AddComponent(type));
+            var comp = go.AddComponent(type);
+            Inspector.Fill(comp);
+            foreach (var pair in Loop.prefabValues.Where(p => p.Key.StartsWith(name + ".")))
+                type.GetField(pair.Key.Substring(name.Length + 1)).SetValue(comp, pair.Value);
             return go;
         }
     }

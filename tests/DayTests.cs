@@ -1,0 +1,219 @@
+using System.Collections.Generic;
+using System.Linq;
+using CALMENO;
+using EngineStandIn;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The day's jobs after the start options: rooms, monsters, reward cards, the dungeon's
+/// actions, events, options and sorting, played as the Player plays them.</summary>
+public class DayTests
+{
+    static T[] Live<T>() where T : Component =>
+        Loop.AllObjects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<T>()).Where(c => c != null).ToArray();
+
+    static void NewRun()
+    {
+        Game.Boot();
+        UnityEngine.Random.InitState(7);
+        Game.Play("wait 4", "tap", "wait 3", "call pageTitle.OnNext", "call pageTitle.OnNext", "call pageTitle.SelectNormalBattle",
+            "call pageTitle.OnNext", "call pageTitle.OnNext", "wait 1", "call pageTitle.OnNext", "wait 4");
+    }
+
+    // Takes the start offer named strText; the offers are drawn anew each run, so one not drawn is offered as the game offers it.
+    static void TakeOffer(string strText, EventKey eKey)
+    {
+        if (!Live<EventDistItem>().Any(e => e.textName.text.Contains(strText)))
+            pageDefence.obj.InitStartOptionEvnet(new List<StartOptionData> { BData.GetStartOption(eKey) });
+        Live<EventDistItem>().First(e => e.textName.text.Contains(strText)).OnSelect();
+        Game.Play("wait 3");
+    }
+
+    static void TapArea(Area area)
+    {
+        Input.FeedPress(area.gameObject);
+        Loop.Frame();
+        Input.FeedRelease();
+        Loop.Frame();
+    }
+
+    static Area AreaOf(RoomKey eRoom) => pageDefence.obj.dictArea.Values.First(a => GC.GetPlayerAreaData(a.uAreaUID).eRoomID == eRoom);
+
+    // A new run past its start options, on the action tree, with the next row all eKey.
+    static void ToNode(TaskKey eKey)
+    {
+        NewRun();
+        TakeOffer("gold", EventKey.eStartOption1);
+        Game.Play("wait 3");
+        int x = GC.nNowTaskTreeX, y = GC.nNowTaskTreeY + 1;
+        for (int i = x - 1; i <= x + 1; i++) if (i >= 0 && i < GC.current.eTaskTree.GetLength(0)) GC.current.eTaskTree[i, y] = eKey;
+        pageDefence.obj.actionTreeCanvas.InitActionTree(false);
+        Game.Play("tap listActionCard", "call ScrollItemCard.OnClick", "wait 3");
+    }
+
+    static void PickDungeonAction(string strName)
+    {
+        Live<ActionCard>().First(c => c.txtName.text == strName).OnClick();
+        Game.Play("call pageDefence.OnCardSelectSave", "wait 0.5");
+    }
+
+    [Fact]
+    public void TrapOfferIsBuiltOnAnEmptyAreaAndTheRunGoesOn()
+    {
+        NewRun();
+        TakeOffer("trap", EventKey.eStartOption4);
+        Assert.Equal(UIActionType.eDungeonSet, GC.eDungeonUIType);
+        Area area = AreaOf(RoomKey.eNone);
+        TapArea(area);
+        Assert.True(pageDefence.obj.btnDungeonSet.gameObject.activeSelf);
+        Game.Play("call pageDefence.OnDungeonRoomSet", "wait 4");
+
+        Assert.Equal(RoomType.eTrap, BData.GetRoom(GC.GetPlayerAreaData(area.uAreaUID).eRoomID).eRoomType);
+        // A trap holds no monsters: no placement screen, no question, on to the action tree.
+        Assert.Empty(UIMgr.listPage);
+        Assert.Equal(UIActionType.eActionCardTree, GC.eDungeonUIType);
+        Assert.DoesNotContain(Loop.log, l => l.Contains("Exception"));
+    }
+
+    [Fact]
+    public void MonsterOfferIsPlacedInARoomAfterTheQuestions()
+    {
+        NewRun();
+        TakeOffer("monster", EventKey.eStartOption2);
+        Assert.Equal(UIActionType.eMonsterSet, GC.eDungeonUIType);
+        Game.Play("call pageDefence.PlayerMonsterReBatch", "call PopupMsg.OnYes");
+        Assert.All(GC.GetPlayerMonsterList(true), m => Assert.Equal(0L, m.uBattleArea));
+
+        Area area = AreaOf(RoomKey.eBattle);
+        TapArea(area);
+        Assert.Single(GC.GetBatchMonsterByArea(area.uAreaUID));
+        Game.Play("call pageDefence.SaveMonsterBatch");
+        Assert.Contains("Some monsters are not placed", Player.Show());
+        Game.Play("call PopupMsg.OnYes", "wait 4");
+        Assert.Equal(UIActionType.eActionCardTree, GC.eDungeonUIType);
+        Assert.Single(GC.GetBatchMonsterByArea(AreaOf(RoomKey.eBattle).uAreaUID));
+    }
+
+    [Fact]
+    public void RewardCardsAreTakenOneSelectorAfterAnother()
+    {
+        NewRun();
+        TakeOffer("gold", EventKey.eStartOption1);
+        int nRelic = GC.current.dictRelic.Count, nMonster = GC.current.dictMonster.Count;
+        GC.listCardSelector.Add("eRelic,3");
+        GC.listCardSelector.Add("eCulture,3");
+        pageDefence.obj.NextScene();
+        Game.Play("wait 0.5", "tap CardItem(Clone)", "call ScrollItemCard.OnClick", "call pageDefence.OnCardSelectSave", "wait 4");
+        Assert.Equal(nRelic + 1, GC.current.dictRelic.Count);
+
+        // The next selector opens after the relic: a monster to raise.
+        Assert.Equal(UIActionType.eCardSelector, GC.eDungeonUIType);
+        Game.Play("tap CardItem(Clone)", "call ScrollItemCard.OnClick", "call pageDefence.OnCardSelectSave", "wait 0.5");
+        Assert.Equal(nMonster + 1, GC.current.dictMonster.Count);
+        Assert.Equal(UIActionType.eMonsterSet, GC.eDungeonUIType);
+        Assert.DoesNotContain(Loop.log, l => l.Contains("Exception"));
+    }
+
+    [Fact]
+    public void RestHealsTheDemonLordAndEndsTheDay()
+    {
+        ToNode(TaskKey.eDungeon);
+        GC.current.fMWHP = 100f;
+        PickDungeonAction("Rest");
+        Game.Play("call PopupMsg.OnYes", "wait 3");
+        Assert.True(GC.current.fMWHP > 100f);
+        Assert.Equal(UIActionType.eActionCardTree, GC.eDungeonUIType);
+        Assert.Equal(1, GC.nDay);
+    }
+
+    [Fact]
+    public void RoomTrainingUpgradesTheTappedRoom()
+    {
+        ToNode(TaskKey.eDungeon);
+        PickDungeonAction("Room Training");
+        Area area = AreaOf(RoomKey.eBattle);
+        TapArea(area);
+        Game.Play("call pageDefence.StartRoomUpgrade", "wait 4");
+        Assert.True(GC.GetPlayerAreaData(area.uAreaUID).bRoomUpgrade);
+    }
+
+    [Fact]
+    public void MonsterTrainingUpgradesThePickedMonster()
+    {
+        ToNode(TaskKey.eDungeon);
+        PickDungeonAction("Monster Training");
+        ScrollItemCard card = pageDefence.obj.listPlayerCardItem.First(c => c.gameObject.activeSelf);
+        card.OnClick();
+        Game.Play("call pageDefence.OnPlayerCardListSelect", "wait 3");
+        Assert.True(card.dataPlayerMonster.bUpgrade);
+        Assert.Equal(UIActionType.eActionCardTree, GC.eDungeonUIType);
+    }
+
+    [Fact]
+    public void ReadingABookCountsARead()
+    {
+        ToNode(TaskKey.eDungeon);
+        PickDungeonAction("Read");
+        int nRead = GC.current.dictBook.Values.Sum(b => b.nTotalReadCnt);
+        Live<ScrollItemCard>().First(c => c.eCardCmd == CardCmd.eBook).OnClick();
+        Game.Play("call pageDefence.OnCardSelectSave", "wait 3");
+        Assert.Equal(nRead + 1, GC.current.dictBook.Values.Sum(b => b.nTotalReadCnt));
+        Assert.Equal(UIActionType.eActionCardTree, GC.eDungeonUIType);
+    }
+
+    [Fact]
+    public void AnEventIsPlayedThroughToTheNextDay()
+    {
+        ToNode(TaskKey.eEvent);
+        Assert.Equal(UIActionType.eActionEvent, GC.eDungeonUIType);
+        long uGold = GC.nGold;
+        int nMonster = GC.current.dictMonster.Count;
+        int nRoom = GC.current.dictAreaBlueprint.Values.Count(a => a.eRoomID != RoomKey.eNone);
+        for (int i = 0; i < 6 && GC.eDungeonUIType != UIActionType.eActionCardTree; i++)
+        {
+            if (GC.eDungeonUIType == UIActionType.eMonsterSet) Game.Play("call pageDefence.SaveMonsterBatch", "call PopupMsg.OnYes", "wait 3");
+            else if (GC.eDungeonUIType == UIActionType.eDungeonSet)
+            {
+                TapArea(AreaOf(RoomKey.eNone));
+                Game.Play("call pageDefence.OnDungeonRoomSet", "wait 3");
+            }
+            else Game.Play("tap listEventItem", "call EventDistItem.OnSelect", "wait 3");
+        }
+        Assert.Equal(UIActionType.eActionCardTree, GC.eDungeonUIType);
+        // The first choice of every event gives or costs something.
+        Assert.True(GC.nGold != uGold || GC.current.dictMonster.Count > nMonster || GC.current.dictRelic.Count > 0
+            || GC.current.dictAreaBlueprint.Values.Count(a => a.eRoomID != RoomKey.eNone) > nRoom);
+    }
+
+    [Fact]
+    public void EscapeOpensTheOptionsAndRetireEndsTheRun()
+    {
+        NewRun();
+        TakeOffer("gold", EventKey.eStartOption1);
+        Game.Play("key Escape");
+        Assert.True(pageDefence.obj.goOptionMenu.activeSelf);
+        Game.Play("call pageDefence.OnOptionMute", "key Escape");
+        Assert.False(pageDefence.obj.goOptionMenu.activeSelf);
+        Assert.True(GC.option.bMute);
+
+        Game.Play("call pageDefence.OnOptionRetire", "call PopupMsg.OnYes", "wait 1");
+        Assert.Contains(UIMgr.listPage, p => p is PopupGameOver);
+        Assert.DoesNotContain(Loop.log, l => l.Contains("Exception"));
+    }
+
+    [Fact]
+    public void MonsterSetListSortsByTheChosenOrder()
+    {
+        NewRun();
+        TakeOffer("monster", EventKey.eStartOption2);
+        Game.Play("call pageDefence.PlayerMonsterReBatch", "call PopupMsg.OnYes");
+        GC.GetPlayerMonsterList(true)[1].nLevel = 5;
+        Game.Play("call CustomDropbox.OpenOptions");
+        Live<DropBoxItem>().First(d => d.data != null && d.data.obj.Equals(SortMgr.SortType.eLv)).OnClick();
+
+        Assert.Equal(SortMgr.SortType.eLv, GC.GetSorting("MonsterSet"));
+        var listLv = pageDefence.obj.listNonLocPlayerMon.Select(m => (int)m.nLevel).ToList();
+        Assert.Equal(5, listLv[0]);
+        Assert.Equal(listLv.OrderByDescending(n => n), listLv);
+    }
+}
