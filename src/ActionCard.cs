@@ -41,6 +41,13 @@ public class ActionCard : MonoBehaviour
         }
         imgSelect.gameObject.SetActive(true);
 
+        // The dark dealer's three actions switch its list: monsters to consciousness, prisoners to decadence or sacrifice.
+        switch (eCardCmd)
+        {
+            case CardCmd.eConsciousness: pageDefence.obj.InitDarkDealer(CardCmd.eMonConsciousness); return;
+            case CardCmd.eDecadence: pageDefence.obj.InitDarkDealer(CardCmd.ePrisonerDeca); return;
+            case CardCmd.eSacrifice: pageDefence.obj.InitDarkDealer(CardCmd.ePrisonerSacrifice); return;
+        }
         pageDefence.obj.eCardSelectCmd = eCardCmd;
         pageDefence.obj.goCardSelectSave.SetActive(true);
     }

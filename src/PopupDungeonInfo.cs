@@ -3,8 +3,10 @@ using UnityEngine.UI;
 using CALMENO;
 
 /// <summary>
-/// The dungeon at a glance: day, score, rooms and monsters. While it is open a tap on a room or on
-/// the demon lord shows its detail (GC.eDungeonUIType eShowDungeonInfo).
+/// The dungeon at a glance: day, score, rooms and monsters, over the page's dungeon-info screen
+/// (GC.eDungeonUIType eShowDungeonInfo). Once it is closed a tap on a room or on the demon lord
+/// shows its detail (they answer only while the page has focus); the dungeon button again
+/// (CallDungeonInfo) goes back to the screen before.
 /// </summary>
 public class PopupDungeonInfo : UIPage
 {
@@ -14,7 +16,7 @@ public class PopupDungeonInfo : UIPage
     public Text textRoom;
     public Text textMonster;
 
-    UIActionType eBeforeUIType;
+    static UIActionType eBeforeUIType;
 
     protected override void Awake()
     {
@@ -27,8 +29,15 @@ public class PopupDungeonInfo : UIPage
     {
         base.Start();
 
+        if (GC.eDungeonUIType == UIActionType.eShowDungeonInfo)
+        {
+            pageDefence.obj.CloseDungeonInfoDetail();
+            pageDefence.obj.SettingUI(eBeforeUIType, false);
+            UIMgr.RemoveTop();
+            return;
+        }
         eBeforeUIType = GC.eDungeonUIType;
-        GC.eDungeonUIType = UIActionType.eShowDungeonInfo;
+        pageDefence.obj.SettingUI(UIActionType.eShowDungeonInfo);
 
         textDay.text = GC.current.nDay.ToString();
         textScore.text = GC.uGameOverPT.ToString("N0") + " pt";
@@ -48,9 +57,6 @@ public class PopupDungeonInfo : UIPage
 
     public void OnClose()
     {
-        GC.eDungeonUIType = eBeforeUIType;
-        if (pageDefence.obj != null)
-            pageDefence.obj.CloseDungeonInfoDetail();
         UIMgr.RemoveTop();
     }
 }

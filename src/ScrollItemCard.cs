@@ -610,6 +610,15 @@ public class ScrollItemCard : FontMgr
 		gameObject.SetActive(true);
 	}
 
+	// 행동 상점 아이템: 이름과 가격.
+	public void InitStoreCard(ActionStoreKey eKey, string strName, int _nPrice)
+	{
+		InitSimpleCard(CardCmd.eStore, strName, _nPrice.ToString("N0") + "G", string.Empty, ResourceMgr.GetEtcSprite(eKey.ToString()), GC.vComposeCardSize);
+		nPrice = _nPrice;
+		eStoreItemType = ItemType.eStoreItem;
+		objStoreItem = eKey;
+	}
+
 	// 행동력 트리 카드 초기화 (트리의 x, y 노드).
 	public void InitActionCard(ActionData data, int x, int y)
 	{
@@ -1581,6 +1590,10 @@ public class ScrollItemCard : FontMgr
 					else if (eStoreItemType == ItemType.eRelic)
 					{
 						pageDefence.obj.SetSelectItem(ItemType.eRelic, objStoreItem, false);
+					}
+					else if (eStoreItemType == ItemType.eStoreItem)
+					{
+						pageDefence.obj.SetSelectItem(ItemType.eStoreItem, objStoreItem, false);
 					}
 
 					// 구입 버튼.

@@ -414,13 +414,13 @@ public partial class pageDefence : UIMgr
 
     /// <summary>
     /// Claiming applies the chosen relic and then opens the card selector if that relic queued any
-    /// choices. Giving up removes the single-relic reward entry instead, so it is not offered
-    /// again.
+    /// choices. Either way the single-relic reward entry is removed, so it is not offered again.
     /// </summary>
     public void GetBattleRewardRelic(bool bGiveUp = false)
     {
         if (!bGiveUp)
         {
+            GC.listBattleReward.Remove(CALMENO.ItemType.eRelicOne);
             this.GetRelic(this.eSelectBattleResultRelicKey);
             if (GC.listCardSelector.Count > 0)
             {

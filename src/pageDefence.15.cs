@@ -103,6 +103,7 @@ public partial class pageDefence : UIMgr
                 eNowSceneTypeMain = SceneType.eDealers;
                 btnStoreBuy.gameObject.SetActive(false);
                 SettingLeftCard(ItemType.eRoom);
+                InitActionStore();
                 break;
             case UIActionType.eDarkDealer:
                 btnDarkDealerSelect.interactable = false;
@@ -118,6 +119,8 @@ public partial class pageDefence : UIMgr
                 SettingRightCard(ItemType.eRoom, GC.listDungeonSetData.Count > 0 ? GC.listDungeonSetData[0].copy : null);
                 break;
             case UIActionType.eMonsterSet:
+                // The monster set a finished screen asked for (NextScene) is now open.
+                GC.bDungeonSetToMonSet = false;
                 SettingRightCard(ItemType.eRoom);
                 nSelectBatchMonsterPos = 0;
                 mgrSortMonsterSet.Init(mgrSortMonsterSet.listMonsterSortStan, SortMgr.SortType.eNone, "MonsterSet", () => RefreshBatchMonsterListSort(false));
@@ -520,6 +523,10 @@ public partial class pageDefence : UIMgr
             case CardCmd.eMonCompose:
                 SettingUI(UIActionType.eMonsterCompose);
                 return;
+            case CardCmd.eMWCompose:
+                SettingUI(UIActionType.eCompareAndList);
+                InitMWCompose();
+                return;
             case CardCmd.eRelic:
                 // GetRelic goes on by itself when the relic is not taken.
                 GetRelic((RelicKey)objSeleItem);
@@ -559,6 +566,105 @@ public partial class pageDefence : UIMgr
         NextScene();
     }
 
+    /// <summary>
+    /// The goods of the dealer on the tree's node, at their prices; the general dealer sells them all.
+    /// </summary>
+    private void InitActionStore()
+    {
+        for (int i = 0; i < listStoreCard.Count; i++)
+        {
+            listStoreCard[i].gameObject.SetActive(false);
+        }
+        SetSelectItem(ItemType.eNone, null, true);
+        TaskKey eDealer = GC.GetTaskCard(GC.nNowTaskTreeX, GC.nNowTaskTreeY);
+        int n = 0;
+        foreach (ActionStoreData data in BData.dictActionStore.Values)
+        {
+            if (eDealer != TaskKey.eDealer && data.eType != eDealer)
+            {
+                continue;
+            }
+            if (n == listStoreCard.Count)
+            {
+                GameObject go = Instantiate<GameObject>(listStoreCard[0].gameObject);
+                go.transform.SetParent(listStoreCard[0].transform.parent, false);
+                listStoreCard.Add(go.GetComponent<ScrollItemCard>());
+            }
+            listStoreCard[n++].InitStoreCard(data.eKey, BData.GetStrings("ActionStore_" + data.eKey), (int)GC.GetStorePrice(data.eKey));
+        }
+    }
+
+    /// <summary>
+    /// The store's buy button: the picked goods are paid and their screen opens; it comes back to
+    /// the dealer through NextScene. Modifications are paid when they are made.
+    /// </summary>
+    public void OnStoreBuy()
+    {
+        ActionStoreKey eKey = (ActionStoreKey)objSeleItem;
+        long uPrice = GC.GetStorePrice(eKey);
+        if (GC.nRefGold < uPrice)
+        {
+            SetMsg(BData.GetStrings("UI0028"));
+            return;
+        }
+        btnStoreBuy.gameObject.SetActive(false);
+        SetSelectItem(ItemType.eNone, null, true);
+        GC.current.eLastActionStoreItem = eKey;
+        ValueKey eBuyCount = ValueKey.eNone;
+        switch (eKey)
+        {
+            case ActionStoreKey.eEgg:
+                eBuyCount = ValueKey.eStoreBuyEgg;
+                GC.listCardSelector.Add(CardCmd.eEgg + ",3");
+                SettingUI(UIActionType.eCardSelector);
+                break;
+            case ActionStoreKey.eBuildPack:
+                eBuyCount = ValueKey.eStoreBuyBuild;
+                GC.listCardSelector.Add(CardCmd.eRoom + ",3");
+                SettingUI(UIActionType.eCardSelector);
+                break;
+            case ActionStoreKey.eEquipPack:
+                eBuyCount = ValueKey.eStoreBuyEquipPack;
+                GC.listCardSelector.Add(CardCmd.eEquipment + ",3");
+                SettingUI(UIActionType.eCardSelector);
+                break;
+            case ActionStoreKey.eMonCompose:
+                eBuyCount = ValueKey.eStoreBuyMonCompose;
+                SettingUI(UIActionType.eMonsterCompose);
+                break;
+            case ActionStoreKey.eMonLvUp:
+                eBuyCount = ValueKey.eStoreBuyMonLvUp;
+                SettingUI(UIActionType.eViewCardList);
+                InitPlayerCardList(CardCmd.eMonsterLvUp);
+                break;
+            case ActionStoreKey.eRoomLvUp:
+                eBuyCount = ValueKey.eStoreBuyRoomLvUp;
+                SettingUI(UIActionType.eViewCardList);
+                InitPlayerCardList(CardCmd.eRoomLvUp);
+                break;
+            case ActionStoreKey.eRoomModi:
+                SettingUI(UIActionType.eRoomSpecialModi);
+                return;
+            case ActionStoreKey.eMonModi:
+                SettingUI(UIActionType.eMonsterSpeicalModi);
+                return;
+            case ActionStoreKey.eMonSale:
+                SettingUI(UIActionType.eMonsterSale);
+                break;
+            case ActionStoreKey.eEquipRemove:
+                SettingUI(UIActionType.eEquipmentSale);
+                break;
+            default:
+                return;
+        }
+        GC.nGold -= uPrice;
+        if (eBuyCount != ValueKey.eNone)
+        {
+            GC.AddInt(eBuyCount);
+        }
+        SaveData();
+    }
+
     public void OnCardSelectSkip()
     {
         SetSelectItem(ItemType.eNone, null, true);
@@ -575,6 +681,14 @@ public partial class pageDefence : UIMgr
         {
             GC.UpgradePlayerMonster((PlayerMonsterData)objSeleItem);
             ShowUpgradeMonster((PlayerMonsterData)objSeleItem);
+        }
+        else if (eCardSelectCmd == CardCmd.eMonsterLvUpItem)
+        {
+            GC.AddMonsterExpFromStore((PlayerMonsterData)objSeleItem);
+        }
+        else if (eCardSelectCmd == CardCmd.eRoomLvUpItem)
+        {
+            GC.AddRoomExpFromStore((PlayerAreaData)objSeleItem);
         }
         SetSelectItem(ItemType.eNone, null, true);
         WaitAndActionEnter(1.5f, "NextScene");
@@ -795,6 +909,62 @@ public partial class pageDefence : UIMgr
     }
 
     /// <summary>
+    /// The demon lord's card and every monster as a sacrifice (eMWComposeItem); the confirm feeds the picked one.
+    /// </summary>
+    public void InitMWCompose()
+    {
+        HidePlayerCardList();
+        for (int i = 0; i < listMWComposeMon.Count; i++) listMWComposeMon[i].gameObject.SetActive(false);
+        goMWComposeConfirm.SetActive(false);
+        itemLeftCard.gameObject.SetActive(false);
+        SetSelectItem(ItemType.eNone, null, true);
+        listComposeMon.Clear();
+        eCardSelectCmd = CardCmd.eMWComposeItem;
+        eNowSceneTypeSub = SceneType.eMawangCompose;
+        SetTopDesc(true, BData.GetStrings("UI0155"));
+        itemMWComposeCard.InitUnitCard(CardCmd.eUnitDetail, GC.current.dataMW);
+
+        List<PlayerMonsterData> list = GC.GetPlayerMonsterList(true);
+        for (int i = 0; i < list.Count; i++)
+        {
+            ScrollItemCard item = null;
+            for (int j = 0; j < listMWComposeMon.Count && item == null; j++) if (!listMWComposeMon[j].gameObject.activeSelf) item = listMWComposeMon[j];
+            if (item == null)
+            {
+                item = Instantiate<GameObject>(listMWComposeMon[0].gameObject, listMWComposeMon[0].transform.parent).GetComponent<ScrollItemCard>();
+                listMWComposeMon.Add(item);
+            }
+            item.InitUnitCard(CardCmd.eMWComposeItem, list[i]);
+        }
+    }
+
+    /// <summary>
+    /// The confirm of the compare list: the picked monster gets the new equipment, or the picked
+    /// sacrifice is fed to the demon lord.
+    /// </summary>
+    public void OnMWComposeConfirm()
+    {
+        goMWComposeConfirm.SetActive(false);
+        SetTopDesc(false, string.Empty);
+        eNowSceneTypeSub = SceneType.eNone;
+        if (eCardSelectCmd == CardCmd.eMWComposeItem)
+        {
+            GC.MWCompose(listComposeMon);
+            listComposeMon.Clear();
+            RefreshBatchMonster();
+            WaitAndSettingUIUnder(0f, .5f, 2.5f, 1f, false, UIActionType.eMonsterSet);
+            return;
+        }
+        PlayerMonsterData data = (PlayerMonsterData)objSeleItem;
+        PlayerMonsterData dataBefore = data.copy;
+        GC.AddMonsterEquipment(data, GC.dataTempEquipment);
+        GC.dataTempEquipment = null;
+        ShowChangeMonster(dataBefore, data);
+        SetSelectItem(ItemType.eNone, null, true);
+        WaitAndActionEnter(1.5f, "NextScene");
+    }
+
+    /// <summary>
     /// Two monsters swap their equipment: a third pick drops the oldest one.
     /// </summary>
     public void SelectEquipmentChangeUnit(PlayerMonsterData data)
@@ -851,6 +1021,17 @@ public partial class pageDefence : UIMgr
         {
             nextHeroUpgradeItem.InitHeroUpgradeCard(list[i], rtTopBoard, rtTopBoard, GC.GetHeroUpgradeCount(list[i]) + 1, true);
         }
+    }
+
+    /// <summary>
+    /// The hero-upgrade confirm: the heroes take the chosen card; a card that changed the map
+    /// redraws the dungeon.
+    /// </summary>
+    public void OnHeroUpgradeConfirm()
+    {
+        goHeroUpgradeConfirm.SetActive(false);
+        if (GC.AddHeroUpgrade(eSelectHeroUpgrade) > 0) RefreshDungeon();
+        NextScene();
     }
 
     /// <summary>

@@ -472,7 +472,17 @@ public partial class pageDefence : UIMgr
             ScrollItemBattleReward item = nextBattleReward;
             item.gameObject.name = GC.listBattleReward[i].ToString();
             item.gameObject.SetActive(true);
+            item.Init(GC.listBattleReward[i], i);
         }
+    }
+
+    /// <summary>
+    /// The result screen's next button: the rewards not taken are left, and the flow goes on.
+    /// </summary>
+    public void OnBattleResultNext()
+    {
+        bBattleRewardEnd = true;
+        NextScene();
     }
     #endregion
 

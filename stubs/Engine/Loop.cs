@@ -315,7 +315,8 @@ namespace EngineStandIn
             foreach (var name in Loop.objectComponents.GetValueOrDefault(key, Array.Empty<string>()))
             {
                 var t = engine.GetType("UnityEngine." + name) ?? engine.GetType("UnityEngine.UI." + name) ?? Loop.FindType(name);
-                if (t != null && go.GetComponent(t) == null) go.AddComponent(t);
+                // A game component the table lists gets its inspector fields as well.
+                if (t != null && go.GetComponent(t) == null && go.AddComponent(t) is Component c && t.Assembly != engine) Fill(c);
             }
         }
 

@@ -41,6 +41,7 @@ public static partial class Player
         // The score and beyond rows: the code starts them empty, the prefab holds the row GetItem clones
         Loop.listCounts["PopupGameOver.listItem"] = 1;
         Loop.listCounts["PopupGameOver.listBeyondItem"] = 1;
+        Loop.listCounts["pageDefence.listSelectedRoomExchangeItem"] = 1;
         // One flag for each language; the fourth is hidden on some platforms
         Loop.listCounts["pageTitle.ImagelanguageList"] = 4;
         // The 28 attendance steps
@@ -56,7 +57,11 @@ public static partial class Player
         // Engine components an object carries beside the one its field names
         Loop.objectComponents["BattleText"] = new[] { "TextMesh" };
         Loop.objectComponents["ScrollItemCard.imgMonEquipment"] = new[] { "Button" };
+        // A card's faded, spun and dropped transform (CombineAnimation, ChangeCardAnimation)
+        Loop.objectComponents["ScrollItemCard.rtTransform"] = new[] { "CanvasGroup", "Drop", "Ghost" };
         // The monster pool's units are monsters (GetMonsterPrefab clones them as Monster)
         Loop.objectComponents["pageDefence.listMonsterPool"] = new[] { "Monster" };
+        // The background behind the map takes the clicks that miss a unit (BattleBackground)
+        Loop.objectComponents["pageDefence.trAreaGrp"] = new[] { "BattleBackground" };
     }
 }

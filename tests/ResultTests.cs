@@ -1,0 +1,112 @@
+using System.Collections.Generic;
+using System.Linq;
+using CALMENO;
+using EngineStandIn;
+using Xunit;
+
+/// <summary>The ends of a battle: its rewards, the boss's hero-upgrade cards and the game over.</summary>
+public class ResultTests
+{
+    // A new run past its gold offer, with the next row of the action tree all eKey, that node taken.
+    static void ToNode(TaskKey eKey)
+    {
+        Game.Boot();
+        UnityEngine.Random.InitState(7);
+        Game.Play("wait 4", "tap", "wait 3", "call pageTitle.OnNext", "call pageTitle.OnNext", "call pageTitle.SelectNormalBattle",
+            "call pageTitle.OnNext", "call pageTitle.OnNext", "wait 1", "call pageTitle.OnNext", "wait 4");
+        pageDefence.obj.InitStartOptionEvnet(new List<StartOptionData> { BData.GetStartOption(EventKey.eStartOption1) });
+        Game.Play("tap listEventItem", "call EventDistItem.OnSelect", "wait 6");
+        int x = GC.nNowTaskTreeX, y = GC.nNowTaskTreeY + 1;
+        for (int i = x - 1; i <= x + 1; i++) if (i >= 0 && i < GC.current.eTaskTree.GetLength(0)) GC.current.eTaskTree[i, y] = eKey;
+        pageDefence.obj.actionTreeCanvas.InitActionTree(false);
+        Game.Play("tap listActionCard", "call ScrollItemCard.OnClick", "wait 3");
+    }
+
+    // The battle won: each hero is struck down as it comes, until the result screen.
+    static void Win()
+    {
+        for (int i = 0; i < 120 && GC.eDungeonUIType == UIActionType.eBattle; i++)
+        {
+            foreach (Unit hero in pageDefence.obj.listAllHero.ToList()) if (hero != null) hero.SetExecuted();
+            Game.Play("wait 0.5");
+        }
+        Game.Play("wait 1");
+        Assert.Equal(UIActionType.eBattleResult, GC.eDungeonUIType);
+    }
+
+    [Fact]
+    public void TheRewardRowsGiveGoldAndCardsThenTheDayGoesOn()
+    {
+        ToNode(TaskKey.eGeneralBattle);
+        Win();
+        int nBattleGold = pageDefence.obj.nBattleGold;
+        long uGold = GC.nGold;
+        Assert.Contains("pageDefence/eGold/textDesc: \"+" + nBattleGold + "\"", Player.Show());
+        Game.Play("tap eGold", "call ScrollItemBattleReward.OnClick");
+        Assert.Equal(uGold + nBattleGold, GC.nGold);
+        Assert.Equal(new[] { ItemType.eBattleReward }, GC.listBattleReward);
+
+        Game.Play("tap eBattleReward", "call ScrollItemBattleReward.OnClick");
+        Assert.Equal(UIActionType.eCardSelector, GC.eDungeonUIType);
+        Assert.Equal(3, pageDefence.obj.nCardSelectCnt);
+        Game.Play("call pageDefence.OnCardSelectSkip", "wait 3");
+        Assert.Empty(GC.listBattleReward);
+        Assert.Equal(UIActionType.eActionCardTree, GC.eDungeonUIType);
+        Assert.DoesNotContain(Loop.log, l => l.Contains("Exception"));
+    }
+
+    [Fact]
+    public void AnEliteRelicIsTakenOrGivenUpAndNextLeavesTheRest()
+    {
+        ToNode(TaskKey.eSpecialBattle);
+        Win();
+        Assert.Contains(ItemType.eRelicOne, GC.listBattleReward);
+        int nRelic = GC.current.dictRelic.Count;
+        Game.Play("tap eRelicOne", "call ScrollItemBattleReward.OnClick");
+        Assert.True(pageDefence.obj.goBattleResultDecide.activeSelf);
+        RelicKey eKey = pageDefence.obj.eSelectBattleResultRelicKey;
+        Assert.NotEqual(RelicKey.eNone, eKey);
+        Game.Play("call pageDefence.GetBattleRewardRelic", "wait 4");
+        Assert.True(GC.CheckRelic(eKey));
+        Assert.Equal(nRelic + 1, GC.current.dictRelic.Count);
+        // Taken, the relic is no longer offered; the rows not claimed are left by the next button.
+        Assert.DoesNotContain(ItemType.eRelicOne, GC.listBattleReward);
+        Assert.Equal(UIActionType.eBattleResult, GC.eDungeonUIType);
+        Game.Play("call pageDefence.OnBattleResultNext", "wait 3");
+        Assert.Equal(UIActionType.eActionCardTree, GC.eDungeonUIType);
+        Assert.DoesNotContain(Loop.log, l => l.Contains("Exception"));
+    }
+
+    [Fact]
+    public void TheBossFallsAndTheHeroesTakeAnUpgradeCard()
+    {
+        ToNode(TaskKey.eBossBattle);
+        Win();
+        Assert.Contains(ItemType.eRareRelics, GC.listBattleReward);
+        Game.Play("tap eRareRelics", "call ScrollItemBattleReward.OnClick");
+        Assert.Equal(UIActionType.eCardSelector, GC.eDungeonUIType);
+        Game.Play("call pageDefence.OnCardSelectSkip", "call pageDefence.OnBattleResultNext", "wait 1");
+        Assert.Equal(UIActionType.eEndBossBattle, GC.eDungeonUIType);
+
+        Game.Play("tap listHeroUpgradeItem", "call ScrollItemHeroUpgrade.OnClick");
+        HeroUpgradeKey eKey = pageDefence.obj.eSelectHeroUpgrade;
+        Game.Play("call pageDefence.OnHeroUpgradeConfirm", "wait 3");
+        Assert.Equal(eKey, GC.current.dictHeroUpgrade.Values.Single().eKey);
+        Assert.Equal(UIActionType.eActionCardTree, GC.eDungeonUIType);
+        Assert.DoesNotContain(Loop.log, l => l.Contains("Exception"));
+    }
+
+    [Fact]
+    public void GameOverReturnsToTheTitleWithTheRebirthExp()
+    {
+        ToNode(TaskKey.eGeneralBattle);
+        Win();
+        Game.Play("call pageDefence.OnOptionRetire", "call PopupMsg.OnYes", "wait 3");
+        Assert.Contains(UIMgr.listPage, p => p is PopupGameOver);
+        // Battle panel, player panel (the first press ends its bars), then rebirth.
+        Game.Play("call PopupGameOver.GoToTitle", "wait 1", "call PopupGameOver.GoToTitle", "call PopupGameOver.GoToTitle", "wait 5");
+        Assert.Equal("1_Title", Loop.sceneName);
+        Assert.True(GC.GetLong(ValueKey.eUserRebirthExp) > 0 || GC.nUserRebirthLv > 0);
+        Assert.DoesNotContain(Loop.log, l => l.Contains("Exception"));
+    }
+}
