@@ -18,24 +18,7 @@ public class PopupCardAnimation : UIPage
 
     Text nextCard
     {
-        get
-        {
-            for (int i = 0; i < listCard.Count; i++)
-            {
-                if (listCard[i].gameObject.activeSelf == false)
-                {
-                    listCard[i].gameObject.SetActive(true);
-                    return listCard[i];
-                }
-            }
-
-            GameObject go = Instantiate(listCard[0].gameObject);
-            go.transform.SetParent(listCard[0].transform.parent, false);
-            Text text = go.GetComponent<Text>();
-            listCard.Add(text);
-            text.gameObject.SetActive(true);
-            return text;
-        }
+        get { return NextItem(listCard); }
     }
 
     protected override void Awake()

@@ -22,24 +22,7 @@ public class PopupDic : UIPage
 
     DicItem nextItem
     {
-        get
-        {
-            for (int i = 0; i < listItem.Count; i++)
-            {
-                if (listItem[i].gameObject.activeSelf == false)
-                {
-                    listItem[i].gameObject.SetActive(true);
-                    return listItem[i];
-                }
-            }
-
-            GameObject go = Instantiate(listItem[0].gameObject);
-            go.transform.SetParent(listItem[0].transform.parent, false);
-            DicItem item = go.GetComponent<DicItem>();
-            listItem.Add(item);
-            item.gameObject.SetActive(true);
-            return item;
-        }
+        get { return NextItem(listItem); }
     }
 
     protected override void Awake()

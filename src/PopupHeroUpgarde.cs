@@ -18,20 +18,7 @@ public class PopupHeroUpgarde : UIPage
 
     ScrollItemHeroUpgrade nextItem
     {
-        get
-        {
-            for (int i = 0; i < listItem.Count; i++)
-            {
-                if (listItem[i].gameObject.activeSelf == false)
-                    return listItem[i];
-            }
-
-            GameObject go = Instantiate(listItem[0].gameObject);
-            go.transform.SetParent(listItem[0].transform.parent, false);
-            ScrollItemHeroUpgrade item = go.GetComponent<ScrollItemHeroUpgrade>();
-            listItem.Add(item);
-            return item;
-        }
+        get { return NextItem(listItem); }
     }
 
     protected override void Awake()

@@ -15,24 +15,7 @@ public class PopupSuccession : UIPage
 
     Text nextText
     {
-        get
-        {
-            for (int i = 0; i < listText.Count; i++)
-            {
-                if (listText[i].gameObject.activeSelf == false)
-                {
-                    listText[i].gameObject.SetActive(true);
-                    return listText[i];
-                }
-            }
-
-            GameObject go = Instantiate(listText[0].gameObject);
-            go.transform.SetParent(listText[0].transform.parent, false);
-            Text text = go.GetComponent<Text>();
-            listText.Add(text);
-            text.gameObject.SetActive(true);
-            return text;
-        }
+        get { return NextItem(listText); }
     }
 
     protected override void Awake()

@@ -1,4 +1,8 @@
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using EngineStandIn;
 using Xunit;
 
@@ -11,10 +15,33 @@ public static class Game
     {
         Loop.dataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + System.Guid.NewGuid().ToString("N"));
         Loop.output = null;
-        // A fresh install: no save in the new folder, so the run state starts empty.
+        // A fresh start of the program: GC's static state as it was first, no save in the new folder.
+        ResetStatics();
         GC.current = new CALMENO.SaveData();
         GC.option = new CALMENO.SaveOption();
         Player.Boot();
+    }
+
+    static Dictionary<FieldInfo, object> dictFirst;
+
+    /// <summary>GC's static fields back to the values they had before the first test; collections copied.</summary>
+    static void ResetStatics()
+    {
+        var fields = typeof(GC).GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Where(f => !f.IsLiteral && !f.IsInitOnly);
+        if (dictFirst == null)
+            dictFirst = fields.ToDictionary(f => f, f => Copy(f.GetValue(null)));
+        else
+            foreach (var pair in dictFirst) pair.Key.SetValue(null, Copy(pair.Value));
+    }
+
+    static object Copy(object value)
+    {
+        if (value is System.Array array) return array.Clone();
+        if (!(value is IEnumerable items) || value is string) return value;
+        var copy = System.Activator.CreateInstance(value.GetType());
+        if (copy is IDictionary dict) foreach (DictionaryEntry e in (IDictionary)value) dict.Add(e.Key, e.Value);
+        else foreach (var item in items) ((IList)copy).Add(item);
+        return copy;
     }
 
     public static void Play(params string[] commands)
