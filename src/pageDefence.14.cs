@@ -248,6 +248,7 @@ public partial class pageDefence : UIMgr
     public DicItem itemSelectFreeItem;
 
     [Header("Torture")]
+    public GameObject goUITorture;
     public List<ScrollItemCard> listTortureMaterialCard;
     public PageMgr mgrPageTorture;
     public SortMgr mgrSortTorture;

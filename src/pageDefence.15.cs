@@ -15,7 +15,7 @@ public partial class pageDefence : UIMgr
     {
         get
         {
-            return new GameObject[] { goUIEvent, actionTreeCanvas.gameObject, goUICardSelect, goUIActionDealer, goUIDarkDealer, goUIDungeonSet, goUIMonsterSet, goUIBattle, goUIBattleResult, goEndBossBattle, goUIViewCardList, goUICompareList, goUIRoomUpgrade, goUIRoomExchange, goUIRoomSpecialModi, goUIMonsterSpecialModi, goUIMonsterCompose, goUIMonsterSale, goUIEquipmentSale, goUIFreeSelect, rtDungeonInfo.gameObject };
+            return new GameObject[] { goUIEvent, actionTreeCanvas.gameObject, goUICardSelect, goUIActionDealer, goUIDarkDealer, goUIDungeonSet, goUIMonsterSet, goUIBattle, goUIBattleResult, goEndBossBattle, goUIViewCardList, goUICompareList, goUIRoomUpgrade, goUIRoomExchange, goUIRoomSpecialModi, goUIMonsterSpecialModi, goUIMonsterCompose, goUIMonsterSale, goUIEquipmentSale, goUIFreeSelect, rtDungeonInfo.gameObject, goUITorture };
         }
     }
 
@@ -326,6 +326,8 @@ public partial class pageDefence : UIMgr
         GC.current.eLastActionEventKey = EventKey.eNone;
         GC.current.eLastActionStoreItem = ActionStoreKey.eNone;
         GC.nDay = GC.nDay + 1;
+        // Tortures whose end day has come show their results; the popup goes on to the next one.
+        if (GC.dictCompleteTorture.Count > 0) ((PopupTorture)UIMgr.AddPage("PopupTorture")).InitEnd(new List<PlayerTortureData>(GC.dictCompleteTorture.Values)[0]);
         eNowSceneTypeMain = SceneType.eNone;
         eNowSceneTypeSub = SceneType.eNone;
         SaveData();
@@ -558,12 +560,27 @@ public partial class pageDefence : UIMgr
             case CardCmd.eRoomExchange:
                 SettingUI(UIActionType.eRoomExchange);
                 return;
+            case CardCmd.eTorture:
+                // The torture panel has no UIActionType of its own: it is shown in place of the others.
+                foreach (GameObject go in aryUIPanel) go.SetActive(go == goUITorture);
+                nTortureProcessIdx = 0;
+                dataTempTorture = new PlayerTortureData();
+                InitTorture();
+                return;
             default:
                 goCardSelectSave.SetActive(true);
                 return;
         }
         SetSelectItem(ItemType.eNone, null, true);
         NextScene();
+    }
+
+    /// <summary>
+    /// The torture panel's tool button: the list of tools, those in use with their prisoner and days left.
+    /// </summary>
+    public void OnClickTortureTool()
+    {
+        UIMgr.AddPage("PopupTortureTool");
     }
 
     /// <summary>
@@ -1032,6 +1049,19 @@ public partial class pageDefence : UIMgr
         goHeroUpgradeConfirm.SetActive(false);
         if (GC.AddHeroUpgrade(eSelectHeroUpgrade) > 0) RefreshDungeon();
         NextScene();
+    }
+
+    /// <summary>
+    /// The boss of a challenge run has fallen: the clear is counted, its reward given on the first
+    /// clear of this difficulty, and the clear pop-up opens, which leads on to the game over.
+    /// </summary>
+    public void OnChallengeClear()
+    {
+        bEnterNight = false;
+        bool bPreClear = GC.CheckChallengeBattleClear(GC.current.eChallengeBatteKey, GC.current.nChallengeBattleDiff);
+        bool bReward = GC.ChallengeBattleClear(bPreClear);
+        PopupChallengeClear page = AddPage("PopupChallengeClear") as PopupChallengeClear;
+        page.Init(GC.current.eChallengeBatteKey, GC.current.nChallengeBattleDiff, bPreClear, bReward);
     }
 
     /// <summary>

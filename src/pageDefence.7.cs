@@ -354,6 +354,10 @@ public partial class pageDefence : UIMgr
                     {
                         SettingUI(UIActionType.eBattleResult);
                     }
+                    else if (eBattleKind.Equals(TaskKey.eBossBattle) && bEnterNight && GC.current.eBattleMode == BattleMode.eChallenge)
+                    {
+                        OnChallengeClear();
+                    }
                     else if (eBattleKind.Equals(TaskKey.eBossBattle) && bEnterNight)
                     {
                         SettingUI(UIActionType.eEndBossBattle);
