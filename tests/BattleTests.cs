@@ -10,13 +10,7 @@ public class BattleTests
     // A new run, the start offer of gold or a relic, then the first node of the action tree (a battle).
     static pageDefence ToBattle()
     {
-        Game.Boot();
-        UnityEngine.Random.InitState(7);
-        Game.Play("wait 4", "tap", "wait 3", "call pageTitle.OnNext", "call pageTitle.OnNext", "call pageTitle.SelectNormalBattle",
-            "call pageTitle.OnNext", "call pageTitle.OnNext", "wait 1", "call pageTitle.OnNext", "wait 4");
-        Loop.AllObjects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<EventDistItem>())
-            .First(e => e != null && (e.txtDesc.text.Contains("relic") || e.txtDesc.text.Contains("gold"))).OnSelect();
-        Game.Play("wait 3", "tap listActionCard", "call ScrollItemCard.OnClick", "wait 3");
+        Game.ToBattle();
         return pageDefence.obj;
     }
 

@@ -9,23 +9,12 @@ using Xunit;
 /// actions, events, options and sorting, played as the Player plays them.</summary>
 public class DayTests
 {
-    static T[] Live<T>() where T : Component =>
-        Loop.AllObjects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<T>()).Where(c => c != null).ToArray();
-
-    static void NewRun()
-    {
-        Game.Boot();
-        UnityEngine.Random.InitState(7);
-        Game.Play("wait 4", "tap", "wait 3", "call pageTitle.OnNext", "call pageTitle.OnNext", "call pageTitle.SelectNormalBattle",
-            "call pageTitle.OnNext", "call pageTitle.OnNext", "wait 1", "call pageTitle.OnNext", "wait 4");
-    }
-
     // Takes the start offer named strText; the offers are drawn anew each run, so one not drawn is offered as the game offers it.
     static void TakeOffer(string strText, EventKey eKey)
     {
-        if (!Live<EventDistItem>().Any(e => e.textName.text.Contains(strText)))
+        if (!Game.Live<EventDistItem>().Any(e => e.textName.text.Contains(strText)))
             pageDefence.obj.InitStartOptionEvnet(new List<StartOptionData> { BData.GetStartOption(eKey) });
-        Live<EventDistItem>().First(e => e.textName.text.Contains(strText)).OnSelect();
+        Game.Live<EventDistItem>().First(e => e.textName.text.Contains(strText)).OnSelect();
         Game.Play("wait 3");
     }
 
@@ -42,7 +31,7 @@ public class DayTests
     // A new run past its start options, on the action tree, with the next row all eKey.
     static void ToNode(TaskKey eKey)
     {
-        NewRun();
+        Game.NewRun();
         TakeOffer("gold", EventKey.eStartOption1);
         Game.Play("wait 3");
         int x = GC.nNowTaskTreeX, y = GC.nNowTaskTreeY + 1;
@@ -53,14 +42,14 @@ public class DayTests
 
     static void PickDungeonAction(string strName)
     {
-        Live<ActionCard>().First(c => c.txtName.text == strName).OnClick();
+        Game.Live<ActionCard>().First(c => c.txtName.text == strName).OnClick();
         Game.Play("call pageDefence.OnCardSelectSave", "wait 0.5");
     }
 
     [Fact]
     public void TrapOfferIsBuiltOnAnEmptyAreaAndTheRunGoesOn()
     {
-        NewRun();
+        Game.NewRun();
         TakeOffer("trap", EventKey.eStartOption4);
         Assert.Equal(UIActionType.eDungeonSet, GC.eDungeonUIType);
         Area area = AreaOf(RoomKey.eNone);
@@ -78,7 +67,7 @@ public class DayTests
     [Fact]
     public void MonsterOfferIsPlacedInARoomAfterTheQuestions()
     {
-        NewRun();
+        Game.NewRun();
         TakeOffer("monster", EventKey.eStartOption2);
         Assert.Equal(UIActionType.eMonsterSet, GC.eDungeonUIType);
         Game.Play("call pageDefence.PlayerMonsterReBatch", "call PopupMsg.OnYes");
@@ -97,7 +86,7 @@ public class DayTests
     [Fact]
     public void RewardCardsAreTakenOneSelectorAfterAnother()
     {
-        NewRun();
+        Game.NewRun();
         TakeOffer("gold", EventKey.eStartOption1);
         int nRelic = GC.current.dictRelic.Count, nMonster = GC.current.dictMonster.Count;
         GC.listCardSelector.Add("eRelic,3");
@@ -155,7 +144,7 @@ public class DayTests
         ToNode(TaskKey.eDungeon);
         PickDungeonAction("Read");
         int nRead = GC.current.dictBook.Values.Sum(b => b.nTotalReadCnt);
-        Live<ScrollItemCard>().First(c => c.eCardCmd == CardCmd.eBook).OnClick();
+        Game.Live<ScrollItemCard>().First(c => c.eCardCmd == CardCmd.eBook).OnClick();
         Game.Play("call pageDefence.OnCardSelectSave", "wait 3");
         Assert.Equal(nRead + 1, GC.current.dictBook.Values.Sum(b => b.nTotalReadCnt));
         Assert.Equal(UIActionType.eActionCardTree, GC.eDungeonUIType);
@@ -188,7 +177,7 @@ public class DayTests
     [Fact]
     public void EscapeOpensTheOptionsAndRetireEndsTheRun()
     {
-        NewRun();
+        Game.NewRun();
         TakeOffer("gold", EventKey.eStartOption1);
         Game.Play("key Escape");
         Assert.True(pageDefence.obj.goOptionMenu.activeSelf);
@@ -204,12 +193,12 @@ public class DayTests
     [Fact]
     public void MonsterSetListSortsByTheChosenOrder()
     {
-        NewRun();
+        Game.NewRun();
         TakeOffer("monster", EventKey.eStartOption2);
         Game.Play("call pageDefence.PlayerMonsterReBatch", "call PopupMsg.OnYes");
         GC.GetPlayerMonsterList(true)[1].nLevel = 5;
         Game.Play("call CustomDropbox.OpenOptions");
-        Live<DropBoxItem>().First(d => d.data != null && d.data.obj.Equals(SortMgr.SortType.eLv)).OnClick();
+        Game.Live<DropBoxItem>().First(d => d.data != null && d.data.obj.Equals(SortMgr.SortType.eLv)).OnClick();
 
         Assert.Equal(SortMgr.SortType.eLv, GC.GetSorting("MonsterSet"));
         var listLv = pageDefence.obj.listNonLocPlayerMon.Select(m => (int)m.nLevel).ToList();

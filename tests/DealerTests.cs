@@ -7,16 +7,10 @@ using Xunit;
 /// <summary>The dealers' jobs: the action store, selling, the dark dealer and torture, played as the Player plays them.</summary>
 public class DealerTests
 {
-    static T[] Live<T>() where T : Component =>
-        Loop.AllObjects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<T>()).Where(c => c != null).ToArray();
-
     // A new run past a gold start offer, on the action tree, with the next row all eKey, and that node taken.
     static void ToNode(TaskKey eKey)
     {
-        Game.Boot();
-        UnityEngine.Random.InitState(7);
-        Game.Play("wait 4", "tap", "wait 3", "call pageTitle.OnNext", "call pageTitle.OnNext", "call pageTitle.SelectNormalBattle",
-            "call pageTitle.OnNext", "call pageTitle.OnNext", "wait 1", "call pageTitle.OnNext", "wait 4");
+        Game.NewRun();
         pageDefence.obj.InitStartOptionEvnet(new System.Collections.Generic.List<StartOptionData> { BData.GetStartOption(EventKey.eStartOption1) });
         Game.Play("tap listEventItem", "call EventDistItem.OnSelect", "wait 6");
         int x = GC.nNowTaskTreeX, y = GC.nNowTaskTreeY + 1;
@@ -109,7 +103,7 @@ public class DealerTests
         GC.CreateNewPlayerPrisoner(sHero);
         GC.CreateNewPlayerPrisoner(sHero);
         int nMonster = GC.current.dictMonster.Count;
-        Live<ActionCard>().First(c => c.eCardCmd == CardCmd.eDecadence).OnClick();
+        Game.Live<ActionCard>().First(c => c.eCardCmd == CardCmd.eDecadence).OnClick();
         Game.Play("tap listDarkStoreCard", "call ScrollItemDarkStore.OnClick", "call pageDefence.OnConfirmDarkDealerItem", "wait 1");
         Assert.Equal(nMonster + 1, GC.current.dictMonster.Count);
         Assert.Single(GC.GetPlayerPrisonerList());
@@ -120,7 +114,7 @@ public class DealerTests
         Game.Play("call pageDefence.ReturnToDungeonCardSelector", "wait 1");
         GC.nDungeonMaxSoul = 150;
         GC.uSoul = 150;
-        Live<ActionCard>().First(c => c.eCardCmd == CardCmd.eSacrifice).OnClick();
+        Game.Live<ActionCard>().First(c => c.eCardCmd == CardCmd.eSacrifice).OnClick();
         Game.Play("tap listDarkStoreCard", "call ScrollItemDarkStore.OnClick", "call pageDefence.OnConfirmDarkDealerItem");
         Assert.Contains(UIMgr.listPage, p => p is PopupMsg);
         Game.Play("call PopupMsg.OnYes", "wait 5");

@@ -9,21 +9,10 @@ using Xunit;
 /// save gates, played as the Player plays them.</summary>
 public class MiscTests
 {
-    static void NewRun()
-    {
-        Game.Boot();
-        UnityEngine.Random.InitState(7);
-        Game.Play("wait 4", "tap", "wait 3", "call pageTitle.OnNext", "call pageTitle.OnNext", "call pageTitle.SelectNormalBattle",
-            "call pageTitle.OnNext", "call pageTitle.OnNext", "wait 1", "call pageTitle.OnNext", "wait 4");
-    }
-
     // The start offer of gold or a relic, then the first node of the action tree (a battle).
     static pageDefence ToBattle()
     {
-        NewRun();
-        Loop.AllObjects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<EventDistItem>())
-            .First(e => e != null && (e.txtDesc.text.Contains("relic") || e.txtDesc.text.Contains("gold"))).OnSelect();
-        Game.Play("wait 3", "tap listActionCard", "call ScrollItemCard.OnClick", "wait 3");
+        Game.ToBattle();
         return pageDefence.obj;
     }
 
@@ -65,7 +54,7 @@ public class MiscTests
     [Fact]
     public void FifthMessageWaitsForAFreeBoxAndAllCloseClearsThem()
     {
-        NewRun();
+        Game.NewRun();
         var page = pageDefence.obj;
         string[] arrName = { "Apple", "Spanner", "Wet Purse", "Old Picture", "Guide Map" };
         foreach (var strName in arrName) page.SetMessageBox(ItemType.eRelic, strName, "get");
@@ -84,10 +73,7 @@ public class MiscTests
     [Fact]
     public void DungeonInfoShowsTheSummaryThenRoomAndDemonLordDetails()
     {
-        NewRun();
-        Loop.AllObjects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<EventDistItem>())
-            .First(e => e != null && (e.txtDesc.text.Contains("relic") || e.txtDesc.text.Contains("gold"))).OnSelect();
-        Game.Play("wait 3");
+        Game.ToTree();
         var page = pageDefence.obj;
         Game.Play("call pageDefence.CallDungeonInfo", "wait 1");
         Assert.Contains("PopupDungeonInfo/textRoom: \"Room : ", Player.Show());
@@ -114,7 +100,7 @@ public class MiscTests
     [Fact]
     public void CloudSaveAndLoadRefuseWithoutSignIn()
     {
-        NewRun();
+        Game.NewRun();
         Assert.False(GPGSMgr.isLogin);
         // A game over saves to the cloud: not signed in, nothing is uploaded.
         Game.Play("call pageDefence.GameOver", "wait 1");
@@ -141,7 +127,7 @@ public class MiscTests
     [Fact]
     public void TheFallenHeroTutorialShowsOnTheFirstPrisonerCardOnly()
     {
-        NewRun();
+        Game.NewRun();
         pageDefence.obj.InitStartOptionEvnet(new List<StartOptionData> { BData.GetStartOption(EventKey.eStartOption1) });
         Game.Play("tap listEventItem", "call EventDistItem.OnSelect", "wait 6");
         var page = pageDefence.obj;
@@ -171,7 +157,7 @@ public class MiscTests
     [Fact]
     public void AfterDayTwentyTheReviewIsAskedOnceAndYesOnlyLogsTheStorePage()
     {
-        NewRun();
+        Game.NewRun();
         pageDefence.obj.InitStartOptionEvnet(new List<StartOptionData> { BData.GetStartOption(EventKey.eStartOption1) });
         Game.Play("tap listEventItem", "call EventDistItem.OnSelect", "wait 6");
         GC.current.nDay = 21;

@@ -8,19 +8,13 @@ using Xunit;
 /// <summary>The dungeon's modifications: monster and demon-lord compose, equipment, room exchange, free pick.</summary>
 public class ModifyTests
 {
-    static T[] Live<T>() where T : Component =>
-        Loop.AllObjects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<T>()).Where(c => c != null).ToArray();
-
     // A new run past the gold start offer, on the action tree; before runs there (a purchase, a room).
     static void NewRun(System.Action before = null)
     {
-        Game.Boot();
-        UnityEngine.Random.InitState(7);
-        Game.Play("wait 4", "tap", "wait 3", "call pageTitle.OnNext", "call pageTitle.OnNext", "call pageTitle.SelectNormalBattle",
-            "call pageTitle.OnNext", "call pageTitle.OnNext", "wait 1", "call pageTitle.OnNext", "wait 4");
-        if (!Live<EventDistItem>().Any(e => e.textName.text.Contains("gold")))
+        Game.NewRun();
+        if (!Game.Live<EventDistItem>().Any(e => e.textName.text.Contains("gold")))
             pageDefence.obj.InitStartOptionEvnet(new List<StartOptionData> { BData.GetStartOption(EventKey.eStartOption1) });
-        Live<EventDistItem>().First(e => e.textName.text.Contains("gold")).OnSelect();
+        Game.Live<EventDistItem>().First(e => e.textName.text.Contains("gold")).OnSelect();
         Game.Play("wait 3");
         before?.Invoke();
     }
@@ -39,7 +33,7 @@ public class ModifyTests
 
     static void Take(CardCmd eCmd)
     {
-        Live<ScrollItemCard>().First(c => c.eCardCmd == eCmd).OnClick();
+        Game.Live<ScrollItemCard>().First(c => c.eCardCmd == eCmd).OnClick();
         Game.Play("call pageDefence.OnCardSelectSave", "wait 1");
     }
 
@@ -49,7 +43,7 @@ public class ModifyTests
         Reward(6);
         Take(CardCmd.eMonCompose);
         int nMonster = GC.current.dictMonster.Count;
-        foreach (var c in Live<ScrollItemCard>().Where(c => c.eCardCmd == CardCmd.eMonComposeItem).Take(2).ToList()) c.OnClick();
+        foreach (var c in Game.Live<ScrollItemCard>().Where(c => c.eCardCmd == CardCmd.eMonComposeItem).Take(2).ToList()) c.OnClick();
         Assert.True(pageDefence.obj.btnMonsterComposeConfirm.interactable);
         Game.Play("call pageDefence.OnClickMonCompose", "wait 5");
         Assert.Equal(nMonster - 1, GC.current.dictMonster.Count);
@@ -66,7 +60,7 @@ public class ModifyTests
         Reward(6);
         Take(CardCmd.eMWCompose);
         int nMonster = GC.current.dictMonster.Count, nLevel = GC.current.dataMW.nLevel;
-        Live<ScrollItemCard>().First(c => c.eCardCmd == CardCmd.eMWComposeItem).OnClick();
+        Game.Live<ScrollItemCard>().First(c => c.eCardCmd == CardCmd.eMWComposeItem).OnClick();
         Assert.True(pageDefence.obj.goMWComposeConfirm.activeSelf);
         Game.Play("call pageDefence.OnMWComposeConfirm", "wait 5");
         Assert.Equal(nMonster - 1, GC.current.dictMonster.Count);
@@ -83,7 +77,7 @@ public class ModifyTests
         Reward(3);
         Take(CardCmd.eEquipment);
         PlayerEquipmentData dataEquip = GC.dataTempEquipment;
-        var card = Live<ScrollItemCard>().Where(c => c.eCardCmd == CardCmd.eMonEquipmentSet).First(c => c.dataPlayerMonster != GC.current.dataMW);
+        var card = Game.Live<ScrollItemCard>().Where(c => c.eCardCmd == CardCmd.eMonEquipmentSet).First(c => c.dataPlayerMonster != GC.current.dataMW);
         card.OnClick();
         Game.Play("call pageDefence.OnMWComposeConfirm", "wait 4");
         Assert.Same(dataEquip, card.dataPlayerMonster.listNewEquipment.Single());
@@ -96,7 +90,7 @@ public class ModifyTests
     {
         Reward(6);
         Take(CardCmd.eMonCompose);
-        var cards = Live<ScrollItemCard>().Where(c => c.eCardCmd == CardCmd.eMonComposeItem).Take(3).ToList();
+        var cards = Game.Live<ScrollItemCard>().Where(c => c.eCardCmd == CardCmd.eMonComposeItem).Take(3).ToList();
         cards[0].OnClick();
         Assert.False(pageDefence.obj.btnMonsterComposeConfirm.interactable);
         cards[1].OnClick();
@@ -120,7 +114,7 @@ public class ModifyTests
         for (int i = x - 1; i <= x + 1; i++) if (i >= 0 && i < GC.current.eTaskTree.GetLength(0)) GC.current.eTaskTree[i, y] = TaskKey.eDungeon;
         pageDefence.obj.actionTreeCanvas.InitActionTree(false);
         Game.Play("tap listActionCard", "call ScrollItemCard.OnClick", "wait 3");
-        Live<ActionCard>().First(c => c.txtName.text == "Room Exchange").OnClick();
+        Game.Live<ActionCard>().First(c => c.txtName.text == "Room Exchange").OnClick();
         Game.Play("call pageDefence.OnCardSelectSave", "wait 0.5");
 
         var areas = pageDefence.obj.dictArea.Values.Where(a => a.scRoom != null && (a.scRoom.eRoom == RoomKey.eArena || a.scRoom.eRoom == RoomKey.eBattle)).ToList();
@@ -145,10 +139,10 @@ public class ModifyTests
         NewRun();
         Game.Play("call pageDefence.OnFreeSelectItem eEquipment", "wait 0.5");
         // The list's buttons are wired to the detail with their own item, as the scene wires them.
-        pageDefence.obj.OnFreeSelectItemDetail(Live<DicItem>().First(d => d.equipmentData != null));
+        pageDefence.obj.OnFreeSelectItemDetail(Game.Live<DicItem>().First(d => d.equipmentData != null));
         Game.Play("call pageDefence.GetFreeSelectItem", "wait 0.5");
         Assert.Equal(UIActionType.eCompareAndList, GC.eDungeonUIType);
-        var card = Live<ScrollItemCard>().First(c => c.eCardCmd == CardCmd.eMonEquipmentSet && c.dataPlayerMonster != GC.current.dataMW);
+        var card = Game.Live<ScrollItemCard>().First(c => c.eCardCmd == CardCmd.eMonEquipmentSet && c.dataPlayerMonster != GC.current.dataMW);
         card.OnClick();
         Game.Play("call pageDefence.OnMWComposeConfirm", "wait 4");
         Assert.Single(card.dataPlayerMonster.listNewEquipment);

@@ -10,10 +10,7 @@ public class ResultTests
     // A new run past its gold offer, with the next row of the action tree all eKey, that node taken.
     static void ToNode(TaskKey eKey)
     {
-        Game.Boot();
-        UnityEngine.Random.InitState(7);
-        Game.Play("wait 4", "tap", "wait 3", "call pageTitle.OnNext", "call pageTitle.OnNext", "call pageTitle.SelectNormalBattle",
-            "call pageTitle.OnNext", "call pageTitle.OnNext", "wait 1", "call pageTitle.OnNext", "wait 4");
+        Game.NewRun();
         pageDefence.obj.InitStartOptionEvnet(new List<StartOptionData> { BData.GetStartOption(EventKey.eStartOption1) });
         Game.Play("tap listEventItem", "call EventDistItem.OnSelect", "wait 6");
         int x = GC.nNowTaskTreeX, y = GC.nNowTaskTreeY + 1;

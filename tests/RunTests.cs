@@ -13,16 +13,7 @@ public class RunTests
         Game.Play("wait 4", "tap", "wait 3");
     }
 
-    static void NewRun()
-    {
-        ToTitle();
-        // main menu → demon lord → battle mode (normal) → difficulty → preview → start
-        Game.Play("call pageTitle.OnNext", "call pageTitle.OnNext", "call pageTitle.SelectNormalBattle",
-            "call pageTitle.OnNext", "call pageTitle.OnNext", "wait 1", "call pageTitle.OnNext", "wait 4");
-    }
-
-    static EventDistItem[] Offers() =>
-        Loop.AllObjects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<EventDistItem>()).Where(e => e != null && e.textName.text != "").ToArray();
+    static EventDistItem[] Offers() => Game.Live<EventDistItem>().Where(e => e.textName.text != "").ToArray();
 
     [Fact]
     public void WizardGoesNextAndBack()
@@ -40,7 +31,7 @@ public class RunTests
     [Fact]
     public void NewRunOpensTheDefenceOnItsStartOptions()
     {
-        NewRun();
+        Game.NewRun();
         Assert.Equal("2_Defence", Loop.sceneName);
         Assert.True(GC.current.bActive);
         Assert.Equal(MawangKey.eMWTest, GC.current.eMawang);
@@ -52,7 +43,7 @@ public class RunTests
     [Fact]
     public void StartOptionLeadsToTheActionTree()
     {
-        NewRun();
+        Game.NewRun();
         var offer = Offers().First(e => e.txtDesc.text.Contains("relic") || e.txtDesc.text.Contains("gold"));
         long uGold = GC.nGold;
         offer.OnSelect();

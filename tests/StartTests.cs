@@ -44,6 +44,34 @@ public static class Game
         return copy;
     }
 
+    /// <summary>A new normal run with the first demon lord, at its start offers; the draws seeded.</summary>
+    public static void NewRun()
+    {
+        Boot();
+        UnityEngine.Random.InitState(7);
+        Play("wait 4", "tap", "wait 3", "call pageTitle.OnNext", "call pageTitle.OnNext", "call pageTitle.SelectNormalBattle",
+            "call pageTitle.OnNext", "call pageTitle.OnNext", "wait 1", "call pageTitle.OnNext", "wait 4");
+    }
+
+    /// <summary>A new run past a start offer of gold or a relic, on the action-card tree.</summary>
+    public static void ToTree()
+    {
+        NewRun();
+        Live<EventDistItem>().First(e => e.txtDesc.text.Contains("relic") || e.txtDesc.text.Contains("gold")).OnSelect();
+        Play("wait 3");
+    }
+
+    /// <summary>The first battle of a new run: the tree's first card taken.</summary>
+    public static void ToBattle()
+    {
+        ToTree();
+        Play("tap listActionCard", "call ScrollItemCard.OnClick", "wait 3");
+    }
+
+    /// <summary>The live components of a type, in scene order.</summary>
+    public static T[] Live<T>() where T : UnityEngine.Component =>
+        Loop.AllObjects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<T>()).Where(c => c != null).ToArray();
+
     public static void Play(params string[] commands)
     {
         foreach (var c in commands) Player.Do(c);

@@ -8,18 +8,12 @@ using Xunit;
 /// <summary>Torturing prisoners: the dungeon's torture card, its three steps, the popup, and the result days later.</summary>
 public class TortureTests
 {
-    static T[] Live<T>() where T : Component =>
-        Loop.AllObjects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<T>()).Where(c => c != null).ToArray();
-
     // A new run past a gold start offer; then the next row of the action tree all eKey, that node taken.
     static void NewRun()
     {
-        Game.Boot();
-        UnityEngine.Random.InitState(7);
-        Game.Play("wait 4", "tap", "wait 3", "call pageTitle.OnNext", "call pageTitle.OnNext", "call pageTitle.SelectNormalBattle",
-            "call pageTitle.OnNext", "call pageTitle.OnNext", "wait 1", "call pageTitle.OnNext", "wait 4");
+        Game.NewRun();
         pageDefence.obj.InitStartOptionEvnet(new List<StartOptionData> { BData.GetStartOption(EventKey.eStartOption1) });
-        Live<EventDistItem>().First().OnSelect();
+        Game.Live<EventDistItem>().First().OnSelect();
         Game.Play("wait 6");
     }
 
@@ -51,7 +45,7 @@ public class TortureTests
         short sHero = BData.dictUnit.Values.First(u => u.eUnitType == UnitType.eHero).sID;
         GC.CreateNewPlayerPrisoner(sHero);
         PlayerPrisonerData prisoner = GC.GetPlayerPrisonerList()[0];
-        Live<ActionCard>().First(c => c.eCardCmd == CardCmd.eTorture).OnClick();
+        Game.Live<ActionCard>().First(c => c.eCardCmd == CardCmd.eTorture).OnClick();
         Game.Play("call pageDefence.OnCardSelectSave", "wait 0.5");
         Assert.True(pageDefence.obj.goUITorture.activeSelf);
         Assert.False(pageDefence.obj.goUICardSelect.activeSelf);
@@ -95,7 +89,7 @@ public class TortureTests
         GC.CreateNewPlayerPrisoner(sHero);
         GC.CreateNewPlayerTorture(new PlayerTortureData { uPrisonerID = GC.GetPlayerPrisonerListByUID()[0], eTortureKey = TortureToolKey.ePain,
             uTortureMonsterID = GC.GetPlayerMonsterListByUID()[0], nEndDay = GC.nRefDay + 2 });
-        Live<ActionCard>().First(c => c.eCardCmd == CardCmd.eTorture).OnClick();
+        Game.Live<ActionCard>().First(c => c.eCardCmd == CardCmd.eTorture).OnClick();
         Game.Play("call pageDefence.OnCardSelectSave", "wait 0.5");
         Assert.Single(pageDefence.obj.listTortureMaterialCard, c => c.gameObject.activeSelf);
         Material(c => true).OnClick();
@@ -107,7 +101,7 @@ public class TortureTests
         Assert.DoesNotContain(UIMgr.listPage, p => p is PopupTorture);
 
         Game.Play("call pageDefence.OnClickTortureTool", "wait 0.5");
-        ScrollItemTortureTool row = Live<ScrollItemTortureTool>().First();
+        ScrollItemTortureTool row = Game.Live<ScrollItemTortureTool>().First();
         Assert.Equal(("Whip", "D-2"), (row.textName.text, row.textState.text));
         Game.Play("key Escape", "wait 0.5", "call pageDefence.BackTorture", "call pageDefence.BackTorture", "wait 0.5");
         Assert.DoesNotContain(UIMgr.listPage, p => p is PopupTortureTool);
