@@ -72,5 +72,6 @@ public class ScrollItemMonsterSpecialModi : MonoBehaviour
             strMaterial += (i > 0 ? " + " : string.Empty) + BData.GetUnit(data.listRecipe[i]).strName;
         }
         GC.SetSimpleTooltip(data.strName, strMaterial, itemMain.rt, rtToolTip);
+        pageDefence.obj.SetSelectItem(ItemType.ePlayerMonster, new PlayerMonsterData { sID = data.sID }, false);
     }
 }

@@ -63,5 +63,6 @@ public class ScrollItemRoomSpecialModi : MonoBehaviour
             strMaterial += (i > 0 ? " + " : string.Empty) + BData.GetRoom(data.listRecipe[i]).strName;
         }
         GC.SetSimpleTooltip(data.strName, strMaterial, itemMain.rt, rtToolTip);
+        pageDefence.obj.SetSelectItem(ItemType.eRoom, new PlayerAreaData { eRoomID = data.eRoomKey }, false);
     }
 }

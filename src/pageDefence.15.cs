@@ -155,6 +155,13 @@ public partial class pageDefence : UIMgr
                     RefreshRoomSpecialModiList();
                 }
                 break;
+            case UIActionType.eMonsterSpeicalModi:
+                // The list of special monsters loads while no monster is chosen for a modification.
+                if (!(objSeleItem is PlayerMonsterData))
+                {
+                    StartCoroutine(LoadingMonsterSpecialModiList());
+                }
+                break;
             case UIActionType.eMonsterCompose:
                 eNowSceneTypeSub = SceneType.eMonsterCompose;
                 goUIMonsterComposeList.SetActive(true);
@@ -1081,6 +1088,24 @@ public partial class pageDefence : UIMgr
         }
         goRoomSpecialLoading.SetActive(false);
         crLoadingRoomSpeList = null;
+    }
+
+    /// <summary>
+    /// A special monster per frame, as the room list loads.
+    /// </summary>
+    public IEnumerator LoadingMonsterSpecialModiList()
+    {
+        goMonsterSpecialLoading.SetActive(true);
+        for (int i = 0; i < listSpecialMonsterModiList.Count; i++)
+        {
+            listSpecialMonsterModiList[i].gameObject.SetActive(false);
+        }
+        for (int i = 0; i < BData.listUnlockModiMonster.Count; i++)
+        {
+            nextSpecialMonsterModiListItem.InitItem(BData.listUnlockModiMonster[i], rtTopBoard);
+            yield return null;
+        }
+        goMonsterSpecialLoading.SetActive(false);
     }
     #endregion
 

@@ -214,7 +214,7 @@ public class TitleTests : IDisposable
     {
         ToTitle();
         Game.Play("call pageTitle.OpenRecipe");
-        Assert.Contains("PopupRecipe/listText: \"Slime King = Slime + Slime\"", Player.Show());
+        Assert.Contains("PopupRecipe/listText: \"Slime King = Slime + Goblin\"", Player.Show());
         Assert.Contains("\"Death Knight = ??? + ???\"", Player.Show());
     }
 }
