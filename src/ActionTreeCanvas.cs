@@ -12,27 +12,6 @@ public class ActionTreeCanvas : MonoBehaviour
     /// <summary>
     /// Reuse-or-clone; needs listActionCard[0].
     /// </summary>
-    private ScrollItemCard nextActionCard
-    {
-        get
-        {
-            for (int i = 0; i < listActionCard.Count; i++)
-            {
-                if (!listActionCard[i].gameObject.activeSelf)
-                {
-                    return listActionCard[i];
-                }
-            }
-
-            GameObject obj = Instantiate<GameObject>(listActionCard[0].gameObject);
-            obj.transform.SetParent(listActionCard[0].transform.parent, false);
-            obj.transform.localScale = Vector2.one;
-            obj.transform.localPosition = listActionCard[0].transform.localPosition;
-            ScrollItemCard item = obj.GetComponent<ScrollItemCard>();
-            listActionCard.Add(item);
-            return item;
-        }
-    }
 
     /// <summary>
     /// Shows the nodes of the next row joined to the current one (x-1, x, x+1: left, centre,
@@ -69,7 +48,7 @@ public class ActionTreeCanvas : MonoBehaviour
                 continue;
             }
 
-            ScrollItemCard item = nextActionCard;
+            ScrollItemCard item = UIMgr.NextItem(listActionCard);
             item.InitActionCard(BData.GetAction(eKey), i, y);
             item.transform.SetAsLastSibling();
         }

@@ -16,7 +16,7 @@ public class PopupBattleConfirm : UIPage
 
     Text nextText
     {
-        get { return NextItem(listText); }
+        get { return UIMgr.NextItem(listText); }
     }
 
     protected override void Awake()

@@ -18,7 +18,7 @@ public class PopupCardAnimation : UIPage
 
     Text nextCard
     {
-        get { return NextItem(listCard); }
+        get { return UIMgr.NextItem(listCard); }
     }
 
     protected override void Awake()

@@ -22,7 +22,7 @@ public class PopupDic : UIPage
 
     DicItem nextItem
     {
-        get { return NextItem(listItem); }
+        get { return UIMgr.NextItem(listItem); }
     }
 
     protected override void Awake()

@@ -18,7 +18,7 @@ public class PopupHeroUpgarde : UIPage
 
     ScrollItemHeroUpgrade nextItem
     {
-        get { return NextItem(listItem); }
+        get { return UIMgr.NextItem(listItem); }
     }
 
     protected override void Awake()

@@ -16,7 +16,7 @@ public class PopupQuest : UIPage
 
     ScrollItemQuest nextItem
     {
-        get { return NextItem(listItem); }
+        get { return UIMgr.NextItem(listItem); }
     }
 
     protected override void Awake()

@@ -23,7 +23,7 @@ public class PopupRebirthStore : UIPage
 
     ScrollItemMaseogStore nextItem
     {
-        get { return NextItem(listItem); }
+        get { return UIMgr.NextItem(listItem); }
     }
 
     protected override void Awake()

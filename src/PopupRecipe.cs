@@ -14,7 +14,7 @@ public class PopupRecipe : UIPage
 
     Text nextText
     {
-        get { return NextItem(listText); }
+        get { return UIMgr.NextItem(listText); }
     }
 
     protected override void Awake()

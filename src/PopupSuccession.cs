@@ -15,7 +15,7 @@ public class PopupSuccession : UIPage
 
     Text nextText
     {
-        get { return NextItem(listText); }
+        get { return UIMgr.NextItem(listText); }
     }
 
     protected override void Awake()

@@ -168,4 +168,21 @@ public partial class UIMgr : MonoBehaviour
             imgFade.gameObject.SetActive(false);
         after?.Invoke();
     }
+
+    /// <summary>
+    /// The first hidden item of a pooled list, else a clone of its first item beside it; shown.
+    /// </summary>
+    public static T NextItem<T>(List<T> list) where T : Component
+    {
+        T item = list.Find(x => x.gameObject.activeSelf == false);
+        if (item == null)
+        {
+            GameObject go = Instantiate(list[0].gameObject);
+            go.transform.SetParent(list[0].transform.parent, false);
+            item = go.GetComponent<T>();
+            list.Add(item);
+        }
+        item.gameObject.SetActive(true);
+        return item;
+    }
 }

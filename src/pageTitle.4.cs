@@ -103,25 +103,6 @@ public partial class pageTitle : UIMgr
     #endregion
 
     #region 리스트 아이템
-    /// <summary>
-    /// An inactive item of the list is reused, else element 0 is cloned beside it.
-    /// </summary>
-    T NextItem<T>(List<T> list) where T : Component
-    {
-        for (int i = 0; i < list.Count; i++)
-        {
-            if (!list[i].gameObject.activeSelf)
-                return list[i];
-        }
-
-        GameObject obj = Instantiate<GameObject>(list[0].gameObject);
-        obj.transform.SetParent(list[0].transform.parent, false);
-        obj.transform.localScale = Vector2.one;
-        obj.transform.localPosition = list[0].transform.localPosition;
-        T item = obj.GetComponent<T>();
-        list.Add(item);
-        return item;
-    }
     ScrollItemSuccPlayerMon nextSuccCard { get { return NextItem(listMonsterSucc); } }
     ScrollItemSuccPlayerRoom nextRoomSuccCard { get { return NextItem(listRoomSucc); } }
     ScrollItemMawang nextMWItem { get { return NextItem(listMWItem); } }
