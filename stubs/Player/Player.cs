@@ -13,7 +13,7 @@ using UnityEngine.UI;
 
 public static partial class Player
 {
-    public const string Usage = "commands: tap | tap NAME | call Type.Method [arg] | key Escape | wait SECONDS | show";
+    public const string Usage = "commands: tap | tap NAME [N] | call Type.Method [arg] | key Escape | wait SECONDS | show";
 
     /// <summary>Sets the tables and loads the first scene.</summary>
     public static void Boot()
@@ -57,8 +57,14 @@ public static partial class Player
     /// <summary>The object last tapped by name: a call goes to its component (or its parents') first.</summary>
     static GameObject lastTap;
 
-    static GameObject Find(string name) =>
-        Loop.AllObjects().FirstOrDefault(g => g.activeInHierarchy && (g.name == name || Path(g) == name || Path(g).EndsWith("/" + name)));
+    /// <summary>"NAME" or "NAME N": the first, or the N-th, active object of that name or path, in the order `show` lists them.</summary>
+    static GameObject Find(string arg)
+    {
+        string name = arg;
+        int space = arg.LastIndexOf(' '), n = 1;
+        if (space > 0 && int.TryParse(arg.Substring(space + 1), out int nth)) { name = arg.Substring(0, space); n = nth; }
+        return Loop.AllObjects().Where(g => g.activeInHierarchy && (g.name == name || Path(g) == name || Path(g).EndsWith("/" + name))).Skip(n - 1).FirstOrDefault();
+    }
 
     static IEnumerable<GameObject> Ancestors(GameObject g)
     {
@@ -75,13 +81,23 @@ public static partial class Player
         var type = dot > 0 ? Loop.FindType(parts[0].Substring(0, dot)) : null;
         var tapped = lastTap != null && lastTap.activeInHierarchy ? Ancestors(lastTap) : Enumerable.Empty<GameObject>();
         var target = type == null ? null : tapped.Concat(Loop.AllObjects().Where(g => g.activeInHierarchy)).Select(g => g.GetComponent(type)).FirstOrDefault(c => c != null);
+        // A component argument is the tapped item itself, as a scene button passes its own item.
         var method = type?.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
-            .FirstOrDefault(m => m.Name == parts[0].Substring(dot + 1) && m.GetParameters().Count(p => !p.IsOptional) <= given && m.GetParameters().Length >= given);
+            .FirstOrDefault(m => m.Name == parts[0].Substring(dot + 1) && m.GetParameters().Count(p => !p.IsOptional && !Item(p)) <= given
+                && m.GetParameters().Count(p => !Item(p)) >= given && m.GetParameters().Where(Item).All(p => Tapped(tapped, p.ParameterType) != null));
         if (method == null || (target == null && !method.IsStatic)) { Loop.Log("nothing live answers " + arg); return; }
-        var args = method.GetParameters().Select((p, i) => i < given ? Convert(parts[1].Trim(), p.ParameterType) : p.DefaultValue).ToArray();
+        // A disabled button on the tapped item fires nothing, as the engine does.
+        if (target != null && target.gameObject == lastTap && lastTap.GetComponent<Button>() is Button btn && !(btn.interactable && btn.enabled))
+        { Loop.Log("the button of " + lastTap.name + " is disabled"); return; }
+        int nText = 0;
+        var args = method.GetParameters().Select(p => Item(p) ? Tapped(tapped, p.ParameterType) : nText++ < given ? Convert(parts[1].Trim(), p.ParameterType) : p.DefaultValue).ToArray();
         try { method.Invoke(method.IsStatic ? null : target, args); }
         catch (Exception ex) { Loop.Report(ex); }
     }
+
+    static bool Item(ParameterInfo p) => typeof(Component).IsAssignableFrom(p.ParameterType);
+
+    static Component Tapped(IEnumerable<GameObject> tapped, Type type) => tapped.Select(g => g.GetComponent(type)).FirstOrDefault(c => c != null);
 
     static object Convert(string value, Type type) =>
         type.IsEnum ? Enum.Parse(type, value) : System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);

@@ -57,6 +57,9 @@ public static partial class Player
         // Engine components an object carries beside the one its field names
         Loop.objectComponents["BattleText"] = new[] { "TextMesh" };
         Loop.objectComponents["ScrollItemCard.imgMonEquipment"] = new[] { "Button" };
+        // Items that are buttons themselves (btnDist, btn): greyed, they take no click
+        Loop.objectComponents["EventDistItem"] = new[] { "Button" };
+        Loop.objectComponents["ScrollItemMaseogStore"] = new[] { "Button" };
         // A card's faded, spun and dropped transform (CombineAnimation, ChangeCardAnimation)
         Loop.objectComponents["ScrollItemCard.rtTransform"] = new[] { "CanvasGroup", "Drop", "Ghost" };
         // The monster pool's units are monsters (GetMonsterPrefab clones them as Monster)
