@@ -21,7 +21,7 @@ public class PopupBattleInfo : UIPage
     {
         base.Awake();
 
-        textTitle.text = BData.GetStrings("UI0161");
+        textTitle.text = BData.GetStrings("UI0107");
     }
 
     protected override void Start()

@@ -17,7 +17,7 @@ public class PopupDifficult : UIPage
     {
         base.Awake();
 
-        textTitle.text = BData.GetStrings("UI0191");
+        textTitle.text = BData.GetStrings("UI0347");
     }
 
     protected override void Update()
