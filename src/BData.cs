@@ -13,7 +13,8 @@ public partial class BData
     public static bool bLoad = false;
 
     public static Dictionary<short, UnitData> dictUnit = new Dictionary<short, UnitData>();
-    static Dictionary<string, string> dictStrings = new Dictionary<string, string>();
+    // The strings table of each language (GC.option.nLanguage): Strings.json, Strings_1.json, Strings_2.json.
+    static List<Dictionary<string, string>> listStrings = new List<Dictionary<string, string>>();
 
     public static Dictionary<RoomKey, RoomData> dictRoomKind;
     public static Dictionary<SkillKey, SkillData> dictSkill;
@@ -84,7 +85,7 @@ public partial class BData
         foreach (var type in typeof(BData).Assembly.GetTypes().Where(t => t.IsEnum))
             typeof(BData).GetMethod("RegisterEnum", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).MakeGenericMethod(type).Invoke(null, null);
 
-        dictStrings = JsonMapper.ToObject<Dictionary<string, string>>(Load("Strings"));
+        listStrings = new[] { "Strings", "Strings_1", "Strings_2" }.Select(t => JsonMapper.ToObject<Dictionary<string, string>>(Load(t))).ToList();
 
         dictUnit = LoadTable<short, UnitData>("Unit", d => d.sID);
         dictRoomKind = LoadTable<RoomKey, RoomData>("Room", d => d.eRoomKey);
@@ -237,12 +238,12 @@ public partial class BData
     }
 
     /// <summary>
-    /// A key missing from the strings table is shown as the key itself.
+    /// In the chosen language. A key missing from the strings table is shown as the key itself.
     /// </summary>
     public static string GetStrings(string strKey)
     {
         string str;
-        return dictStrings.TryGetValue(strKey, out str) ? str : strKey;
+        return listStrings[GC.option.nLanguage].TryGetValue(strKey, out str) ? str : strKey;
     }
 
     static V Get<K, V>(Dictionary<K, V> dict, K key) where V : class
