@@ -25,7 +25,7 @@ public partial class BData
             e => !e.bLock || data.listUnlockEvent.Contains(e.eKey));
 
         listLockRelic = dictRelic.Values.Where(r => !r.bEvent && !listUnlockRelic.Contains(r)).ToList();
-        listLockRoom = dictRoomKind.Values.Where(r => !r.bEvent && !listUnlockRoom.Contains(r) && !listUnlockModiRoom.Contains(r)).ToList();
+        listLockRoom = dictRoomKind.Values.Where(r => !r.bEvent && r.eRoomKey != RoomKey.eNone && !listUnlockRoom.Contains(r) && !listUnlockModiRoom.Contains(r)).ToList();
         listLockMonster = dictUnit.Values.Where(u => u.isMonster && !u.bEvent && !listUnlockMonster.Contains(u) && !listUnlockModiMonster.Contains(u)).ToList();
         RefreshAbleBook();
     }

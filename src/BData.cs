@@ -220,7 +220,7 @@ public partial class BData
         listUnlockModiMonster = listUnit.Where(u => u.isMonster && u.listRecipe.Count > 0).ToList();
         listUnlockMawang = listUnit.Where(u => u.eUnitType == UnitType.eMawang).ToList();
 
-        var listRoom = dictRoomKind.Values.Where(r => !r.bEvent && isRoom(r)).ToList();
+        var listRoom = dictRoomKind.Values.Where(r => !r.bEvent && r.eRoomKey != RoomKey.eNone && isRoom(r)).ToList();
         listUnlockRoom = listRoom.Where(r => r.listRecipe.Count == 0).ToList();
         listUnlockModiRoom = listRoom.Where(r => r.listRecipe.Count > 0).ToList();
         listUnlockShrine = listUnlockRoom.Where(r => r.eRoomType == RoomType.eShrine).ToList();

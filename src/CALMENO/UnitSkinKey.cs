@@ -1,7 +1,7 @@
 namespace CALMENO
 {
     /// <summary>
-    /// eNone (-1) is no skin, so eIreaWake is 0. Each demon lord's default skin follows.
+    /// eNone (-1) is no skin, so eIreaWake is 0. Each demon lord's default skin follows, then the beyond skins.
     /// </summary>
     public enum UnitSkinKey
     {
@@ -15,6 +15,7 @@ namespace CALMENO
         eFlorial,
         eMaryelle,
         eIrea,
-        eViper
+        eViper,
+        eIreaBeyond
     }
 }

@@ -138,6 +138,7 @@ namespace CALMENO
         eAutoPower,
         eBattleSpeedx3,
         eRoomExchange,
+        eUnlockBloodPortal,
         eMWRich,
         eMWMino,
         eMWIfrit,
@@ -167,6 +168,7 @@ namespace CALMENO
         eMWBonusExp1009,
 
         eRebirthPack1,
+        eFunctionPack,
         eAwkIreaPack,
         eAwkMonContainer,
         eAwkRoomContainer,
