@@ -29,8 +29,8 @@ namespace EngineStandIn
         /// <summary>"Type.field" to the number of list elements the inspector gives (default 1).</summary>
         public static readonly Dictionary<string, int> listCounts = new Dictionary<string, int>();
         /// <summary>"Type" (the object holding that game component, or one derived from it) or "Type.field" (the
-        /// object made for that field) to the engine components the scene or prefab also gives that object
-        /// (the Player's table). A field of such a component's type refers to the object's own one.</summary>
+        /// object made for that field) or "Scene/Main Camera" to the components the scene or prefab also gives
+        /// that object (the Player's table). A field of such a component's type refers to the object's own one.</summary>
         public static readonly Dictionary<string, string[]> objectComponents = new Dictionary<string, string[]>();
         /// <summary>"Prefab.field" to the value the prefab file gives that field of the prefab's component
         /// (the Player's table).</summary>
@@ -146,6 +146,7 @@ namespace EngineStandIn
             destroyQueue.Clear();
             sceneName = name;
             Camera.main = new GameObject("Main Camera").AddComponent<Camera>();
+            Inspector.AddListed(Camera.main.gameObject, name + "/Main Camera");
             if (!sceneTable.TryGetValue(name, out var typeName) || FindType(typeName) is not Type type)
             {
                 Log($"scene {name}: its root {typeName ?? "(none in the scene table)"} is not in the build yet");
@@ -310,7 +311,7 @@ namespace EngineStandIn
             }
         }
 
-        static void AddListed(GameObject go, string key)
+        internal static void AddListed(GameObject go, string key)
         {
             foreach (var name in Loop.objectComponents.GetValueOrDefault(key, Array.Empty<string>()))
             {

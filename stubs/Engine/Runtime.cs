@@ -58,10 +58,13 @@ namespace UnityEngine
         public static void FeedPress(GameObject on)
         {
             target = on;
+            mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
             held = down = true;
             EventSystems.EventSystem.current.currentSelectedGameObject = on != null && EventSystems.EventSystem.IsUI(on) ? on : null;
         }
         public static void FeedRelease() { held = false; up = true; }
+        /// <summary>The held pointer moved by that many pixels.</summary>
+        public static void FeedMove(Vector3 delta) => mousePosition += delta;
         public static void FeedKey(KeyCode key) => keys.Add(key);
 
         internal static void SendMouseEvents()

@@ -13,7 +13,7 @@ using UnityEngine.UI;
 
 public static partial class Player
 {
-    public const string Usage = "commands: tap | tap NAME [N] | call Type.Method [arg] | key Escape | wait SECONDS | show";
+    public const string Usage = "commands: tap | tap NAME [N] | drag DX DY | call Type.Method [arg] | key Escape | wait SECONDS | show";
 
     /// <summary>Sets the tables and loads the first scene.</summary>
     public static void Boot()
@@ -40,6 +40,16 @@ public static partial class Player
                 Loop.Frame();
                 Input.FeedRelease();
                 break;
+            case "drag":
+                // Pressed at the screen's centre, moved over a few frames, released.
+                var delta = (arg ?? "").Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                if (delta.Length != 2 || !float.TryParse(delta[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float dx)
+                    || !float.TryParse(delta[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float dy)) { Loop.Log(Usage); break; }
+                Input.FeedPress(null);
+                Loop.Frame();
+                for (int i = 0; i < DragFrames; i++) { Input.FeedMove(new Vector3(dx, dy, 0) / DragFrames); Loop.Frame(); }
+                Input.FeedRelease();
+                break;
             case "call": Call(arg); break;
             case "key":
                 if (Enum.TryParse<KeyCode>(arg, out var key)) Input.FeedKey(key);
@@ -53,6 +63,8 @@ public static partial class Player
         }
         Loop.Frame();
     }
+
+    const int DragFrames = 5;
 
     /// <summary>The object last tapped by name: a call goes to its component (or its parents') first.</summary>
     static GameObject lastTap;
@@ -111,6 +123,7 @@ public static partial class Player
             string what = Shown(g);
             if (what != null) sb.Append(Path(g)).Append(": ").Append(what).Append('\n');
         }
+        if (Camera.main != null) sb.Append("camera: ").Append(Camera.main.transform.position).Append('\n');
         if (UIMgr.listPage.Count > 0) sb.Append("pages: ").Append(string.Join(" > ", UIMgr.listPage.Select(p => p.name)));
         return sb.ToString().TrimEnd();
     }

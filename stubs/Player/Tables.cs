@@ -42,6 +42,15 @@ public static partial class Player
         Loop.listCounts["PopupGameOver.listItem"] = 1;
         Loop.listCounts["PopupGameOver.listBeyondItem"] = 1;
         Loop.listCounts["pageDefence.listSelectedRoomExchangeItem"] = 1;
+        // Pools the code starts empty and clones from their first item
+        Loop.listCounts["PopupGameOver.listMaseog"] = 1;
+        Loop.listCounts["pageDefence.listBattleText"] = 1;
+        Loop.listCounts["pageDefence.listBuffText"] = 1;
+        Loop.listCounts["pageDefence.listGameMsgBox"] = 1;
+        // One row for each beyond trait of a category: Lilith's first has two
+        Loop.listCounts["pageTitle.listBeyondCategory_1"] = 2;
+        // A demon lord's three powers
+        Loop.listCounts["pageDefence.listPower"] = 3;
         // One flag for each language; the fourth is hidden on some platforms
         Loop.listCounts["pageTitle.ImagelanguageList"] = 4;
         // The 28 attendance steps
@@ -49,6 +58,8 @@ public static partial class Player
         Loop.listCounts["PopupAttend.listCheck"] = 28;
         // A card's grade stars: grade 0 lights one, grade 4 all five (DicItem.InitRelic lights them uncapped)
         Loop.listCounts["DicItem.listGradeStar"] = 5;
+        Loop.listCounts["ScrollItemCard.listGradeStar"] = 5;
+        Loop.listCounts["ScrollItemMonsterSpecialModiItem.listGradeStar"] = 5;
 
         // Panels the scene saves closed: Escape closes them first when open (OnClickOptionMenu)
         Loop.savedInactive.Add("pageDefence.goTutorial");
@@ -64,6 +75,8 @@ public static partial class Player
         Loop.objectComponents["ScrollItemCard.rtTransform"] = new[] { "CanvasGroup", "Drop", "Ghost" };
         // The monster pool's units are monsters (GetMonsterPrefab clones them as Monster)
         Loop.objectComponents["pageDefence.listMonsterPool"] = new[] { "Monster" };
+        // The defence scene's camera pans by a drag, clamped to the map
+        Loop.objectComponents["2_Defence/Main Camera"] = new[] { "TouchCamera" };
         // The background behind the map takes the clicks that miss a unit (BattleBackground)
         Loop.objectComponents["pageDefence.trAreaGrp"] = new[] { "BattleBackground" };
     }
