@@ -236,6 +236,7 @@ namespace UnityEngine.EventSystems
         /// <summary>True only while the Player's tap is on a UI object.</summary>
         public bool IsPointerOverGameObject(int pointerId = -1) => Input.OverUI;
 
-        internal static bool IsUI(GameObject go) => go.GetComponent<UI.Graphic>() != null;
+        /// <summary>A UI object draws a Graphic, itself or in a child (a list item's press lands on its image or text).</summary>
+        internal static bool IsUI(GameObject go) => go.GetComponentsInChildren<UI.Graphic>().Length > 0;
     }
 }
