@@ -58,10 +58,13 @@ namespace UnityEngine
         public static void FeedPress(GameObject on)
         {
             target = on;
+            mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
             held = down = true;
             EventSystems.EventSystem.current.currentSelectedGameObject = on != null && EventSystems.EventSystem.IsUI(on) ? on : null;
         }
         public static void FeedRelease() { held = false; up = true; }
+        /// <summary>The held pointer moved by that many pixels.</summary>
+        public static void FeedMove(Vector3 delta) => mousePosition += delta;
         public static void FeedKey(KeyCode key) => keys.Add(key);
 
         internal static void SendMouseEvents()
@@ -233,6 +236,7 @@ namespace UnityEngine.EventSystems
         /// <summary>True only while the Player's tap is on a UI object.</summary>
         public bool IsPointerOverGameObject(int pointerId = -1) => Input.OverUI;
 
-        internal static bool IsUI(GameObject go) => go.GetComponent<UI.Graphic>() != null;
+        /// <summary>A UI object draws a Graphic, itself or in a child (a list item's press lands on its image or text).</summary>
+        internal static bool IsUI(GameObject go) => go.GetComponentsInChildren<UI.Graphic>().Length > 0;
     }
 }
