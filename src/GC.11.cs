@@ -232,6 +232,7 @@ public partial class GC : MonoBehaviour
 		{
 			option.dictSorting.Add(strKey, eValue);
 		}
+		SaveManager.OptionDataSave();
 	}
 
 	public static SortMgr.SortType GetSorting(string strKey)

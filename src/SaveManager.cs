@@ -36,6 +36,10 @@ public class SaveManager
         GC.current = Load<SaveData>(strDataFile) ?? GC.current;
         GC.option = Load<SaveOption>(strOptionFile) ?? GC.option;
         CopyToDictTortureEffect2();
+        // The reference gold, soul and day follow the loaded ones, as their setters leave them.
+        GC.nRefGold = GC.nGold;
+        GC.uRefSoul = GC.uSoul;
+        GC.nRefDay = GC.nDay;
         // The unlocks and the store's factors follow the loaded save.
         BData.RefreshGameData();
     }

@@ -110,6 +110,7 @@ public class ScrollItemQuest : MonoBehaviour
         if (GC.CheckQuest(data) >= 1f)
         {
             GC.CompleteQuest(data);
+            SaveManager.PlayerDataSave();
             gameObject.SetActive(false);
 
             PopupQuest.single.RefreshQuestList();

@@ -326,6 +326,8 @@ public partial class pageDefence : UIMgr
                     }
                     else
                     {
+                        // Saved with the run: its start offers are taken (pageTitle.OnContinue).
+                        if (eNextEventKey.Equals(EventKey.eStartOptionEnd)) GC.current.eLastActionEventKey = eNextEventKey;
                         SaveData();
                         if (eNextEventKey.Equals(EventKey.eStartOptionEnd))
                         {

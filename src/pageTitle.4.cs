@@ -235,7 +235,8 @@ public partial class pageTitle : UIMgr
             return;
 
         GC.bNewGame = false;
-        GC.eDungeonUIType = UIActionType.eActionCardTree;
+        // A run left at its start offers (no day passed, none taken) opens them again.
+        GC.eDungeonUIType = GC.nDay == 0 && GC.current.eLastActionEventKey != EventKey.eStartOptionEnd ? UIActionType.eStartOption : UIActionType.eActionCardTree;
         UIMgr.ChangeScene("2_Defence", 1.0f, 0.5f, Color.black);
     }
 
