@@ -1066,6 +1066,10 @@ public class ScrollItemCard : FontMgr
 			case RoomType.eShrine:
 				textType.text = BData.GetStrings("UI0008"); // 보석 마방
 				break;
+
+			default:
+				textType.text = string.Empty;
+				break;
 		}
 
 		int nRefUpgrade = nUpgrade;

@@ -385,6 +385,14 @@ public partial class pageDefence : UIMgr
         GC.option.isAutoMWAtk = GC.option.isAutoMWAtk == true ? false : true;
         toggleAutoAtkStateChange();
     }
+
+    // The speed button: the speed after the one shown, kept for the next battles.
+    public void OnGameSpeed()
+    {
+        nAttackSpdIdx = (listAttackSpd.IndexOf(fBattleSpeed) + 1) % listAttackSpd.Count;
+        fBattleSpeed = listAttackSpd[nAttackSpdIdx];
+        PlayerPrefs.SetFloat("BattleSpeed", fBattleSpeed);
+    }
     #endregion
     /// <summary>
     /// exchange room

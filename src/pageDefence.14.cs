@@ -340,6 +340,8 @@ public partial class pageDefence : UIMgr
     private Vector2 vGoldTextPos;
     [HideInInspector]
     public List<float> listAttackSpd;
+    private List<PlayerMonsterData> listBattleResultMon = new List<PlayerMonsterData>();
+    private List<PlayerAreaData> listBattleResultRoom = new List<PlayerAreaData>();
     [HideInInspector]
     public List<PlayerMonsterData> listChoiceMaterial;
     [HideInInspector]

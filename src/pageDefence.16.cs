@@ -438,17 +438,17 @@ public partial class pageDefence : UIMgr
         List<PlayerMonsterData> listMon = new List<PlayerMonsterData>(listSaveMonster);
         if (GC.current.dataMW != null && !listMon.Contains(GC.current.dataMW)) listMon.Add(GC.current.dataMW);
 
-        List<PlayerMonsterData> listUpMon = new List<PlayerMonsterData>();
+        listBattleResultMon = new List<PlayerMonsterData>();
         for (int i = 0; i < listMon.Count && nUnitExp > 0; i++)
         {
             // Only the demon lord and monsters that stood in a room, and still exist.
             if (listMon[i] != GC.current.dataMW && (listMon[i].uBattleArea == 0 || GC.GetPlayerMonster(listMon[i].uID) == null)) continue;
 
             GC.AddExpPlayerMonster(listMon[i], nUnitExp);
-            if (GC.AutoLevelUpMonster(listMon[i])) listUpMon.Add(listMon[i]);
+            if (GC.AutoLevelUpMonster(listMon[i])) listBattleResultMon.Add(listMon[i]);
         }
 
-        List<PlayerAreaData> listUpRoom = new List<PlayerAreaData>();
+        listBattleResultRoom = new List<PlayerAreaData>();
         List<long> listKey = new List<long>(dictRoom.Keys);
         for (int i = 0; i < listKey.Count && nRoomExp > 0; i++)
         {
@@ -456,11 +456,12 @@ public partial class pageDefence : UIMgr
             if (data == null || data.eRoomID == RoomKey.eNone || data.eRoomID == RoomKey.eDarkRoad) continue;
 
             GC.AddExpPlayerRoom(data, nRoomExp);
-            if (GC.AutoLevelUpRoom(data)) listUpRoom.Add(data);
+            if (GC.AutoLevelUpRoom(data)) listBattleResultRoom.Add(data);
         }
 
-        if (listUpMon.Count > 0) ShowUpgradeMonster(listUpMon);
-        else if (listUpRoom.Count > 0) ShowUpgradeRoom(listUpRoom);
+        // The monsters' level-ups show first; each kind shows again with its button.
+        if (listBattleResultMon.Count > 0) OnBattleResultMon();
+        else OnBattleResultRoom();
 
         for (int i = 0; i < listBattleRewardItem.Count; i++)
         {
@@ -483,6 +484,19 @@ public partial class pageDefence : UIMgr
     {
         bBattleRewardEnd = true;
         NextScene();
+    }
+
+    /// <summary>
+    /// The result's level-up buttons: the cards of the monsters, or the rooms, the battle levelled up.
+    /// </summary>
+    public void OnBattleResultMon()
+    {
+        if (listBattleResultMon.Count > 0) ShowUpgradeMonster(listBattleResultMon);
+    }
+
+    public void OnBattleResultRoom()
+    {
+        ShowUpgradeRoom(listBattleResultRoom);
     }
     #endregion
 

@@ -572,6 +572,7 @@ public partial class pageDefence : UIMgr
 		else if (eBattleKind.Equals(TaskKey.eBossBattle))
 		{
 			GC.listBattleReward.Add(ItemType.eRareRelics);
+			GC.nBossBattle++;
 		}
         // 일반 전투
         else if (eBattleKind.Equals(TaskKey.eGeneralBattle))
