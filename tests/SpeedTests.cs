@@ -63,6 +63,8 @@ public class SpeedTests
 
         Game.Play("call pageDefence.OnBattleResultRoom");
         Assert.Contains("/txtName: \"Battlefield\"", Player.Show());
+        // The room card's label is its own, not that of the card it was cloned from.
+        Assert.DoesNotContain("%) Lv.", Player.Show());
         Assert.DoesNotContain(Loop.log, l => l.Contains("Exception"));
     }
 }
