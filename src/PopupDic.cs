@@ -78,6 +78,10 @@ public class PopupDic : UIPage
                 foreach (RelicKey eKey in BData.dictRelic.Keys)
                     nextItem.InitRelic(eKind, BData.GetRelic(eKey));
                 break;
+            case DicKinds.eRoom:
+                foreach (RoomData data in BData.dictRoomKind.Values)
+                    nextItem.InitRoom(eKind, data);
+                break;
             case DicKinds.eEquipment:
                 foreach (EquipmentData data in BData.dictEquipment.Values)
                     nextItem.InitEquipment(eKind, data);
@@ -92,12 +96,12 @@ public class PopupDic : UIPage
 
     public void ShowRelicDetail(RelicData data)
     {
-        ShowDetail(data.sprite, data.strName, data.strDesc);
+        ShowDetail(data.sprite, data.strName, GC.GetRelicDesc(data.eKey));
     }
 
     public void ShowRoomDetail(RoomData data)
     {
-        ShowDetail(data.imgRoom, data.strName, data.strDesc);
+        ShowDetail(data.imgRoom, data.strName, GC.GetRoomDesc(data.eRoomKey));
     }
 
     public void ShowEquipmentDetail(EquipmentData data)

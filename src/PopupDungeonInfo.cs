@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using CALMENO;
@@ -41,7 +42,8 @@ public class PopupDungeonInfo : UIPage
 
         textDay.text = GC.current.nDay.ToString();
         textScore.text = GC.uGameOverPT.ToString("N0") + " pt";
-        textRoom.text = BData.GetStrings("UI0065") + " : " + GC.current.dictAreaBlueprint.Count;
+        // Rooms built: empty areas and the dark road are not rooms.
+        textRoom.text = BData.GetStrings("UI0065") + " : " + GC.current.dictAreaBlueprint.Values.Count(a => a.eRoomID != RoomKey.eNone && a.eRoomID != RoomKey.eDarkRoad);
         textMonster.text = BData.GetStrings("UI0012") + " : " + GC.current.dictMonster.Count;
     }
 

@@ -76,6 +76,18 @@ public partial class pageDefence : UIMgr
         btnTopBarActionCard.interactable = eType != UIActionType.eBattle;
         btnTopBarDungeon.interactable = eType != UIActionType.eBattle;
 
+        // The tutorial button shows the tutorial of the screen now open.
+        switch (eType)
+        {
+            case UIActionType.eActionCardTree: nowTutorialKind = TutorialKinds.eActionCard; break;
+            case UIActionType.eBattleResult: nowTutorialKind = TutorialKinds.eBattleReward; break;
+            case UIActionType.eMonsterSet: nowTutorialKind = TutorialKinds.eMonsterSet; break;
+            case UIActionType.eBattle: nowTutorialKind = TutorialKinds.eBattle; break;
+            case UIActionType.eDungeonSet: nowTutorialKind = TutorialKinds.eDungeonSet; break;
+            case UIActionType.eRoomSpecialModi: nowTutorialKind = objSeleItem is PlayerAreaData ? TutorialKinds.eRoomSpecialModi : TutorialKinds.eRoomSpecialModiList; break;
+            case UIActionType.eMonsterSpeicalModi: nowTutorialKind = objSeleItem is PlayerMonsterData ? TutorialKinds.eMonsterSpeicalModi : TutorialKinds.eMonsterSpeicalModiList; break;
+        }
+
         if (!bInit)
         {
             return;
@@ -172,11 +184,16 @@ public partial class pageDefence : UIMgr
             case UIActionType.eMonsterSale:
                 listSaleMonsterUID.Clear();
                 mgrSortMonsterSale.objItems = null;
+                mgrPageMonsterSale.Init(GC.GetPlayerMonsterListByUID(true).Count, InitMonsterSale);
+                mgrSortMonsterSale.Init(mgrSortMonsterSale.listMonsterSortStan, SortMgr.SortType.eNone, "MonsterSale", InitMonsterSale);
                 InitMonsterSale();
                 break;
             case UIActionType.eEquipmentSale:
                 listSaleEquipmentUID.Clear();
                 mgrSortEquipmentSale.objItems = null;
+                // The demon lord's equipment, when it has some, comes first (InitEquipmentSale).
+                mgrPageEquipmentSale.Init(GC.GetPlayerMonsterListByUID(true).Count + (GC.current.dataMW.listNewEquipment.Count > 0 ? 1 : 0), InitEquipmentSale);
+                mgrSortEquipmentSale.Init(mgrSortEquipmentSale.listMonsterSortStan, SortMgr.SortType.eNone, "EquipmentSale", InitEquipmentSale);
                 InitEquipmentSale();
                 break;
             case UIActionType.eShowDungeonInfo:
@@ -385,6 +402,8 @@ public partial class pageDefence : UIMgr
         // At least a frame, so a screen the caller opens after this call is replaced.
         yield return null;
         yield return WaitUnscaled(fDelay);
+        // A torture's result opened at the node is seen before the node's screen (a battle closes every page).
+        while (UIMgr.focused is PopupTorture) yield return null;
         if (bShutter && fFade > 0f && Shutter.single != null)
         {
             Shutter.single.Fade(eKey.ToString(), 0f, fFade, fFade);
@@ -477,7 +496,10 @@ public partial class pageDefence : UIMgr
 
         switch (eCmd)
         {
-            case CardCmd.eDungeon: SetDungeonAction(); break;
+            case CardCmd.eDungeon:
+                SetDungeonAction();
+                nowTutorialKind = TutorialKinds.eDungeon;
+                break;
             case CardCmd.eEgg: SetRandomEgg(); break;
             case CardCmd.eRelic:
             case CardCmd.eRareRelic: SetRandomRelic(eCmd); break;
@@ -515,8 +537,9 @@ public partial class pageDefence : UIMgr
                 SettingUI(UIActionType.eDungeonSet);
                 return;
             case CardCmd.eEgg:
-                GC.CreateNewPlayerMonster(GC.GetNewPlayerMonsterData(GC.sRandomMonster));
-                SettingUI(UIActionType.eMonsterSet);
+                // The egg hatches: its monsters are offered as culture cards (SetCultureMonster).
+                GC.listCardSelector.Insert(0, CardCmd.eCulture + ",3");
+                SettingUI(UIActionType.eCardSelector);
                 return;
             case CardCmd.eCulture:
                 GC.CreateNewPlayerMonster((PlayerMonsterData)objSeleItem);
@@ -677,6 +700,11 @@ public partial class pageDefence : UIMgr
                 break;
             case ActionStoreKey.eEquipRemove:
                 SettingUI(UIActionType.eEquipmentSale);
+                break;
+            case ActionStoreKey.eEquipChange:
+                eBuyCount = ValueKey.eStoreBuyEquipChange;
+                SettingUI(UIActionType.eViewCardList);
+                InitEquipmentChange();
                 break;
             default:
                 return;
@@ -1016,6 +1044,50 @@ public partial class pageDefence : UIMgr
     {
         dataEquipChangeMonster.Remove(item.dataPlayerMonster);
         goEquipChangeSelect.SetActive(dataEquipChangeMonster.Count == 2);
+    }
+
+    /// <summary>
+    /// The equipment change bought at the dealer: the monsters with equipment, two to be picked.
+    /// Its Skip asks first (NextSceneForEquipmentChange).
+    /// </summary>
+    private void InitEquipmentChange()
+    {
+        HidePlayerCardList();
+        eNowSceneTypeSub = SceneType.eMonsterEquipmentChange;
+        dataEquipChangeMonster.Clear();
+        goEquipChangeSelect.SetActive(false);
+        for (int i = 0; i < listEquipChangeList.Count; i++)
+        {
+            listEquipChangeList[i].gameObject.SetActive(false);
+        }
+        foreach (PlayerMonsterData data in GC.GetPlayerMonsterList(true))
+        {
+            if (data.listNewEquipment.Count > 0) itemEquipChange.InitUnitCard(CardCmd.eEquipChangeItem, data);
+        }
+    }
+
+    /// <summary>
+    /// The equipment change's Exchange: the two picked monsters swap their equipment, shown by
+    /// their cards before and after, and the dealer comes back.
+    /// </summary>
+    public void OnEquipmentChange()
+    {
+        if (dataEquipChangeMonster.Count < 2)
+        {
+            return;
+        }
+        PlayerMonsterData data1 = dataEquipChangeMonster[0], data2 = dataEquipChangeMonster[1];
+        ScrollItemCard item1 = NextShowCard, item2 = NextShowCard;
+        item1.InitUnitCard(CardCmd.ePlayerMonsterDetail, data1);
+        item2.InitUnitCard(CardCmd.ePlayerMonsterDetail, data2);
+        GC.ChangeEquipmentUnit(data1, data2);
+        ScrollItemCard after1 = NextShowCard, after2 = NextShowCard;
+        after1.InitUnitCard(CardCmd.ePlayerMonsterDetail, data1);
+        after2.InitUnitCard(CardCmd.ePlayerMonsterDetail, data2);
+        StartCoroutine(ChangeEquipment(item1.rtTransform, item1.imgCardFrame, item1.imgMonEquipment.rectTransform, after1.rtTransform, after1.imgCardFrame,
+            item2.rtTransform, item2.imgCardFrame, item2.imgMonEquipment.rectTransform, after2.rtTransform, after2.imgCardFrame));
+        SaveData();
+        RealNoneMonEquipChange();
     }
 
     public void SetSelectHeroUpgrade(ScrollItemHeroUpgrade item)

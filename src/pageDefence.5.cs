@@ -476,7 +476,8 @@ public partial class pageDefence : UIMgr
         if ( !bSave )
             PlaySoundOneShot("Sword confirm");
 
-        if ( GC.current.eBattleMode != BattleMode.eChallenge )
+        // During a start offer the carried monsters still wait for the succession after it.
+        if ( GC.current.eBattleMode != BattleMode.eChallenge && eNowSceneTypeMain != SceneType.eStartOption )
             GC.ClearSuccMonster();
 
         GC.current.bFinishMonsterCompose = false;

@@ -157,7 +157,7 @@ public partial class pageDefence : UIMgr
                 GC.InActiveRelic(RelicKey.eGirlPanties);
             }
             UnitData data = BData.GetUnit(sUnitID);
-            PlayerMonsterData pData = GC.GetNewPlayerMonsterData(data.sID);
+            PlayerMonsterData pData = GC.GetNewPlayerMonsterData(data.sID, bCulture: true);
             // Each card gets a new monster record, so the upgrade flag follows the relic state for
             // each card.
             pData.bUpgrade = GC.CheckRelic(RelicKey.eBiography);
