@@ -1084,8 +1084,8 @@ public partial class pageDefence : UIMgr
         ScrollItemCard after1 = NextShowCard, after2 = NextShowCard;
         after1.InitUnitCard(CardCmd.ePlayerMonsterDetail, data1);
         after2.InitUnitCard(CardCmd.ePlayerMonsterDetail, data2);
-        StartCoroutine(ChangeEquipment(item1.rtTransform, item1.imgCardFrame, item1.imgMonEquipment.rectTransform, after1.rtTransform, after1.imgCardFrame,
-            item2.rtTransform, item2.imgCardFrame, item2.imgMonEquipment.rectTransform, after2.rtTransform, after2.imgCardFrame));
+        StartCoroutine(ChangeEquipment((RectTransform)item1.transform, item1.imgCardFrame, item1.imgMonEquipment.rectTransform, (RectTransform)after1.transform, after1.imgCardFrame,
+            (RectTransform)item2.transform, item2.imgCardFrame, item2.imgMonEquipment.rectTransform, (RectTransform)after2.transform, after2.imgCardFrame));
         SaveData();
         RealNoneMonEquipChange();
     }

@@ -34,7 +34,9 @@ public class DealerTests
         int nMonster = GC.current.dictMonster.Count;
         Game.Play("tap listStoreCard", "call ScrollItemCard.OnClick", "call pageDefence.OnStoreBuy", "wait 1");
         Assert.Equal(uGold - 50, GC.nGold);
+        // The egg, then the monster it hatches.
         Game.Play("tap CardItem(Clone)", "call ScrollItemCard.OnClick", "call pageDefence.OnCardSelectSave", "wait 1",
+            "tap CardItem(Clone)", "call ScrollItemCard.OnClick", "call pageDefence.OnCardSelectSave", "wait 1",
             "call pageDefence.SaveMonsterBatch", "call PopupMsg.OnYes", "wait 4");
         Assert.Equal(nMonster + 1, GC.current.dictMonster.Count);
         Assert.Equal(UIActionType.eActionDealer, GC.eDungeonUIType);

@@ -96,6 +96,7 @@ public class JoinTests
         Assert.Equal(new[] { equip2 }, listMonster[0].listNewEquipment);
         Assert.Equal(new[] { equip1 }, listMonster[1].listNewEquipment);
         Assert.Equal(UIActionType.eActionDealer, GC.eDungeonUIType);
+        Assert.DoesNotContain(pageDefence.obj.listShowCard, c => c.gameObject.activeSelf);
         Assert.DoesNotContain(Loop.log, l => l.Contains("Exception"));
     }
 
