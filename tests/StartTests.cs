@@ -53,11 +53,13 @@ public static class Game
             "call pageTitle.OnNext", "call pageTitle.OnNext", "wait 1", "call pageTitle.OnNext", "wait 4");
     }
 
-    /// <summary>A new run past a start offer of gold or a relic, on the action-card tree.</summary>
+    /// <summary>A new run past the start offer of gold, on the action-card tree.</summary>
     public static void ToTree()
     {
         NewRun();
-        Live<EventDistItem>().First(e => e.txtDesc.text.Contains("relic") || e.txtDesc.text.Contains("gold")).OnSelect();
+        // Three of the start options are drawn; the gold one is set so the walk doesn't rest on the draw.
+        pageDefence.obj.InitStartOptionEvnet(new List<CALMENO.StartOptionData> { BData.GetStartOption(CALMENO.EventKey.eStartOption1) });
+        Live<EventDistItem>().First().OnSelect();
         Play("wait 3");
     }
 
