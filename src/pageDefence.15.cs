@@ -1055,6 +1055,7 @@ public partial class pageDefence : UIMgr
     {
         goHeroUpgradeConfirm.SetActive(false);
         if (GC.AddHeroUpgrade(eSelectHeroUpgrade) > 0) RefreshDungeon();
+        GC.RefreshHeroUpgrade();
         NextScene();
     }
 
