@@ -8,32 +8,15 @@ using Xunit;
 /// <summary>Jobs that rest on the tables' rows: consciousness, a prisoner's mind, facility rooms, start offers, events and hero upgrades.</summary>
 public class TableRowTests
 {
-    // A new run past the start offer eOption, on the action tree.
-    static void NewRun(EventKey eOption = EventKey.eStartOption1)
-    {
-        Game.NewRun();
-        pageDefence.obj.InitStartOptionEvnet(new List<StartOptionData> { BData.GetStartOption(eOption) });
-        Game.Live<EventDistItem>().First().OnSelect();
-        Game.Play("wait 6");
-    }
-
-    // The next row of the action tree all eKey, and that node taken.
-    static void ToNode(TaskKey eKey)
-    {
-        int x = GC.nNowTaskTreeX, y = GC.nNowTaskTreeY + 1;
-        for (int i = x - 1; i <= x + 1; i++) if (i >= 0 && i < GC.current.eTaskTree.GetLength(0)) GC.current.eTaskTree[i, y] = eKey;
-        pageDefence.obj.actionTreeCanvas.InitActionTree(false);
-        Game.Play("tap listActionCard", "call ScrollItemCard.OnClick", "wait 3");
-    }
-
     static ScrollItemDarkStore DarkStoreCard(short sID) =>
         pageDefence.obj.listDarkStoreCard.First(c => c.gameObject.activeSelf && c.dataMonster.sID == sID);
 
     [Fact]
     public void TheDarkDealerTurnsAPlainMonsterIntoItsEquipmentAndRefusesAModifiedOne()
     {
-        NewRun();
-        ToNode(TaskKey.eDarkDealer);
+        Game.ToTree();
+        pageDefence.obj.selectActionTree(TaskKey.eDarkDealer, GC.nNowTaskTreeX, GC.nNowTaskTreeY + 1, 0);
+        Game.Play("wait 3");
         GC.nDungeonMaxSoul = 1000;
         GC.uSoul = 1000;
         GC.CreateNewPlayerMonster(GC.GetNewPlayerMonsterData(201), false);
@@ -58,7 +41,7 @@ public class TableRowTests
     [Fact]
     public void ATortureLowersAHerosMind()
     {
-        NewRun();
+        Game.ToTree();
         PlayerPrisonerData prisoner = GC.CreateNewPlayerPrisoner(10001, 0f, false);
         Assert.True(prisoner.nMaxMental > 0);
         long uMonster = GC.GetPlayerMonsterList(true)[0].uID;
@@ -70,7 +53,7 @@ public class TableRowTests
     [Fact]
     public void ALoungeIsBuiltWithoutThePlacementScreen()
     {
-        NewRun();
+        Game.ToTree();
         GC.listDungeonSetData.Add(GC.GetNewPlayerRoom(RoomKey.eLounge));
         pageDefence.obj.SettingUI(UIActionType.eDungeonSet, true);
         Game.Play("tap C01(Clone)", "call pageDefence.OnDungeonRoomSet", "wait 4");
@@ -107,7 +90,7 @@ public class TableRowTests
     [Fact]
     public void TheSummoningCircleGrantsAFreePickOfAMonster()
     {
-        NewRun();
+        Game.ToTree();
         GC.RefreshAbsentEvent();
         Assert.DoesNotContain(EventKey.eFreeSelectItem, GC.listAbsentEvent);
         pageDefence.obj.InitActionEvent(BData.GetEvent(EventKey.eFreeSelectItem));
@@ -126,7 +109,7 @@ public class TableRowTests
     [Fact]
     public void TheFallenShrineShowsItsShrineAndBuildsIt()
     {
-        NewRun();
+        Game.ToTree();
         pageDefence.obj.InitActionEvent(BData.GetEvent(EventKey.eFallenShrine));
         pageDefence.obj.SettingUI(UIActionType.eActionEvent);
         EventDistItem dist = Game.Live<EventDistItem>().First();
@@ -142,7 +125,7 @@ public class TableRowTests
     [Fact]
     public void HeroUpgradesDoWhatTheirNamesSay()
     {
-        NewRun();
+        Game.ToTree();
         pageDefence.obj.eSelectHeroUpgrade = HeroUpgradeKey.eHUHeroDamageDown1;
         pageDefence.obj.OnHeroUpgradeConfirm();
         pageDefence.obj.eSelectHeroUpgrade = HeroUpgradeKey.eHUHeroHPUp1;
