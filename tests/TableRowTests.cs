@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using CALMENO;
 using EngineStandIn;
-using UnityEngine;
 using Xunit;
 
 /// <summary>Jobs that rest on the tables' rows: consciousness, a prisoner's mind, facility rooms, start offers, events and hero upgrades.</summary>
@@ -119,6 +118,7 @@ public class TableRowTests
         dist.OnSelect();
         Game.Play("wait 4");
         Assert.Contains(GC.current.dictAreaBlueprint.Values, a => a.eRoomID == RoomKey.eBloodShield);
+        Assert.Single(GC.current.dictRelic);
         Assert.DoesNotContain(Loop.log, l => l.Contains("Exception"));
     }
 
