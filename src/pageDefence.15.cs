@@ -1127,6 +1127,7 @@ public partial class pageDefence : UIMgr
     {
         goHeroUpgradeConfirm.SetActive(false);
         if (GC.AddHeroUpgrade(eSelectHeroUpgrade) > 0) RefreshDungeon();
+        GC.RefreshHeroUpgrade();
         NextScene();
     }
 
