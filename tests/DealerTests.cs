@@ -19,7 +19,7 @@ public class DealerTests
         Game.Play("tap listActionCard", "call ScrollItemCard.OnClick", "wait 3");
     }
 
-    static void Buy(string strName)
+    internal static void Buy(string strName)
     {
         pageDefence.obj.listStoreCard.First(c => c.gameObject.activeInHierarchy && c.txtName.text == strName).OnClick();
         Game.Play("call pageDefence.OnStoreBuy", "wait 1");

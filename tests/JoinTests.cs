@@ -27,12 +27,6 @@ public class JoinTests
         Game.Play("tap listActionCard", "call ScrollItemCard.OnClick", "wait 3");
     }
 
-    static void Buy(string strName)
-    {
-        pageDefence.obj.listStoreCard.First(c => c.gameObject.activeInHierarchy && c.txtName.text == strName).OnClick();
-        Game.Play("call pageDefence.OnStoreBuy", "wait 1");
-    }
-
     static void AddMonsters(int nCount)
     {
         for (int i = 0; i < nCount; i++) GC.CreateNewPlayerMonster(GC.GetNewPlayerMonsterData(GC.sRandomMonster));
@@ -67,7 +61,7 @@ public class JoinTests
         NewRun(EventKey.eStartOption1);
         ToNode(TaskKey.eDealer);
         AddMonsters(3);
-        Buy("Sell Monsters");
+        DealerTests.Buy("Sell Monsters");
         Assert.Equal(5, pageDefence.obj.listMonsterSaleItem.Count(c => c.gameObject.activeSelf));
         GC.GetPlayerMonsterList(true).Last().nLevel = 9;
         Game.Play("tap mgrSortMonsterSale/cDropBoxSort", "call CustomDropbox.OpenOptions");
@@ -88,7 +82,7 @@ public class JoinTests
         listMonster[0].listNewEquipment.Add(equip1);
         listMonster[1].listNewEquipment.Add(equip2);
         long uGold = GC.nGold - GC.GetStorePrice(ActionStoreKey.eEquipChange);
-        Buy("Equipment Change");
+        DealerTests.Buy("Equipment Change");
         Assert.Equal(uGold, GC.nGold);
         Game.Play("tap listEquipChangeList", "call ScrollItemCard.OnClick", "tap listEquipChangeList(Clone)", "call ScrollItemCard.OnClick");
         Assert.True(pageDefence.obj.goEquipChangeSelect.activeSelf);
@@ -122,7 +116,7 @@ public class JoinTests
     {
         NewRun(EventKey.eStartOption1);
         ToNode(TaskKey.eMonsterDealer);
-        Buy("Monster Egg");
+        DealerTests.Buy("Monster Egg");
         Game.Play("tap CardItem(Clone)", "call ScrollItemCard.OnClick", "call pageDefence.OnCardSelectSave", "wait 1");
         ScrollItemCard[] aryCard = Game.Live<ScrollItemCard>().Where(c => c.eCardCmd == CardCmd.eCulture).ToArray();
         Assert.Equal(3, aryCard.Length);
