@@ -8,7 +8,7 @@ using Xunit;
 public class ResultTests
 {
     // A new run past its gold offer, with the next row of the action tree all eKey, that node taken.
-    public static void ToNode(TaskKey eKey)
+    internal static void ToNode(TaskKey eKey)
     {
         Game.NewRun();
         pageDefence.obj.InitStartOptionEvnet(new List<StartOptionData> { BData.GetStartOption(EventKey.eStartOption1) });
@@ -20,7 +20,7 @@ public class ResultTests
     }
 
     // The battle won: each hero is struck down as it comes, until the result screen.
-    public static void Win()
+    internal static void Win()
     {
         for (int i = 0; i < 120 && GC.eDungeonUIType == UIActionType.eBattle; i++)
         {

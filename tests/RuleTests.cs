@@ -49,7 +49,7 @@ public class RuleTests
     }
 
     /// <summary>The Player as its own program, with its input piped in and its data folder given.</summary>
-    public static string RunPlayer(string strData, string strInput)
+    internal static string RunPlayer(string strData, string strInput)
     {
         var info = new ProcessStartInfo("dotnet", Path.Combine(System.AppContext.BaseDirectory, "Player.dll"))
         { RedirectStandardInput = true, RedirectStandardOutput = true };
