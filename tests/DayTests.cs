@@ -166,6 +166,8 @@ public class DayTests
                 TapArea(AreaOf(RoomKey.eNone));
                 Game.Play("call pageDefence.OnDungeonRoomSet", "wait 3");
             }
+            else if (GC.eDungeonUIType == UIActionType.eFreeSelectItem)
+                Game.Play("tap listFreeSelectItem", "call pageDefence.OnFreeSelectItemDetail", "call pageDefence.GetFreeSelectItem", "wait 3");
             else Game.Play("tap listEventItem", "call EventDistItem.OnSelect", "wait 3");
         }
         Assert.Equal(UIActionType.eActionCardTree, GC.eDungeonUIType);
