@@ -58,7 +58,8 @@ public class SpeedTests
         foreach (PlayerAreaData data in GC.current.dictAreaBlueprint.Values) data.nNewExp = GC.CalcNeedExpRoom(data.eRoomID, data.nLevel) - 1;
         ResultTests.Win();
         Assert.Contains("pageDefence/textBattleResultMon: \"Monster Level Up\"", Player.Show());
-        Assert.Contains("pageDefence/listShowCard/txtName: \"Lilith\"", Player.Show());
+        // Monsters that stood in a room may level up too, and come before her.
+        Assert.Contains(Player.Show().Split('\n'), l => l.StartsWith("pageDefence/listShowCard") && l.EndsWith("/txtName: \"Lilith\""));
         Assert.DoesNotContain("\"Battlefield\"", Player.Show());
 
         Game.Play("call pageDefence.OnBattleResultRoom");
