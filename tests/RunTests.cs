@@ -43,13 +43,10 @@ public class RunTests
     [Fact]
     public void StartOptionLeadsToTheActionTree()
     {
-        Game.NewRun();
-        var offer = Offers().First(e => e.txtDesc.text.Contains("relic") || e.txtDesc.text.Contains("gold"));
-        long uGold = GC.nGold;
-        offer.OnSelect();
-        Game.Play("wait 3");
+        // The gold offer taken (Game.ToTree sets it, the draw being random per run).
+        Game.ToTree();
         Assert.True(pageDefence.obj.actionTreeCanvas.gameObject.activeInHierarchy);
         Assert.Contains("actionTreeCanvas/listActionCard/txtName: \"Battle\"", Player.Show());
-        Assert.True(GC.current.dictRelic.Count > 0 || GC.nGold > uGold);
+        Assert.Equal(200, GC.nGold);
     }
 }
