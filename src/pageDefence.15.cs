@@ -183,17 +183,17 @@ public partial class pageDefence : UIMgr
                 break;
             case UIActionType.eMonsterSale:
                 listSaleMonsterUID.Clear();
-                mgrSortMonsterSale.objItems = null;
-                mgrPageMonsterSale.Init(GC.GetPlayerMonsterListByUID(true).Count, InitMonsterSale);
-                mgrSortMonsterSale.Init(mgrSortMonsterSale.listMonsterSortStan, SortMgr.SortType.eNone, "MonsterSale", InitMonsterSale);
+                List<long> listSaleMonster = GC.GetPlayerMonsterListByUID(true);
+                mgrPageMonsterSale.Init(listSaleMonster.Count, InitMonsterSale);
+                mgrSortMonsterSale.Init(mgrSortMonsterSale.listMonsterSortStan, SortMgr.SortType.eNone, "MonsterSale", InitMonsterSale, listSaleMonster);
                 InitMonsterSale();
                 break;
             case UIActionType.eEquipmentSale:
                 listSaleEquipmentUID.Clear();
-                mgrSortEquipmentSale.objItems = null;
+                List<long> listSaleEquipment = GC.GetPlayerMonsterListByUID(true);
                 // The demon lord's equipment, when it has some, comes first (InitEquipmentSale).
-                mgrPageEquipmentSale.Init(GC.GetPlayerMonsterListByUID(true).Count + (GC.current.dataMW.listNewEquipment.Count > 0 ? 1 : 0), InitEquipmentSale);
-                mgrSortEquipmentSale.Init(mgrSortEquipmentSale.listMonsterSortStan, SortMgr.SortType.eNone, "EquipmentSale", InitEquipmentSale);
+                mgrPageEquipmentSale.Init(listSaleEquipment.Count + (GC.current.dataMW.listNewEquipment.Count > 0 ? 1 : 0), InitEquipmentSale);
+                mgrSortEquipmentSale.Init(mgrSortEquipmentSale.listMonsterSortStan, SortMgr.SortType.eNone, "EquipmentSale", InitEquipmentSale, listSaleEquipment);
                 InitEquipmentSale();
                 break;
             case UIActionType.eShowDungeonInfo:
