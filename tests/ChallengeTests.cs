@@ -20,10 +20,7 @@ public class ChallengeTests : IDisposable
             "call pageTitle.OnNext", "wait 4");
         pageDefence.obj.InitStartOptionEvnet(new List<StartOptionData> { BData.GetStartOption(EventKey.eStartOption1) });
         Game.Play("tap listEventItem", "call EventDistItem.OnSelect", "wait 6");
-        int x = GC.nNowTaskTreeX, y = GC.nNowTaskTreeY + 1;
-        for (int i = x - 1; i <= x + 1; i++) if (i >= 0 && i < GC.current.eTaskTree.GetLength(0)) GC.current.eTaskTree[i, y] = TaskKey.eBossBattle;
-        pageDefence.obj.actionTreeCanvas.InitActionTree(false);
-        Game.Play("tap listActionCard", "call ScrollItemCard.OnClick", "wait 3");
+        Game.TakeNode(TaskKey.eBossBattle);
         for (int i = 0; i < 120 && GC.eDungeonUIType == UIActionType.eBattle; i++)
         {
             foreach (Unit hero in pageDefence.obj.listAllHero.ToList()) if (hero != null) hero.SetExecuted();

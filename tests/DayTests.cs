@@ -28,18 +28,6 @@ public class DayTests
 
     static Area AreaOf(RoomKey eRoom) => pageDefence.obj.dictArea.Values.First(a => GC.GetPlayerAreaData(a.uAreaUID).eRoomID == eRoom);
 
-    // A new run past its start options, on the action tree, with the next row all eKey.
-    static void ToNode(TaskKey eKey)
-    {
-        Game.NewRun();
-        TakeOffer("gold", EventKey.eStartOption1);
-        Game.Play("wait 3");
-        int x = GC.nNowTaskTreeX, y = GC.nNowTaskTreeY + 1;
-        for (int i = x - 1; i <= x + 1; i++) if (i >= 0 && i < GC.current.eTaskTree.GetLength(0)) GC.current.eTaskTree[i, y] = eKey;
-        pageDefence.obj.actionTreeCanvas.InitActionTree(false);
-        Game.Play("tap listActionCard", "call ScrollItemCard.OnClick", "wait 3");
-    }
-
     static void PickDungeonAction(string strName)
     {
         Game.Live<ActionCard>().First(c => c.txtName.text == strName).OnClick();
@@ -106,7 +94,7 @@ public class DayTests
     [Fact]
     public void RestHealsTheDemonLordAndEndsTheDay()
     {
-        ToNode(TaskKey.eDungeon);
+        Game.ToNode(TaskKey.eDungeon);
         GC.current.fMWHP = 100f;
         PickDungeonAction("Rest");
         Game.Play("call PopupMsg.OnYes", "wait 3");
@@ -118,7 +106,7 @@ public class DayTests
     [Fact]
     public void RoomTrainingUpgradesTheTappedRoom()
     {
-        ToNode(TaskKey.eDungeon);
+        Game.ToNode(TaskKey.eDungeon);
         PickDungeonAction("Room Training");
         Area area = AreaOf(RoomKey.eBattle);
         TapArea(area);
@@ -129,7 +117,7 @@ public class DayTests
     [Fact]
     public void MonsterTrainingUpgradesThePickedMonster()
     {
-        ToNode(TaskKey.eDungeon);
+        Game.ToNode(TaskKey.eDungeon);
         PickDungeonAction("Monster Training");
         ScrollItemCard card = pageDefence.obj.listPlayerCardItem.First(c => c.gameObject.activeSelf);
         card.OnClick();
@@ -141,7 +129,7 @@ public class DayTests
     [Fact]
     public void ReadingABookCountsARead()
     {
-        ToNode(TaskKey.eDungeon);
+        Game.ToNode(TaskKey.eDungeon);
         PickDungeonAction("Read");
         int nRead = GC.current.dictBook.Values.Sum(b => b.nTotalReadCnt);
         Game.Live<ScrollItemCard>().First(c => c.eCardCmd == CardCmd.eBook).OnClick();
@@ -153,7 +141,7 @@ public class DayTests
     [Fact]
     public void AnEventIsPlayedThroughToTheNextDay()
     {
-        ToNode(TaskKey.eEvent);
+        Game.ToNode(TaskKey.eEvent);
         Assert.Equal(UIActionType.eActionEvent, GC.eDungeonUIType);
         long uGold = GC.nGold;
         int nMonster = GC.current.dictMonster.Count;

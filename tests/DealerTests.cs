@@ -7,18 +7,6 @@ using Xunit;
 /// <summary>The dealers' jobs: the action store, selling, the dark dealer and torture, played as the Player plays them.</summary>
 public class DealerTests
 {
-    // A new run past a gold start offer, on the action tree, with the next row all eKey, and that node taken.
-    static void ToNode(TaskKey eKey)
-    {
-        Game.NewRun();
-        pageDefence.obj.InitStartOptionEvnet(new System.Collections.Generic.List<StartOptionData> { BData.GetStartOption(EventKey.eStartOption1) });
-        Game.Play("tap listEventItem", "call EventDistItem.OnSelect", "wait 6");
-        int x = GC.nNowTaskTreeX, y = GC.nNowTaskTreeY + 1;
-        for (int i = x - 1; i <= x + 1; i++) if (i >= 0 && i < GC.current.eTaskTree.GetLength(0)) GC.current.eTaskTree[i, y] = eKey;
-        pageDefence.obj.actionTreeCanvas.InitActionTree(false);
-        Game.Play("tap listActionCard", "call ScrollItemCard.OnClick", "wait 3");
-    }
-
     internal static void Buy(string strName)
     {
         pageDefence.obj.listStoreCard.First(c => c.gameObject.activeInHierarchy && c.txtName.text == strName).OnClick();
@@ -28,7 +16,7 @@ public class DealerTests
     [Fact]
     public void AnEggBoughtAtTheMonsterDealerIsPaidRaisedAndTheStoreReturns()
     {
-        ToNode(TaskKey.eMonsterDealer);
+        Game.ToNode(TaskKey.eMonsterDealer);
         Assert.Equal(UIActionType.eActionDealer, GC.eDungeonUIType);
         long uGold = GC.nGold;
         int nMonster = GC.current.dictMonster.Count;
@@ -50,7 +38,7 @@ public class DealerTests
     [Fact]
     public void TheRoomDealerSellsRoomGoodsAndALevelUpGrowsWithTheDay()
     {
-        ToNode(TaskKey.eRoomDealer);
+        Game.ToNode(TaskKey.eRoomDealer);
         Assert.Equal(new[] { "Build Pack", "Room Modification", "Room Level Up" },
             pageDefence.obj.listStoreCard.Where(c => c.gameObject.activeSelf).Select(c => c.txtName.text));
         GC.nDay = 7;
@@ -73,7 +61,7 @@ public class DealerTests
     [Fact]
     public void MonstersAndEquipmentAreSoldForGold()
     {
-        ToNode(TaskKey.eDealer);
+        Game.ToNode(TaskKey.eDealer);
         Buy("Sell Monsters");
         Assert.Equal(UIActionType.eMonsterSale, GC.eDungeonUIType);
         int nMonster = GC.current.dictMonster.Count;
@@ -98,7 +86,7 @@ public class DealerTests
     [Fact]
     public void TheDarkDealerCorruptsAPrisonerAndTakesSacrificesPastTheSoulCap()
     {
-        ToNode(TaskKey.eDarkDealer);
+        Game.ToNode(TaskKey.eDarkDealer);
         GC.nDungeonMaxSoul = 150;
         GC.uSoul = 150;
         short sHero = BData.dictUnit.Values.First(u => u.eUnitType == UnitType.eHero).sID;

@@ -18,15 +18,6 @@ public class JoinTests
         Game.Play("tap listEventItem", "call EventDistItem.OnSelect", "wait 6");
     }
 
-    // The next row of the action tree all eNode, and that node taken.
-    static void ToNode(TaskKey eNode)
-    {
-        int x = GC.nNowTaskTreeX, y = GC.nNowTaskTreeY + 1;
-        for (int i = x - 1; i <= x + 1; i++) if (i >= 0 && i < GC.current.eTaskTree.GetLength(0)) GC.current.eTaskTree[i, y] = eNode;
-        pageDefence.obj.actionTreeCanvas.InitActionTree(false);
-        Game.Play("tap listActionCard", "call ScrollItemCard.OnClick", "wait 3");
-    }
-
     static void AddMonsters(int nCount)
     {
         for (int i = 0; i < nCount; i++) GC.CreateNewPlayerMonster(GC.GetNewPlayerMonsterData(GC.sRandomMonster));
@@ -59,7 +50,7 @@ public class JoinTests
     public void TheMonsterSaleListPagesAndSorts()
     {
         NewRun(EventKey.eStartOption1);
-        ToNode(TaskKey.eDealer);
+        Game.TakeNode(TaskKey.eDealer);
         AddMonsters(3);
         DealerTests.Buy("Sell Monsters");
         Assert.Equal(5, pageDefence.obj.listMonsterSaleItem.Count(c => c.gameObject.activeSelf));
@@ -76,7 +67,7 @@ public class JoinTests
     public void EquipmentChangeSwapsTwoMonstersEquipment()
     {
         NewRun(EventKey.eStartOption1);
-        ToNode(TaskKey.eEquipmentDealer);
+        Game.TakeNode(TaskKey.eEquipmentDealer);
         List<PlayerMonsterData> listMonster = GC.GetPlayerMonsterList(true);
         PlayerEquipmentData equip1 = GC.CreateNewPlayerEquipment(), equip2 = GC.CreateNewPlayerEquipment();
         listMonster[0].listNewEquipment.Add(equip1);
@@ -103,7 +94,7 @@ public class JoinTests
         GC.CreateNewPlayerPrisoner(BData.dictUnit.Values.First(u => u.eUnitType == UnitType.eHero).sID);
         GC.CreateNewPlayerTorture(new PlayerTortureData { uPrisonerID = GC.GetPlayerPrisonerListByUID()[0], eTortureKey = TortureToolKey.eTickle,
             uTortureMonsterID = GC.GetPlayerMonsterListByUID()[0], nEndDay = GC.nRefDay + 1 });
-        ToNode(TaskKey.eGeneralBattle);
+        Game.TakeNode(TaskKey.eGeneralBattle);
         Assert.Contains(UIMgr.listPage, p => p is PopupTorture);
         Assert.NotEqual(UIActionType.eBattle, GC.eDungeonUIType);
         Game.Play("call PopupTorture.Confirm", "wait 3");
@@ -115,7 +106,7 @@ public class JoinTests
     public void AnEggHatchesIntoTheCultureCardPicked()
     {
         NewRun(EventKey.eStartOption1);
-        ToNode(TaskKey.eMonsterDealer);
+        Game.TakeNode(TaskKey.eMonsterDealer);
         DealerTests.Buy("Monster Egg");
         Game.Play("tap CardItem(Clone)", "call ScrollItemCard.OnClick", "call pageDefence.OnCardSelectSave", "wait 1");
         ScrollItemCard[] aryCard = Game.Live<ScrollItemCard>().Where(c => c.eCardCmd == CardCmd.eCulture).ToArray();

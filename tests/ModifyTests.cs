@@ -110,10 +110,7 @@ public class ModifyTests
             GC.current.dictAreaBlueprint.Values.First(a => a.eRoomID == RoomKey.eNone && a.nGridX == 1).eRoomID = RoomKey.eArena;
             pageDefence.obj.RefreshDungeon(true);
         });
-        int x = GC.nNowTaskTreeX, y = GC.nNowTaskTreeY + 1;
-        for (int i = x - 1; i <= x + 1; i++) if (i >= 0 && i < GC.current.eTaskTree.GetLength(0)) GC.current.eTaskTree[i, y] = TaskKey.eDungeon;
-        pageDefence.obj.actionTreeCanvas.InitActionTree(false);
-        Game.Play("tap listActionCard", "call ScrollItemCard.OnClick", "wait 3");
+        Game.TakeNode(TaskKey.eDungeon);
         Game.Live<ActionCard>().First(c => c.txtName.text == "Room Exchange").OnClick();
         Game.Play("call pageDefence.OnCardSelectSave", "wait 0.5");
 

@@ -7,18 +7,6 @@ using Xunit;
 /// <summary>The ends of a battle: its rewards, the boss's hero-upgrade cards and the game over.</summary>
 public class ResultTests
 {
-    // A new run past its gold offer, with the next row of the action tree all eKey, that node taken.
-    internal static void ToNode(TaskKey eKey)
-    {
-        Game.NewRun();
-        pageDefence.obj.InitStartOptionEvnet(new List<StartOptionData> { BData.GetStartOption(EventKey.eStartOption1) });
-        Game.Play("tap listEventItem", "call EventDistItem.OnSelect", "wait 6");
-        int x = GC.nNowTaskTreeX, y = GC.nNowTaskTreeY + 1;
-        for (int i = x - 1; i <= x + 1; i++) if (i >= 0 && i < GC.current.eTaskTree.GetLength(0)) GC.current.eTaskTree[i, y] = eKey;
-        pageDefence.obj.actionTreeCanvas.InitActionTree(false);
-        Game.Play("tap listActionCard", "call ScrollItemCard.OnClick", "wait 3");
-    }
-
     // The battle won: each hero is struck down as it comes, until the result screen.
     internal static void Win()
     {
@@ -34,7 +22,7 @@ public class ResultTests
     [Fact]
     public void TheRewardRowsGiveGoldAndCardsThenTheDayGoesOn()
     {
-        ToNode(TaskKey.eGeneralBattle);
+        Game.ToNode(TaskKey.eGeneralBattle);
         Win();
         int nBattleGold = pageDefence.obj.nBattleGold;
         long uGold = GC.nGold;
@@ -55,7 +43,7 @@ public class ResultTests
     [Fact]
     public void AnEliteRelicIsTakenOrGivenUpAndNextLeavesTheRest()
     {
-        ToNode(TaskKey.eSpecialBattle);
+        Game.ToNode(TaskKey.eSpecialBattle);
         Win();
         Assert.Contains(ItemType.eRelicOne, GC.listBattleReward);
         int nRelic = GC.current.dictRelic.Count;
@@ -77,7 +65,7 @@ public class ResultTests
     [Fact]
     public void TheBossFallsAndTheHeroesTakeAnUpgradeCard()
     {
-        ToNode(TaskKey.eBossBattle);
+        Game.ToNode(TaskKey.eBossBattle);
         Win();
         Assert.Contains(ItemType.eRareRelics, GC.listBattleReward);
         Game.Play("tap eRareRelics", "call ScrollItemBattleReward.OnClick");
@@ -96,7 +84,7 @@ public class ResultTests
     [Fact]
     public void GameOverReturnsToTheTitleWithTheRebirthExp()
     {
-        ToNode(TaskKey.eGeneralBattle);
+        Game.ToNode(TaskKey.eGeneralBattle);
         Win();
         Game.Play("call pageDefence.OnOptionRetire", "call PopupMsg.OnYes", "wait 3");
         Assert.Contains(UIMgr.listPage, p => p is PopupGameOver);

@@ -9,17 +9,10 @@ public class SpecialModiTests
     // A new run past a gold start offer, on a dealer's node, with materials, and the store's goods bought.
     static void Buy(TaskKey eKey, string strGoods, System.Action materials)
     {
-        Game.NewRun();
-        pageDefence.obj.InitStartOptionEvnet(new System.Collections.Generic.List<StartOptionData> { BData.GetStartOption(EventKey.eStartOption1) });
-        Game.Play("tap listEventItem", "call EventDistItem.OnSelect", "wait 6");
-        int x = GC.nNowTaskTreeX, y = GC.nNowTaskTreeY + 1;
-        for (int i = x - 1; i <= x + 1; i++) if (i >= 0 && i < GC.current.eTaskTree.GetLength(0)) GC.current.eTaskTree[i, y] = eKey;
-        pageDefence.obj.actionTreeCanvas.InitActionTree(false);
-        Game.Play("tap listActionCard", "call ScrollItemCard.OnClick", "wait 3");
+        Game.ToNode(eKey);
         materials();
         GC.nGold = 1000;
-        pageDefence.obj.listStoreCard.First(c => c.gameObject.activeInHierarchy && c.txtName.text == strGoods).OnClick();
-        Game.Play("call pageDefence.OnStoreBuy", "wait 1");
+        DealerTests.Buy(strGoods);
     }
 
     static void Build(RoomKey eRoom)

@@ -35,7 +35,7 @@ public class SpeedTests
     [Fact]
     public void ABossWonIsCountedAndTheNextWaveIsSmaller()
     {
-        ResultTests.ToNode(TaskKey.eBossBattle);
+        Game.ToNode(TaskKey.eBossBattle);
         ResultTests.Win();
         Assert.Equal(1, GC.nBossBattle);
 
@@ -52,7 +52,7 @@ public class SpeedTests
     [Fact]
     public void EachKindOfLevelUpShowsWithItsButton()
     {
-        ResultTests.ToNode(TaskKey.eGeneralBattle);
+        Game.ToNode(TaskKey.eGeneralBattle);
         // The demon lord and every room one exp short of their next level.
         GC.current.dataMW.nNewExp = GC.CalcNeedExpMonster(GC.current.dataMW.nLevel) - 1;
         foreach (PlayerAreaData data in GC.current.dictAreaBlueprint.Values) data.nNewExp = GC.CalcNeedExpRoom(data.eRoomID, data.nLevel) - 1;

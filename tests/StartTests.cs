@@ -63,6 +63,23 @@ public static class Game
         Play("wait 3");
     }
 
+    /// <summary>The next row of the action tree all eKey (the nodes the current one leads to), and that node taken.</summary>
+    public static void TakeNode(CALMENO.TaskKey eKey)
+    {
+        int x = GC.nNowTaskTreeX, y = GC.nNowTaskTreeY + 1;
+        for (int i = x - 1; i <= x + 1; i++) if (i >= 0 && i < GC.current.eTaskTree.GetLength(0)) GC.current.eTaskTree[i, y] = eKey;
+        pageDefence.obj.actionTreeCanvas.InitActionTree(false);
+        Play("tap listActionCard", "call ScrollItemCard.OnClick", "wait 3");
+    }
+
+    /// <summary>A new run past the gold start offer, on a node of kind eKey.</summary>
+    public static void ToNode(CALMENO.TaskKey eKey)
+    {
+        ToTree();
+        Play("wait 3");
+        TakeNode(eKey);
+    }
+
     /// <summary>The first battle of a new run: the tree's first card taken.</summary>
     public static void ToBattle()
     {

@@ -26,14 +26,12 @@ public class TableTests : IDisposable
             "call PopupChallengeBattle.SelectChallenge", "call pageTitle.OnNext", "wait 4");
     }
 
-    // Past a gold start offer, the whole next row of the action tree eKey, that node taken.
+    // Past a gold start offer, on a node of kind eKey.
     static void ToNode(TaskKey eKey)
     {
         pageDefence.obj.InitStartOptionEvnet(new List<StartOptionData> { BData.GetStartOption(EventKey.eStartOption1) });
         Game.Play("tap listEventItem", "call EventDistItem.OnSelect", "wait 6");
-        for (int x = 0; x < GC.current.eTaskTree.GetLength(0); x++) GC.current.eTaskTree[x, GC.nNowTaskTreeY + 1] = eKey;
-        pageDefence.obj.actionTreeCanvas.InitActionTree(false);
-        Game.Play("tap listActionCard", "call ScrollItemCard.OnClick", "wait 3");
+        Game.TakeNode(eKey);
     }
 
     [Fact]
@@ -112,8 +110,7 @@ public class TableTests : IDisposable
     {
         Game.NewRun();
         ToNode(TaskKey.eRoomDealer);
-        pageDefence.obj.listStoreCard.First(c => c.gameObject.activeInHierarchy && c.txtName.text == "Build Pack").OnClick();
-        Game.Play("call pageDefence.OnStoreBuy", "wait 1");
+        DealerTests.Buy("Build Pack");
         Assert.Equal(3, Game.Live<ScrollItemCard>().Count(c => c.eCardCmd == CardCmd.eRoom));
     }
 }

@@ -17,14 +17,6 @@ public class TortureTests
         Game.Play("wait 6");
     }
 
-    static void ToNode(TaskKey eKey)
-    {
-        int x = GC.nNowTaskTreeX, y = GC.nNowTaskTreeY + 1;
-        for (int i = x - 1; i <= x + 1; i++) if (i >= 0 && i < GC.current.eTaskTree.GetLength(0)) GC.current.eTaskTree[i, y] = eKey;
-        pageDefence.obj.actionTreeCanvas.InitActionTree(false);
-        Game.Play("tap listActionCard", "call ScrollItemCard.OnClick", "wait 3");
-    }
-
     static ScrollItemCard Material(System.Func<ScrollItemCard, bool> pick) =>
         pageDefence.obj.listTortureMaterialCard.First(c => c.gameObject.activeSelf && pick(c));
 
@@ -39,7 +31,7 @@ public class TortureTests
     public void APrisonerIsTorturedAndItsResultComesOnTheEndDay()
     {
         NewRun();
-        ToNode(TaskKey.eDungeon);
+        Game.TakeNode(TaskKey.eDungeon);
         Build(RoomKey.ePrison);
         Assert.True(GC.nDungeonPrisoner > 0);
         short sHero = BData.dictUnit.Values.First(u => u.eUnitType == UnitType.eHero).sID;
@@ -67,7 +59,7 @@ public class TortureTests
         Assert.Equal(UIActionType.eActionCardTree, GC.eDungeonUIType);
 
         // The next node is the end day: the result opens, the prisoner's mind is hurt and the effect is known.
-        ToNode(TaskKey.eDungeon);
+        Game.TakeNode(TaskKey.eDungeon);
         Assert.Contains(UIMgr.listPage, p => p is PopupTorture);
         Game.Play("wait 3", "call PopupTorture.Confirm", "wait 0.5");
         Assert.DoesNotContain(UIMgr.listPage, p => p is PopupTorture);
@@ -82,7 +74,7 @@ public class TortureTests
     public void AToolInUseIsNotOfferedAgainAndTheToolListShowsItsDaysLeft()
     {
         NewRun();
-        ToNode(TaskKey.eDungeon);
+        Game.TakeNode(TaskKey.eDungeon);
         Build(RoomKey.ePrison);
         short sHero = BData.dictUnit.Values.First(u => u.eUnitType == UnitType.eHero).sID;
         GC.CreateNewPlayerPrisoner(sHero);
