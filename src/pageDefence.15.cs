@@ -679,6 +679,11 @@ public partial class pageDefence : UIMgr
                 eBuyCount = ValueKey.eStoreBuyMonCompose;
                 SettingUI(UIActionType.eMonsterCompose);
                 break;
+            case ActionStoreKey.eMWCompose:
+                eBuyCount = ValueKey.eStoreBuyMWCompose;
+                SettingUI(UIActionType.eCompareAndList);
+                InitMWCompose();
+                break;
             case ActionStoreKey.eMonLvUp:
                 eBuyCount = ValueKey.eStoreBuyMonLvUp;
                 SettingUI(UIActionType.eViewCardList);

@@ -36,6 +36,27 @@ public class DealerTests
     }
 
     [Fact]
+    public void TheDemonLordPowerUpIsPaidAndOpensTheSacrifice()
+    {
+        Game.ToNode(TaskKey.eMonsterDealer);
+        GC.nGold = 200;
+        long uPrice = GC.GetStorePrice(ActionStoreKey.eMWCompose);
+        int nLevel = GC.current.dataMW.nLevel;
+        Buy("Demon Lord Power-up");
+        Assert.Equal(200 - uPrice, GC.nGold);
+        Game.Live<ScrollItemCard>().First(c => c.eCardCmd == CardCmd.eMWComposeItem).OnClick();
+        Game.Play("call pageDefence.OnMWComposeConfirm", "wait 5", "call pageDefence.AutoMonsterBatch",
+            "call pageDefence.SaveMonsterBatch", "call PopupMsg.OnYes", "wait 4");
+        Assert.True(GC.current.dataMW.nLevel > nLevel);
+        Assert.Equal(UIActionType.eActionDealer, GC.eDungeonUIType);
+
+        GC.nGold = 10;
+        Buy("Demon Lord Power-up");
+        Assert.Equal(10, GC.nGold);
+        Assert.Equal(UIActionType.eActionDealer, GC.eDungeonUIType);
+    }
+
+    [Fact]
     public void TheRoomDealerSellsRoomGoodsAndALevelUpGrowsWithTheDay()
     {
         Game.ToNode(TaskKey.eRoomDealer);
