@@ -209,8 +209,8 @@ public class Room : MonoBehaviour
     }
 
     /// <summary>
-    /// A trap evade stack is spent instead of the hit. bTrapIn is up while the hit lands, so a death
-    /// it causes counts as a trap kill.
+    /// A trap evade stack is spent instead of the hit, or a trap-wise hero walks past it by chance.
+    /// bTrapIn is up while the hit lands, so a death it causes counts as a trap kill.
     /// </summary>
     void OnTrap(Unit hero)
     {
@@ -224,15 +224,23 @@ public class Room : MonoBehaviour
             hero.ReduceBuff(BuffKey.eTrapevade);
             return;
         }
+        if (GC.fHeroTrapIgnore > 0f && GC.GetRandom() < GC.fHeroTrapIgnore)
+        {
+            return;
+        }
 
         hero.bTrapIn = true;
         if (fDamage > 0f)
         {
-            hero.SetDamage(hero.CalcTakeDamage(fDamage, SkillKey.eNone));
+            // The cubes raise a trap's damage to heroes; a critical hit doubles it.
+            float fHit = fDamage * GC.fTrapBonusDmgRateToHero * ((GC.fTrapDoubleDmgChance > 0f && GC.GetRandom() < GC.fTrapDoubleDmgChance) ? 2f : 1f);
+            hero.SetDamage(hero.CalcTakeDamage(fHit, SkillKey.eNone));
         }
         if (!hero.isDead)
         {
             hero.AddBuff(this);
+            if (GC.fTrapMakeSlowChance > 0f && GC.GetRandom() < GC.fTrapMakeSlowChance) hero.AddBuff(BuffKey.eSlow, 1);
+            if (GC.fTrapMakeFrostbiteChance > 0f && GC.GetRandom() < GC.fTrapMakeFrostbiteChance) hero.AddBuff(BuffKey.eFrostbite, 1);
             if (GC.nCorruptOnTrap > 0)
             {
                 hero.AddBuff(BuffKey.eCorrupt, GC.nCorruptOnTrap);

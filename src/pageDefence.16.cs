@@ -75,6 +75,10 @@ public partial class pageDefence : UIMgr
         GC.fMana -= nCost;
         eLastClickPower = eID;
 
+        // Backlash costs the demon lord a share of her HP; the ascetic token gives a hate per mana spent.
+        if (GC.fMWTakeDmgOnPower > 0f) MWUnit.SetDamage(MWUnit.fCurrentHP * GC.fMWTakeDmgOnPower, true);
+        if (GC.bMWGainHatePerManaConsume && nCost > 0) MWUnit.AddBuff(BuffKey.eHate, (long)nCost);
+
         float fHeal = GC.GetPowerDmg(eID, MWUnit.fFixAtk);
         for (int i = 0; i < listTarget.Count; i++)
         {
@@ -116,7 +120,7 @@ public partial class pageDefence : UIMgr
         }
         else
         {
-            int nTarget = 1 + unit.nAttackTargetBonus + (unit.isMW ? GC.nMWAttackTargetPlus : 0);
+            int nTarget = (GC.bMonsterAttackFixToSingleTarget && !unit.isHero) ? 1 : 1 + unit.nAttackTargetBonus + (unit.isMW ? GC.nMWAttackTargetPlus : 0);
             List<Unit> listTarget = GetTarget(unit.nowArea.uAreaUID, unit.isHero, TargetFindType.eEnemy, nTarget, unit, false);
 
             if (listTarget.Count > 0)
@@ -176,14 +180,32 @@ public partial class pageDefence : UIMgr
         }
     }
 
-    // One hit from pAtk on pHit. Evade cancels it unless the attacker never misses.
+    // One hit from pAtk on pHit. Evade (which a monster may pass by chance), clumsy monsters, the
+    // demon lord's evasion and a dazed attacker make it miss, unless the attacker never misses.
     private void AttackUnit(Unit pAtk, Unit pHit, SkillKey eSkill)
     {
-        if (!pAtk.isNoMiss && pHit.CheckBuff(BuffKey.eEvade))
+        if (!pAtk.isNoMiss && pHit.CheckBuff(BuffKey.eEvade) && !(!pAtk.isHero && GC.fIgnoreEnemyEvadeChance > 0f && GC.GetRandom() < GC.fIgnoreEnemyEvadeChance))
         {
             pHit.ReduceBuff(BuffKey.eEvade, 1L, true);
             ShowUnitStateText(strMissText, pHit.transform.position);
             return;
+        }
+        if (!pAtk.isNoMiss && ((!pAtk.isHero && GC.fMonsterAttackMiss > 0f && GC.GetRandom() < GC.fMonsterAttackMiss)
+            || (pHit.isMW && GC.fMWEvadeRate > 0f && GC.GetRandom() < GC.fMWEvadeRate)
+            || (pAtk.CheckBuff(BuffKey.eDaze) && GC.fDazeMakeMissOnAttack > 0f && GC.GetRandom() < GC.fDazeMakeMissOnAttack)))
+        {
+            ShowUnitStateText(strMissText, pHit.transform.position);
+            return;
+        }
+
+        if (!pAtk.isHero && pHit.CheckBuff(BuffKey.eBurn) && GC.fMonsterAddHasteChanceOnAttackBurn > 0f && GC.GetRandom() < GC.fMonsterAddHasteChanceOnAttackBurn)
+        {
+            pAtk.AddBuff(BuffKey.eHaste, (long)GC.nMonsterAddHasteOnAttackBurn);
+        }
+        // A hero that hits a hero may be charmed by it.
+        if (pAtk.isHero && pHit.isHero && GC.fAddCharmChanceOnHeroAttackHero > 0f && GC.GetRandom() < GC.fAddCharmChanceOnHeroAttackHero)
+        {
+            pAtk.AddBuff(BuffKey.eCharm, 1L);
         }
 
         pHit.SetDamage(CalcGiveNTakeDamage(pAtk, pHit, eSkill, false), pAtk.isTrueDamage, false);
@@ -313,12 +335,24 @@ public partial class pageDefence : UIMgr
                 }
             }
 
-            if (area != null) LeaveRoomFight(unit, area.scRoom);
+            if (area != null)
+            {
+                // The goddesses mark the monsters and heroes of the room where the hero fell.
+                GiveBuffToArea(false, area.uAreaUID, BuffKey.eWeak, GC.nMonGainWeakOnHeroDead);
+                GiveBuffToArea(false, area.uAreaUID, BuffKey.eVulnerable, GC.nMonGainVulnerableOnHeroDead);
+                GiveBuffToArea(false, area.uAreaUID, BuffKey.eStun, GC.nMonGainStunOnHeroDead);
+                GiveBuffToArea(false, area.uAreaUID, BuffKey.eStiff, GC.nMonGainStiffOnHeroDead);
+                GiveBuffToArea(true, area.uAreaUID, BuffKey.eUndead, GC.nHeroGainUndeadOnHeroDead);
+                GiveBuffToArea(true, area.uAreaUID, BuffKey.eSwift, GC.nHeroGainSwiftOnHeroDead);
+                LeaveRoomFight(unit, area.scRoom);
+            }
         }
         else if (!unit.isMW)
         {
             if (!listDeadMonster.Contains(unit)) listDeadMonster.Add(unit);
             listAllUnit.Remove(unit);
+
+            if (GC.nMWHateOnMonDead > 0) MWUnit.AddBuff(BuffKey.eHate, GC.nMWHateOnMonDead);
 
             // Heroes fighting in a room with no monster left move on.
             if (area != null && GetUnitInArea(area.uAreaUID, false).Count == 0)
@@ -544,8 +578,8 @@ public partial class pageDefence : UIMgr
 
     /// <summary>
     /// Up to nCount targets for a caster of side isHero in the area (nCount 0 or less: all).
-    /// eAlly: its own side, eEnemy: the other side, eNone: the caster itself. A confused caster may
-    /// hit its own side. Without bRandom, units with more Hate and Taunt are picked first.
+    /// eAlly: its own side, eEnemy: the other side, eNone: the caster itself. A confused or betrayed
+    /// caster may hit its own side. Without bRandom, units with more Hate and Taunt are picked first.
     /// Units walking through are not targets. Returns a new list.
     /// </summary>
     public List<Unit> GetTarget(long uAreaUID, bool isHero, TargetFindType eTarget, int nCount, Unit caster, bool bRandom)
@@ -558,7 +592,8 @@ public partial class pageDefence : UIMgr
         }
 
         bool bSide = eTarget == TargetFindType.eAlly ? isHero : !isHero;
-        if (eTarget == TargetFindType.eEnemy && caster != null && caster.CheckBuff(BuffKey.eConfuse) && GC.GetRandom(0, 2) == 0)
+        if (eTarget == TargetFindType.eEnemy && caster != null && ((caster.CheckBuff(BuffKey.eConfuse) && GC.GetRandom() < GC.fConfuseReverseChance)
+            || (caster.CheckBuff(BuffKey.eBetray) && GC.GetRandom() < GC.fBetrayReverseChance)))
         {
             bSide = isHero;
         }

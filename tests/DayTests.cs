@@ -10,7 +10,7 @@ using Xunit;
 public class DayTests
 {
     // Takes the start offer named strText; the offers are drawn anew each run, so one not drawn is offered as the game offers it.
-    static void TakeOffer(string strText, EventKey eKey)
+    internal static void TakeOffer(string strText, EventKey eKey)
     {
         if (!Game.Live<EventDistItem>().Any(e => e.textName.text.Contains(strText)))
             pageDefence.obj.InitStartOptionEvnet(new List<StartOptionData> { BData.GetStartOption(eKey) });
@@ -18,7 +18,7 @@ public class DayTests
         Game.Play("wait 3");
     }
 
-    static void TapArea(Area area)
+    internal static void TapArea(Area area)
     {
         Input.FeedPress(area.gameObject);
         Loop.Frame();
@@ -26,7 +26,7 @@ public class DayTests
         Loop.Frame();
     }
 
-    static Area AreaOf(RoomKey eRoom) => pageDefence.obj.dictArea.Values.First(a => GC.GetPlayerAreaData(a.uAreaUID).eRoomID == eRoom);
+    internal static Area AreaOf(RoomKey eRoom) => pageDefence.obj.dictArea.Values.First(a => GC.GetPlayerAreaData(a.uAreaUID).eRoomID == eRoom);
 
     static void PickDungeonAction(string strName)
     {
