@@ -180,11 +180,11 @@ public partial class pageDefence : UIMgr
         }
     }
 
-    // One hit from pAtk on pHit. Evade (which a monster may pass by chance), clumsy monsters, the
+    // One hit from pAtk on pHit. Evade (a monster may pass a hero's by chance), clumsy monsters, the
     // demon lord's evasion and a dazed attacker make it miss, unless the attacker never misses.
     private void AttackUnit(Unit pAtk, Unit pHit, SkillKey eSkill)
     {
-        if (!pAtk.isNoMiss && pHit.CheckBuff(BuffKey.eEvade) && !(!pAtk.isHero && GC.fIgnoreEnemyEvadeChance > 0f && GC.GetRandom() < GC.fIgnoreEnemyEvadeChance))
+        if (!pAtk.isNoMiss && pHit.CheckBuff(BuffKey.eEvade) && !(!pAtk.isHero && pHit.isHero && GC.fIgnoreEnemyEvadeChance > 0f && GC.GetRandom() < GC.fIgnoreEnemyEvadeChance))
         {
             pHit.ReduceBuff(BuffKey.eEvade, 1L, true);
             ShowUnitStateText(strMissText, pHit.transform.position);
