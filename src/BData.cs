@@ -345,11 +345,11 @@ public partial class BData
 
     #region Grade
     /// <summary>
-    /// Monsters the player can get with a grade from byMin to byMax; event and recipe monsters are left out.
+    /// Monsters the player can get with a grade from byMin to byMax; event and recipe monsters and the run's absent ones are left out.
     /// </summary>
     public static List<UnitData> GetMonsterByGrade(int byMin, int byMax)
     {
-        return listUnlockMonster.FindAll(u => u.byGrade >= byMin && u.byGrade <= byMax);
+        return listUnlockMonster.FindAll(u => u.byGrade >= byMin && u.byGrade <= byMax && !GC.listAbsentMonster.Contains(u.sID));
     }
 
     /// <summary>
@@ -363,21 +363,26 @@ public partial class BData
     }
 
     /// <summary>
-    /// Unlocked rooms of a grade that can be offered as building cards.
+    /// Unlocked rooms of a grade that can be offered as building cards, less the run's absent ones.
     /// </summary>
     public static List<RoomData> GetRoomByGrade(int byGrade)
     {
-        return listUnlockRoom.FindAll(r => r.byGrade == byGrade && r.eRoomType != RoomType.eShrine && r.eRoomType != RoomType.eWildStart);
+        return listUnlockRoom.FindAll(r => r.byGrade == byGrade && r.eRoomType != RoomType.eShrine && r.eRoomType != RoomType.eWildStart && !GC.listAbsentRoom.Contains(r.eRoomKey));
     }
 
+    /// <summary>
+    /// Unlocked rooms of a type, less the run's absent ones; all of the type when every one is absent, as the
+    /// events and the start index the list.
+    /// </summary>
     public static List<RoomData> GetUnlockRoomByType(RoomType eType)
     {
-        return listUnlockRoom.FindAll(r => r.eRoomType == eType);
+        List<RoomData> list = listUnlockRoom.FindAll(r => r.eRoomType == eType && !GC.listAbsentRoom.Contains(r.eRoomKey));
+        return list.Count > 0 ? list : listUnlockRoom.FindAll(r => r.eRoomType == eType);
     }
 
     public static List<RelicData> GetUnlockRelicByGrade(int byGrade)
     {
-        return listUnlockRelic.FindAll(r => r.byGrade == byGrade && !r.bLoop);
+        return listUnlockRelic.FindAll(r => r.byGrade == byGrade && !r.bLoop && !GC.listAbsentRelic.Contains(r.eKey));
     }
 
     public static List<RelicKey> GetUnlockRepeatRelic()
@@ -392,7 +397,7 @@ public partial class BData
 
     public static List<EquipmentData> GetUnlockEquipmentByGrade(int byGrade)
     {
-        return listUnlockEquipment.Concat(listUnlockRareEquip).Where(e => e.byGrade == byGrade).ToList();
+        return listUnlockEquipment.Concat(listUnlockRareEquip).Where(e => e.byGrade == byGrade && !GC.listAbsentEquipment.Contains(e.sID)).ToList();
     }
 
     /// <summary>

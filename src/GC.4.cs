@@ -92,6 +92,8 @@ public partial class GC : MonoBehaviour {
 			if(pageTitle.obj != null)
 			{
 				pageTitle.obj.bRefreshRebirthFactor = true;
+				// The set-up's pages follow the unlock (a ban page of unlocks) as they follow the buy.
+				pageTitle.obj.InitState();
 			}
 		}
 

@@ -151,10 +151,11 @@ public partial class pageDefence : UIMgr
 		{
 			int nMaxGrade = BData.GetUnit(data.sID).byGrade;
 			List<CALMENO.UnitData>	list = BData.GetMonsterByGrade((byte)nMaxGrade, BData.GetUnit(data.sID).byGrade);
+			// Below grade 0 (all of those grades banned) the monster is drawn as any other.
 			while (list.Count == 0)
 			{
 				nMaxGrade--;
-				list = BData.GetMonsterByGrade((byte)nMaxGrade, BData.GetUnit(data.sID).byGrade);
+				list = nMaxGrade < 0 ? GC.listRandomMonster : BData.GetMonsterByGrade((byte)nMaxGrade, BData.GetUnit(data.sID).byGrade);
 			}
 			sMonsterID = list[GC.GetRandom (0, list.Count)].sID;
 		}

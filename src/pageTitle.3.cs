@@ -52,7 +52,7 @@ public partial class pageTitle : UIMgr
             {
                 illegalUnitCntU--;
             }
-            else if (BData.GetUnit(GC.current.listUnlockUnit[i]).eUnitType == CALMENO.UnitType.eHeroFallen)
+            else if (BData.GetUnit(GC.current.listUnlockUnit[i]).eUnitType == CALMENO.UnitType.eHeroFallen || !BData.GetUnit(GC.current.listUnlockUnit[i]).isMonster)
             {
                 illegalUnitCntU--;
             }

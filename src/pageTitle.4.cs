@@ -474,7 +474,7 @@ public partial class pageTitle : UIMgr
                         list = BData.listUnlockMonster.FindAll(data => !save.listUnlockUnit.Contains(data.sID));
                     foreach (UnitData data in list)
                     {
-                        if (data.listRecipe.Count > 0 || data.bEvent || data.eUnitType == UnitType.eHeroFallen)
+                        if (data.listRecipe.Count > 0 || data.bEvent || data.eUnitType == UnitType.eHeroFallen || !data.isMonster)
                             continue;
                         DicItem item = nextBanItem;
                         item.InitMonster(DicKinds.eMonster, data, false, true);

@@ -45,9 +45,11 @@ public static class Game
     }
 
     /// <summary>A new normal run with the first demon lord, at its start offers; the draws seeded.</summary>
-    public static void NewRun()
+    public static void NewRun(System.Action setup = null)
     {
         Boot();
+        // What earlier runs left in the save, before the title reads it.
+        setup?.Invoke();
         UnityEngine.Random.InitState(7);
         Play("wait 4", "tap", "wait 3", "call pageTitle.OnNext", "call pageTitle.OnNext", "call pageTitle.SelectNormalBattle",
             "call pageTitle.OnNext", "call pageTitle.OnNext", "wait 1", "call pageTitle.OnNext", "wait 4");
