@@ -124,7 +124,7 @@ public class JoinTests
         GC.AddItemLog(ItemType.eRoom, RoomKey.eArena);
         Game.Play("wait 4", "tap", "wait 3", "call pageTitle.OpenDic", "call PopupDic.ShowTab 2");
         Game.Live<DicItem>().First(d => d.relicData?.eKey == RelicKey.eWetPurse).OnClick();
-        Assert.Equal("Gain 10 gold a day.", PopupDic.obj.textDetailDesc.text);
+        Assert.Equal("Gold gained is 10 % more.", PopupDic.obj.textDetailDesc.text);
         Game.Play("call PopupDic.ShowTab 3");
         Game.Live<DicItem>().First(d => d.roomData?.eRoomKey == RoomKey.eArena).OnClick();
         Assert.Equal("Monsters here gain 2 attack.", PopupDic.obj.textDetailDesc.text);

@@ -82,8 +82,8 @@ public class SlipTests
         GC.current.dictAreaBlueprint[1] = new PlayerAreaData { uID = 1, eRoomID = RoomKey.eFlameBlossom };
         GC.RefreshGlobalBonus();
         Assert.Equal(1, GC.GetRoomCount()[2]);
-        // Blue Print adds its value 1 per trap room: one trap room doubles the defence.
-        Assert.Equal(fDef * 2f, GC.fMWBonusDef, 4);
+        // Blue Print adds its rate per trap room.
+        Assert.Equal(fDef * (1f + BData.GetRelic(RelicKey.eBluePrint).fValue01), GC.fMWBonusDef, 4);
     }
 
     [Fact]

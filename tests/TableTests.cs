@@ -61,9 +61,9 @@ public class TableTests : IDisposable
     public void TheFunctionPackSellsRoomExchangeAndItsCardShowsAtTheDungeon()
     {
         Game.Boot();
-        GC.nUserRebirthLv = 30;
+        GC.nUserRebirthLv = 50;
         Game.Play("wait 4", "tap", "wait 3", "call pageTitle.OpenRebirthStore");
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < 5; i++)
             Game.Play("call PopupRebirthStore.SelectItem eFunctionPack", "call PopupRebirthStore.OnBuy", "call PopupMsg.OnOK");
         Assert.True(GC.CheckBuyRebirthStoreItem(ValueKey.eRoomExchange) && GC.CheckBuyRebirthStoreItem(ValueKey.eAutoPower));
 

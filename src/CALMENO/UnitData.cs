@@ -45,18 +45,22 @@ namespace CALMENO
         public Sprite imgAtk;
         public Sprite imgSymbol;
 
+        /// <summary>
+        /// A fallen hero (eHeroFallen) fights on the demon lord's side with a monster's stats, so it
+        /// is a monster here, not a hero.
+        /// </summary>
         public bool isHero
         {
             get
             {
-                return eUnitType == UnitType.eHero || eUnitType == UnitType.eHeroFallen || eUnitType == UnitType.eHeroGeneral
+                return eUnitType == UnitType.eHero || eUnitType == UnitType.eHeroGeneral
                     || eUnitType == UnitType.eHeroLegend || eUnitType == UnitType.eHeroSpecial;
             }
         }
 
         public bool isMonster
         {
-            get { return eUnitType == UnitType.eMonster || eUnitType == UnitType.eMonGirl; }
+            get { return eUnitType == UnitType.eMonster || eUnitType == UnitType.eMonGirl || eUnitType == UnitType.eHeroFallen; }
         }
     }
 }

@@ -168,6 +168,9 @@ namespace CALMENO
         eMWBonusExp1009,
 
         eRebirthPack1,
+        eRebirthPack2,
+        eRebirthPack3,
+        eRebeccaPack,
         eFunctionPack,
         eAwkIreaPack,
         eAwkMonContainer,
