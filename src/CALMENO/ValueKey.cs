@@ -170,7 +170,6 @@ namespace CALMENO
         eRebirthPack1,
         eRebirthPack2,
         eRebirthPack3,
-        eRebeccaPack,
         eFunctionPack,
         eAwkIreaPack,
         eAwkMonContainer,
