@@ -168,6 +168,8 @@ namespace CALMENO
         eMWBonusExp1009,
 
         eRebirthPack1,
+        eRebirthPack2,
+        eRebirthPack3,
         eFunctionPack,
         eAwkIreaPack,
         eAwkMonContainer,
