@@ -350,6 +350,9 @@ public partial class pageDefence : UIMgr
         GC.current.eLastActionEventKey = EventKey.eNone;
         GC.current.eLastActionStoreItem = ActionStoreKey.eNone;
         GC.nDay = GC.nDay + 1;
+        // An event or a special battle taken fails the quest of surviving without them.
+        if (eKey == TaskKey.eEvent) GC.SetQuestFail(QuestType.eSurvivalNoEvent);
+        if (eKey == TaskKey.eSpecialBattle) GC.SetQuestFail(QuestType.eSurvivalNoSpecial);
         // Tortures whose end day has come show their results; the popup goes on to the next one.
         if (GC.dictCompleteTorture.Count > 0) ((PopupTorture)UIMgr.AddPage("PopupTorture")).InitEnd(new List<PlayerTortureData>(GC.dictCompleteTorture.Values)[0]);
         eNowSceneTypeMain = SceneType.eNone;
@@ -542,6 +545,7 @@ public partial class pageDefence : UIMgr
                 SettingUI(UIActionType.eCardSelector);
                 return;
             case CardCmd.eCulture:
+                GC.SetQuestFail(QuestType.eNoCultureSurvival);
                 GC.CreateNewPlayerMonster((PlayerMonsterData)objSeleItem);
                 SettingUI(UIActionType.eMonsterSet);
                 return;
@@ -715,6 +719,7 @@ public partial class pageDefence : UIMgr
                 return;
         }
         GC.nGold -= uPrice;
+        GC.SetQuestFail(QuestType.eNoDearlerSurvival);
         if (eBuyCount != ValueKey.eNone)
         {
             GC.AddInt(eBuyCount);
@@ -1396,6 +1401,7 @@ public partial class pageDefence : UIMgr
     public void RealRest()
     {
         GC.HealMawangByRate(0.3f);
+        GC.SetQuestFail(QuestType.eSurvivalNoRest);
         RefreshTopMWHP();
         PlaySoundOneShot("PowerUp68_getReward");
         eNowSceneTypeMain = SceneType.eNone;

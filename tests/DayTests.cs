@@ -99,6 +99,7 @@ public class DayTests
         PickDungeonAction("Rest");
         Game.Play("call PopupMsg.OnYes", "wait 3");
         Assert.True(GC.current.fMWHP > 100f);
+        Assert.Contains(QuestType.eSurvivalNoRest, GC.current.listQuestFail);
         Assert.Equal(UIActionType.eActionCardTree, GC.eDungeonUIType);
         Assert.Equal(1, GC.nDay);
     }
@@ -143,6 +144,7 @@ public class DayTests
     {
         Game.ToNode(TaskKey.eEvent);
         Assert.Equal(UIActionType.eActionEvent, GC.eDungeonUIType);
+        Assert.Contains(QuestType.eSurvivalNoEvent, GC.current.listQuestFail);
         long uGold = GC.nGold;
         int nMonster = GC.current.dictMonster.Count;
         int nRoom = GC.current.dictAreaBlueprint.Values.Count(a => a.eRoomID != RoomKey.eNone);

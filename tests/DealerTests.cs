@@ -28,6 +28,9 @@ public class DealerTests
             "call pageDefence.SaveMonsterBatch", "call PopupMsg.OnYes", "wait 4");
         Assert.Equal(nMonster + 1, GC.current.dictMonster.Count);
         Assert.Equal(UIActionType.eActionDealer, GC.eDungeonUIType);
+        // A buy and a hatch fail the quests of surviving without them.
+        Assert.Contains(QuestType.eNoDearlerSurvival, GC.current.listQuestFail);
+        Assert.Contains(QuestType.eNoCultureSurvival, GC.current.listQuestFail);
         // Each egg bought raises the next one's price.
         Assert.Equal("60G", pageDefence.obj.listStoreCard[0].textType.text);
         Game.Play("call pageDefence.StoreBuyEnd", "wait 3");
