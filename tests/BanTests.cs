@@ -51,13 +51,13 @@ public class BanTests : IDisposable
     [Fact]
     public void TheBloodPortalsBanPageShowsRightAfterItsBuy()
     {
-        // The Function Pack's other two items already bought, and the stones for the last.
+        // The Function Pack's other items already bought, and the stones for the last.
         Game.Boot();
-        GC.nUserRebirthLv = 30;
-        GC.BuyRebirthStore(ValueKey.eFunctionPack, 2);
-        GC.UnlockRebirthStoreItem(ValueKey.eFunctionPack, ValueKey.eRoomExchange);
-        GC.UnlockRebirthStoreItem(ValueKey.eFunctionPack, ValueKey.eAutoPower);
-        Game.Play("wait 4", "tap", "wait 3", "call pageTitle.OpenRebirthStore", "tap listItem(Clone) 3", "call ScrollItemMaseogStore.OnClick",
+        GC.nUserRebirthLv = 50;
+        GC.BuyRebirthStore(ValueKey.eFunctionPack, 4);
+        foreach (ValueKey eItem in new[] { ValueKey.eRoomExchange, ValueKey.eAutoPower, ValueKey.eAddFortuneteller, ValueKey.eBattleSpeedx3 })
+            GC.UnlockRebirthStoreItem(ValueKey.eFunctionPack, eItem);
+        Game.Play("wait 4", "tap", "wait 3", "call pageTitle.OpenRebirthStore", "call PopupRebirthStore.SelectItem eFunctionPack",
             "call PopupRebirthStore.OnBuy", "call PopupMsg.OnOK", "key Escape",
             "call pageTitle.OnNext", "call pageTitle.OnNext", "call pageTitle.SelectNormalBattle", "call pageTitle.OnNext");
         Assert.True(GC.CheckBuyRebirthStoreItem(ValueKey.eUnlockBloodPortal));
