@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using CALMENO;
@@ -6,15 +5,8 @@ using EngineStandIn;
 using Xunit;
 
 /// <summary>Bans: what the title's ban pages list, and what they and a held relic leave out of the run.</summary>
-public class BanTests : IDisposable
+public class BanTests : EmptySaveAfterEach
 {
-    /// <summary>The store's counts and unlocks are static: the next test starts from an empty save.</summary>
-    public void Dispose()
-    {
-        GC.current = new SaveData();
-        BData.RefreshGameData();
-    }
-
     [Fact]
     public void BansAndAHeldRelicStayOutOfTheRunsDraws()
     {

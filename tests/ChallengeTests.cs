@@ -6,7 +6,7 @@ using EngineStandIn;
 using Xunit;
 
 /// <summary>A challenge run to its clear: the boss falls, the clear is counted and its reward claimed.</summary>
-public class ChallengeTests : IDisposable
+public class ChallengeTests : EmptySaveAfterEach
 {
     // The "Choice" challenge on easy, started from the title, past its first start option, its next row all bosses.
     static void ToChallengeBoss(Action setup = null)
@@ -27,12 +27,6 @@ public class ChallengeTests : IDisposable
             Game.Play("wait 0.5");
         }
         Game.Play("wait 1");
-    }
-
-    public void Dispose()
-    {
-        GC.current = new SaveData();
-        BData.RefreshGameData();
     }
 
     [Fact]

@@ -1,18 +1,10 @@
-using System;
 using System.Linq;
 using CALMENO;
 using Xunit;
 
 /// <summary>The Player's reach: the N-th item of a name, the tapped item handed to a call, a greyed button.</summary>
-public class PlayerTests : IDisposable
+public class PlayerTests : EmptySaveAfterEach
 {
-    /// <summary>The store's counts and unlocks are static: the next test starts from an empty save.</summary>
-    public void Dispose()
-    {
-        GC.current = new SaveData();
-        BData.RefreshGameData();
-    }
-
     [Fact]
     public void TapNReachesTheNthItemAndAGreyedItemTakesNoCall()
     {

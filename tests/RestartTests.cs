@@ -4,15 +4,8 @@ using EngineStandIn;
 using Xunit;
 
 /// <summary>What a restart reads back: the game played, then the Player started again on the same data folder.</summary>
-public class RestartTests : System.IDisposable
+public class RestartTests : EmptySaveAfterEach
 {
-    /// <summary>The rebirth store's unlocks are static: the next test starts from an empty save.</summary>
-    public void Dispose()
-    {
-        GC.current = new SaveData();
-        BData.RefreshGameData();
-    }
-
     const string strContinue = "wait 4\ntap\nwait 3\ncall pageTitle.OnContinue\nwait 4\nshow\n";
 
     /// <summary>The lines of the screen that hold a text.</summary>

@@ -120,3 +120,16 @@ public class StartTests
         Assert.Equal("0_Start", Loop.sceneName);
     }
 }
+
+/// <summary>
+/// For test classes that change the rebirth store's counts and unlocks, which are static: after each test
+/// the next starts from an empty save.
+/// </summary>
+public abstract class EmptySaveAfterEach : System.IDisposable
+{
+    public void Dispose()
+    {
+        GC.current = new CALMENO.SaveData();
+        BData.RefreshGameData();
+    }
+}

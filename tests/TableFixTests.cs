@@ -5,15 +5,8 @@ using EngineStandIn;
 using Xunit;
 
 /// <summary>Table rows the code reads: the rebirth store's packs, fallen heroes, the Build node's Rest, relic rates.</summary>
-public class TableFixTests : IDisposable
+public class TableFixTests : EmptySaveAfterEach
 {
-    /// <summary>The store's counts and unlocks are static: the next test starts from an empty save.</summary>
-    public void Dispose()
-    {
-        GC.current = new SaveData();
-        BData.RefreshGameData();
-    }
-
     [Fact]
     public void EveryMaseogPackSellsEachOfItsItemsToItsCap()
     {

@@ -6,15 +6,8 @@ using EngineStandIn;
 using Xunit;
 
 /// <summary>The table rows that make jobs reachable: the legend challenge, the beyond skin, the function pack, the dark dealer's draw, the room offer.</summary>
-public class TableTests : IDisposable
+public class TableTests : EmptySaveAfterEach
 {
-    /// <summary>The store's counts and unlocks are static: the next test starts from an empty save.</summary>
-    public void Dispose()
-    {
-        GC.current = new SaveData();
-        BData.RefreshGameData();
-    }
-
     // Fragile Lord cleared up to hard: its legend picked on the title and the run started.
     static void ToLegend()
     {
