@@ -350,6 +350,7 @@ public partial class pageDefence : UIMgr
         GC.current.eLastActionEventKey = EventKey.eNone;
         GC.current.eLastActionStoreItem = ActionStoreKey.eNone;
         GC.nDay = GC.nDay + 1;
+        textTopDungeonInfoDays.text = textDay.text = "D+" + GC.nDay.ToString("N0");
         // An event or a special battle taken fails the quest of surviving without them.
         if (eKey == TaskKey.eEvent) GC.SetQuestFail(QuestType.eSurvivalNoEvent);
         if (eKey == TaskKey.eSpecialBattle) GC.SetQuestFail(QuestType.eSurvivalNoSpecial);

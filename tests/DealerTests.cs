@@ -18,6 +18,8 @@ public class DealerTests
     {
         Game.ToNode(TaskKey.eMonsterDealer);
         Assert.Equal(UIActionType.eActionDealer, GC.eDungeonUIType);
+        // The top bar shows the node's day, as the dungeon info does.
+        Assert.Equal("D+" + GC.nDay, pageDefence.obj.textDay.text);
         long uGold = GC.nGold;
         int nMonster = GC.current.dictMonster.Count;
         Game.Play("tap listStoreCard", "call ScrollItemCard.OnClick", "call pageDefence.OnStoreBuy", "wait 1");

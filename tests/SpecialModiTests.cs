@@ -44,6 +44,22 @@ public class SpecialModiTests
         Assert.DoesNotContain(Loop.log, l => l.Contains("Exception"));
     }
 
+    [Fact]
+    public void AnAltarAndACemeteryBecomeAGreatAltarThatRaisesTheSoulCap()
+    {
+        Buy(TaskKey.eRoomDealer, "Room Modification", () => { Build(RoomKey.eAltar); Build(RoomKey.eCemetery); });
+        Area[] materials = pageDefence.obj.dictRoom.Values.Where(r => r.eRoom == RoomKey.eAltar || r.eRoom == RoomKey.eCemetery).Select(r => r.scArea).ToArray();
+        pageDefence.obj.listSpecialModiList.First(i => i.gameObject.activeInHierarchy && i.txtName.text == "Great Altar").OnClick();
+        Game.Play("call pageDefence.InitSpecialModiRoomMake");
+        foreach (Area area in materials) DayTests.TapArea(area);
+        pageDefence.obj.StartSpecialModi();
+        Game.Play("wait 5");
+        DayTests.TapArea(materials[0]);
+        Game.Play("call pageDefence.OnDungeonRoomSet", "wait 2");
+        Assert.Equal(new[] { RoomKey.eAltarUpg1 }, pageDefence.obj.dictRoom.Values.Select(r => r.eRoom).Where(k => BData.GetRoom(k).bAlter || k == RoomKey.eCemetery));
+        Assert.Equal(200, GC.nDungeonMaxSoul);
+    }
+
     static int[] Count() => new short[] { 101, 104, 201 }.Select(s => GC.GetPlayerMonsterList(true).Count(m => m.sID == s)).ToArray();
 
     [Fact]
