@@ -7,7 +7,8 @@ using Xunit;
 /// its moments: a power cast, a unit's attack, a trap's hit.</summary>
 public class BonusTests
 {
-    // The first battle of the run, with what the commands take before it, held still (speed 0) once a room fights.
+    // The first battle of the run, with what the commands take before it, held still (speed 0) once a room fights;
+    // the next test's boot sets the speed back.
     static pageDefence ToFight(params string[] arrTake)
     {
         Game.Play(arrTake);
@@ -31,7 +32,6 @@ public class BonusTests
             Game.Play("tap trAreaGrp");
             Assert.Equal(fHP * (1f - BData.GetHeroUpgradeData(HeroUpgradeKey.eHUReduceMWHP).fValue), page.MWUnit.fCurrentHP, 3);
         }
-        Time.timeScale = 1f;
     }
 
     [Fact]
@@ -48,7 +48,6 @@ public class BonusTests
             hero.fCurrentHP = hero.fFixMaxHP;
             page.OnUnitAction(monster, SkillKey.eAttack);
         }
-        Time.timeScale = 1f;
         // 30 of 300 on average (binomial, sd 5).
         Assert.InRange(Missed() - nMiss, 12, 50);
     }
@@ -72,7 +71,6 @@ public class BonusTests
             trap.OnUnitRoomEnter(hero);
             if (hero.fCurrentHP < hero.fFixMaxHP) { nHit++; Assert.Equal(fHit, hero.fFixMaxHP - hero.fCurrentHP, 3); }
         }
-        Time.timeScale = 1f;
         // 60 of 300 ignored on average (binomial, sd 7).
         Assert.InRange(300 - nHit, 30, 95);
     }

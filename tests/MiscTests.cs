@@ -26,7 +26,6 @@ public class MiscTests
         Time.timeScale = 0f;
         float fHP = hero.fCurrentHP, fMana = GC.fMana;
         Input.FeedPress(hero.gameObject); Loop.Frame(); Input.FeedRelease(); Loop.Frame();
-        Time.timeScale = 1f;
         Assert.Equal(fMana - GC.GetPowerCost(PowerKey.eWhip), GC.fMana);
         Assert.True(hero.fCurrentHP < fHP);
         Assert.DoesNotContain(Loop.log, l => l.Contains("Exception"));
@@ -46,7 +45,6 @@ public class MiscTests
         Assert.Equal(arrHP, HP());
         GC.fMana = GC.nMaxMana;
         Game.Play("tap trAreaGrp");
-        Time.timeScale = 1f;
         Assert.Equal(GC.nMaxMana - GC.GetPowerCost(PowerKey.eWhip), GC.fMana);
         Assert.Equal(1, HP().Zip(arrHP, (a, b) => a < b).Count(b => b));
     }
