@@ -49,8 +49,8 @@ public static partial class Player
         Loop.listCounts["pageDefence.listGameMsgBox"] = 1;
         // One row for each beyond trait of a category: Lilith's first has two
         Loop.listCounts["pageTitle.listBeyondCategory_1"] = 2;
-        // A demon lord's three powers
-        Loop.listCounts["pageDefence.listPower"] = 3;
+        // A demon lord's four powers
+        Loop.listCounts["pageDefence.listPower"] = 4;
         // One flag for each language; the fourth is hidden on some platforms
         Loop.listCounts["pageTitle.ImagelanguageList"] = 4;
         // The 28 attendance steps
