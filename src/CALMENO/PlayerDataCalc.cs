@@ -69,9 +69,9 @@ namespace CALMENO
     public partial class PlayerBookData
     {
         /// <summary>
-        /// Every volume of the book is read.
+        /// The book is finished as many times as it can be (nMaxClear).
         /// </summary>
-        internal bool isAllRead { get { return nReadClearCnt >= BData.GetBook(eKey).nVolume; } }
+        internal bool isAllRead { get { return nReadClearCnt >= BData.GetBook(eKey).nMaxClear; } }
     }
 
     public partial class SaveOption
