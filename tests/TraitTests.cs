@@ -1,0 +1,41 @@
+using System.Collections.Generic;
+using System.Linq;
+using CALMENO;
+using Xunit;
+
+/// <summary>A demon lord's rebirth trait and a difficulty level, played in a run's first battle.</summary>
+public class TraitTests : EmptySaveAfterEach
+{
+    // Past the gold start offer, the tree's first card (a battle) taken.
+    static void ToBattle()
+    {
+        pageDefence.obj.InitStartOptionEvnet(new List<StartOptionData> { BData.GetStartOption(EventKey.eStartOption1) });
+        Game.Live<EventDistItem>().First().OnSelect();
+        Game.Play("wait 3", "tap listActionCard", "call ScrollItemCard.OnClick", "wait 3");
+    }
+
+    [Fact]
+    public void LilithsRoomTraitGivesHerWholeMirrorStacksWhenAHeroEnters()
+    {
+        // Lilith reborn to level 10 holds her traits up to the one of her room.
+        Game.NewRun(() => GC.GetMWRebirthData(MawangKey.eMWTest).nRebirthLv = 9);
+        ToBattle();
+        Unit mw = pageDefence.obj.MWUnit;
+        for (int i = 0; i < 80 && mw.GetBuffStack(BuffKey.eMirror) == 0 && GC.eDungeonUIType == UIActionType.eBattle; i++) Game.Play("wait 0.5");
+        Assert.Equal(2, mw.GetBuffStack(BuffKey.eMirror));
+    }
+
+    [Fact]
+    public void HeroesOnNormal5LearnOneMoreSkill()
+    {
+        Game.Boot();
+        GC.nClearDiff = 5;
+        UnityEngine.Random.InitState(7);
+        Game.Play("wait 4", "tap", "wait 3", "call pageTitle.OnNext", "call pageTitle.OnNext", "call pageTitle.SelectNormalBattle",
+            "call pageTitle.OnNext", "call pageTitle.SelectDiff 5", "call pageTitle.OnNext", "wait 1", "call pageTitle.OnNext", "wait 4");
+        Assert.Equal(5, GC.nDifficult);
+        ToBattle();
+        Assert.NotEmpty(pageDefence.obj.listAllHero);
+        Assert.All(pageDefence.obj.listAllHero, h => Assert.Equal(BData.GetUnit(h.sUnitID).listStartSkill.Count + 1, h.listSkill.Count));
+    }
+}
