@@ -1,0 +1,47 @@
+using System.Collections.Generic;
+using System.Linq;
+using CALMENO;
+using EngineStandIn;
+using Xunit;
+
+/// <summary>Issue 33: an equipment's own skill, the monsters a run may pass on, a challenge's reward on normal.</summary>
+public class InheritTests : EmptySaveAfterEach
+{
+    [Fact]
+    public void AFlameBladeGivesValorAndNoBasicAttack()
+    {
+        Game.NewRun();
+        pageDefence.obj.InitStartOptionEvnet(new List<StartOptionData> { BData.GetStartOption(EventKey.eStartOption1) });
+        Game.Play("tap listEventItem", "call EventDistItem.OnSelect", "wait 3", "call pageDefence.OnFreeSelectItem eEquipment", "wait 0.5");
+        pageDefence.obj.OnFreeSelectItemDetail(Game.Live<DicItem>().First(d => d.equipmentData != null && d.equipmentData.strName == "Flame Blade"));
+        Game.Play("call pageDefence.GetFreeSelectItem", "wait 0.5");
+        var card = Game.Live<ScrollItemCard>().First(c => c.eCardCmd == CardCmd.eMonEquipmentSet && c.dataPlayerMonster != GC.current.dataMW);
+        card.OnClick();
+        Game.Play("call pageDefence.OnMWComposeConfirm", "wait 4");
+        Assert.Equal(new[] { SkillKey.eValor }, card.dataPlayerMonster.listNewEquipment.Single().listSkill);
+    }
+
+    [Fact]
+    public void AnImpFromTheLastRunTakesASuccessionSlot()
+    {
+        Game.Boot();
+        GC.nUserRebirthLv = 10; GC.BuyRebirthStore(ValueKey.eRebirthPack1, 1); GC.UnlockRebirthStoreItem(ValueKey.eRebirthPack1, ValueKey.eSuccessionMon);
+        PlayerMonsterData imp = GC.CreateNewPlayerMonster(GC.GetNewPlayerMonsterData(1));
+        Game.Play("wait 4", "tap", "wait 3", "call pageTitle.OnNext", "call pageTitle.OnNext", "call pageTitle.SelectNormalBattle", "call pageTitle.OnNext");
+        Game.Live<ScrollItemSuccPlayerMon>().Single(i => i.data == imp).OnClick();
+        Assert.Contains("textSuccCnt: \"1/1\"", Player.Show());
+    }
+
+    [Fact]
+    public void MetronomeOnNormalUnlocksTheDemonLordItsPopupNames()
+    {
+        Game.Boot();
+        GC.nClearDiff = 10;
+        GC.current.dictChallenge[ChallengeBattleKey.eMetronome] = new PlayerChallengeBattle { eKey = ChallengeBattleKey.eMetronome, nEasyClear = 1 };
+        Game.Play("wait 4", "tap", "wait 3", "call pageTitle.OnNext", "call pageTitle.OnNext", "call pageTitle.SelectChallengeBattle", "call pageTitle.OnNext",
+            "call pageTitle.ViewChallengeBattle", "call PopupChallengeBattle.SelectNormal", "call PopupChallengeBattle.SelectChallenge", "call pageTitle.OnNext", "wait 4",
+            "call pageDefence.OnChallengeClear", "call PopupChallengeClear.GetReward");
+        Assert.Contains("Reward: Demon Lord <Emma>", Player.Show());
+        Assert.Contains(BData.GetUnit(1004), BData.listUnlockMawang);
+    }
+}
