@@ -4323,6 +4323,8 @@ public class Unit : MonoBehaviour
                 break;
         }
 
+        pageDefence.obj.ShowBuffText(eType, (int)nValue, (int)arrUnitBuff[(int)eType], this);
+
         if (arrUnitBuff[(int)eType] != 0L)
         {
             if (!listUnitBuff.Contains(eType))
