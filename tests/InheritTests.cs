@@ -44,4 +44,22 @@ public class InheritTests : EmptySaveAfterEach
         Assert.Contains("Reward: Demon Lord <Emma>", Player.Show());
         Assert.Contains(BData.GetUnit(1004), BData.listUnlockMawang);
     }
+
+    [Fact]
+    public void EachChallengeRewardIsAnUnlockOfItsOwn()
+    {
+        Game.Boot();
+        var seen = new HashSet<string>();
+        foreach (ChallengeBattleData data in BData.dictChallengeBattle.Values)
+            for (int i = 0; i < data.listReward.Count; i++)
+            {
+                // Nothing grants an eEtc reward; a relic unlock must be a locked relic that a run can draw.
+                Assert.NotEqual(ItemType.eEtc, data.listRewardType[i]);
+                if (data.listRewardType[i] == ItemType.eMaseog || data.listRewardType[i] == ItemType.eRebirthStoreItem) continue;
+                Assert.True(seen.Add(data.listRewardType[i] + data.listReward[i]), data.eKey + " " + data.listReward[i]);
+                if (data.listRewardType[i] != ItemType.eRelic) continue;
+                RelicData relic = BData.GetRelic((RelicKey)System.Enum.Parse(typeof(RelicKey), data.listReward[i]));
+                Assert.True(relic.bLock && !relic.bEvent, relic.strName);
+            }
+    }
 }
