@@ -21,5 +21,7 @@ public class PowerTests : EmptySaveAfterEach
         Assert.DoesNotContain(Loop.log, l => l.Contains("Exception"));
         // Its case adds the row's count, then the row's buffs add it again.
         Assert.Equal(nSlow + 2 * BData.GetPower(PowerKey.eFrostbolt).arrBuffValue[0], hero.GetBuffStack(BuffKey.eSlow));
+        // The stacks gained rise over the hero.
+        Assert.Contains("textBuff: \"+Slow " + hero.GetBuffStack(BuffKey.eSlow) + "\"", Player.Show());
     }
 }
