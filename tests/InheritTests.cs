@@ -10,9 +10,8 @@ public class InheritTests : EmptySaveAfterEach
     [Fact]
     public void AFlameBladeGivesValorAndNoBasicAttack()
     {
-        Game.NewRun();
-        pageDefence.obj.InitStartOptionEvnet(new List<StartOptionData> { BData.GetStartOption(EventKey.eStartOption1) });
-        Game.Play("tap listEventItem", "call EventDistItem.OnSelect", "wait 3", "call pageDefence.OnFreeSelectItem eEquipment", "wait 0.5");
+        Game.ToTree();
+        Game.Play("call pageDefence.OnFreeSelectItem eEquipment", "wait 0.5");
         pageDefence.obj.OnFreeSelectItemDetail(Game.Live<DicItem>().First(d => d.equipmentData != null && d.equipmentData.strName == "Flame Blade"));
         Game.Play("call pageDefence.GetFreeSelectItem", "wait 0.5");
         var card = Game.Live<ScrollItemCard>().First(c => c.eCardCmd == CardCmd.eMonEquipmentSet && c.dataPlayerMonster != GC.current.dataMW);

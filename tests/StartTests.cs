@@ -59,6 +59,12 @@ public static class Game
     public static void ToTree()
     {
         NewRun();
+        TakeGoldOffer();
+    }
+
+    /// <summary>The run's start offer of gold taken, on to the action-card tree.</summary>
+    public static void TakeGoldOffer()
+    {
         // Three of the start options are drawn; the gold one is set so the walk doesn't rest on the draw.
         pageDefence.obj.InitStartOptionEvnet(new List<CALMENO.StartOptionData> { BData.GetStartOption(CALMENO.EventKey.eStartOption1) });
         Live<EventDistItem>().First().OnSelect();

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using CALMENO;
 using Xunit;
@@ -9,9 +8,8 @@ public class TraitTests : EmptySaveAfterEach
     // Past the gold start offer, the tree's first card (a battle) taken.
     static void ToBattle()
     {
-        pageDefence.obj.InitStartOptionEvnet(new List<StartOptionData> { BData.GetStartOption(EventKey.eStartOption1) });
-        Game.Live<EventDistItem>().First().OnSelect();
-        Game.Play("wait 3", "tap listActionCard", "call ScrollItemCard.OnClick", "wait 3");
+        Game.TakeGoldOffer();
+        Game.Play("tap listActionCard", "call ScrollItemCard.OnClick", "wait 3");
     }
 
     [Fact]
