@@ -20,7 +20,8 @@ public class TraitTests : EmptySaveAfterEach
         ToBattle();
         Unit mw = pageDefence.obj.MWUnit;
         for (int i = 0; i < 80 && mw.GetBuffStack(BuffKey.eMirror) == 0 && GC.eDungeonUIType == UIActionType.eBattle; i++) Game.Play("wait 0.5");
-        Assert.Equal(2, mw.GetBuffStack(BuffKey.eMirror));
+        // Two stacks for each hero that entered (heroes may come in together within a wait); 0.2 rounded to none before.
+        Assert.InRange(mw.GetBuffStack(BuffKey.eMirror), 2, 2 * pageDefence.obj.listAllHero.Count);
     }
 
     [Fact]
