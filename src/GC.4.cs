@@ -92,13 +92,12 @@ public partial class GC : MonoBehaviour {
 			if(pageTitle.obj != null)
 			{
 				pageTitle.obj.bRefreshRebirthFactor = true;
-				// The set-up's pages follow the unlock (a ban page of unlocks) as they follow the buy.
-				pageTitle.obj.InitState();
 			}
 		}
 
 		//연속급여형 테마도 풀때
-		if(eKey == CALMENO.ValueKey.eSuccessionMon || eKey == CALMENO.ValueKey.eSuccessionMon2 || eKey == CALMENO.ValueKey.eSuccessionMon3 ||
+		// A refreshed unlock also redraws the set-up's pages (a ban page lists unlocks), as a buy does.
+		if(bRefresh || eKey == CALMENO.ValueKey.eSuccessionMon || eKey == CALMENO.ValueKey.eSuccessionMon2 || eKey == CALMENO.ValueKey.eSuccessionMon3 ||
 			eKey == CALMENO.ValueKey.eSuccessionRoom || eKey == CALMENO.ValueKey.eSuccessionRoom2 || eKey == CALMENO.ValueKey.eSuccessionRoom3
 			|| eKey == CALMENO.ValueKey.eMonsterBan || eKey == CALMENO.ValueKey.eMonsterContainer || eKey == CALMENO.ValueKey.eMonsterContainer2
 			|| eKey == CALMENO.ValueKey.eRoomContainer || eKey == CALMENO.ValueKey.eRoomContainer2)
