@@ -91,7 +91,14 @@ public static class Game
     /// <summary>The first battle of a new run: the tree's first card taken.</summary>
     public static void ToBattle()
     {
-        ToTree();
+        NewRun();
+        FirstBattle();
+    }
+
+    /// <summary>From the start offers: the gold one taken, then the tree's first card (a battle).</summary>
+    public static void FirstBattle()
+    {
+        TakeGoldOffer();
         Play("tap listActionCard", "call ScrollItemCard.OnClick", "wait 3");
     }
 
