@@ -155,8 +155,8 @@ public class Area : MonoBehaviour
             listCandidate.Add(new Vector3(listWayPointPos[i].x, listWayPointPos[i].y, 0f));
         }
         // If the random skip emptied the candidate list, it is rebuilt without the roaming roll.
-        // If only the current point and start positions remain, the list stays empty and
-        // Random.Range(0, 0) indexes an empty list.
+        // If only the current point and start positions remain, the current point becomes the
+        // only candidate so the hero turns back the way it came.
         if (listCandidate.Count == 0)
         {
             for (int j = 0; j < listWayPointPos.Count; j++)
@@ -175,6 +175,10 @@ public class Area : MonoBehaviour
                     return listMovePoint;
                 }
                 listCandidate.Add(new Vector3(listWayPointPos[j].x, listWayPointPos[j].y, 0f));
+            }
+            if (listCandidate.Count == 0)
+            {
+                listCandidate.Add(new Vector3(vNowPoint.x, vNowPoint.y, 0f));
             }
         }
         Vector3 vTarget = listCandidate[Random.Range(0, listCandidate.Count)];
