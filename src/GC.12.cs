@@ -90,7 +90,7 @@ public partial class GC : MonoBehaviour
             {
                 bIsCorrect = false;
             }
-            else if (cloud_num[0] == playing_num[0] && cloud_num[1] == playing_num[1] && cloud_num[2] > playing_num[2])
+            else if (cloud_num.Length > 2 && playing_num.Length > 2 && cloud_num[0] == playing_num[0] && cloud_num[1] == playing_num[1] && cloud_num[2] > playing_num[2])
             {
                 bIsCorrect = false;
             }
@@ -210,7 +210,8 @@ public partial class GC : MonoBehaviour
         int nSaveLv = bHasSavedLv ? (int)SaveManager.cloudData.dictIntValues[ValueKey.eUserRebirthLv] : -1;
         long nSaveExp = bHasSavedExp ? (long)SaveManager.cloudData.dictLongValues[ValueKey.eUserRebirthExp] : -1;
         var strLogin = GPGSMgr.strUserID;
-        bool bWhiteList = CheckWhiteList(strLogin, GC.current.strAccountID);
+        CheckWhiteList(strLogin, GC.current.strAccountID);
+        bool bWhiteList = CheckWhiteList(strLogin, (string)SaveManager.cloudData.strAccountID ?? string.Empty);
         // Whitelisted pairs skip the account check entirely.
         if (!bWhiteList && GPGSMgr.CheckUserID(SaveManager.cloudData.strAccountID) && !string.Equals((string)SaveManager.cloudData.strAccountID, GPGSMgr.strUserID))
         {
