@@ -62,7 +62,7 @@ public partial class GC : MonoBehaviour
     /// </summary>
     protected static int[] arrRoomCount = new int[4];
 
-    public static SaveData[] temp = new SaveData[UnityEngine.Random.Range(0, 100)];
+    public static SaveData[] temp = new SaveData[100];
     public static SaveData current = new SaveData();
     public static SaveOption option = new SaveOption();
 
