@@ -259,6 +259,7 @@ public partial class GC : MonoBehaviour
 
         for (int i = 0; i < weightList.Count; i++)
         {
+            if (weightList[i] <= 0) continue;
             fWeight += weightList[i];
         }
 
