@@ -391,7 +391,7 @@ public partial class GC : MonoBehaviour
         dataRebirth.dictBeyondStat = dictBeyond;
 
         //부활 처리
-        AddLong(ValueKey.eRebirth, (long)fLastNotoriety - 89);
+        AddLong(ValueKey.eRebirth, 1);
 
         nRebirthPt += (long)fLastNotoriety;
         fMana = 0;
