@@ -302,14 +302,13 @@ public partial class GC : MonoBehaviour
                     int nTo = nFrom + BData.listUnlockWorld[i].nChance;
                     if (nFrom <= nRandom && nRandom < nTo)
                     {
-                        // Here the roll walks listUnlockWorld but reads its key and step from temp
-                        // at the same index. The result relies on both lists being in the same
-                        // order.
-                        eNowWorldKey = temp[i].eKey;
+                        // Here the roll walks listUnlockWorld and reads its key and step from the
+                        // same entry.
+                        eNowWorldKey = BData.listUnlockWorld[i].eKey;
                         break;
                     }
 
-                    nFrom += temp[i].nChance;
+                    nFrom += BData.listUnlockWorld[i].nChance;
                 }
             }
 
