@@ -704,7 +704,7 @@ public class PopupGameOver : UIPage
 
                 if (!this.bBeyondLevelUpAniEnd)
                 {
-                    if (this.crMWRebirthLevelUp != null)
+                    if (this.crMWRebirthLevelUp != null && this.bDefBeyond)
                     {
                         this.StopCoroutine(this.crMWRebirthLevelUp);
                     }
