@@ -42,7 +42,7 @@ public class PopupTorture : UIPage {
     /// <summary>
     /// Order matters in end mode: fDefMentalPer is read before GC.EndTorture so the gauge can
     /// animate from the old value down to fCalcMentalPer read afterwards. In start mode
-    /// fDefMentalPer is not set here, so the gauge keeps the value left over from the last call.
+    /// fDefMentalPer is set to the prisoner's current mental value.
     /// </summary>
     void Init(bool _bStart, PlayerTortureData _data, bool bAnimation = false) {
         this.data = _data;
@@ -70,6 +70,7 @@ public class PopupTorture : UIPage {
             
             imgEffect.sprite = GC.GetExperienceTorture(nSID, data.eTortureKey) ? ResourceMgr.GetEtcSprite("tl_" + nEffectGrade) : ResourceMgr.GetEtcSprite("tl_0");
             goCalender.SetActive(true);
+            fDefMentalPer = GC.GetPlayerPrisoner(data.uPrisonerID).fMentalPer;
 
         } else {
             textPopupTitle.text = BData.GetStrings("ui_torture_end");
