@@ -160,7 +160,9 @@ public class PowerElt : MonoBehaviour {
 
 
     public void RefreshManaCost() {
-        textMana.color = isUsable ? Color.white : Color.red; //마나 부족할시 값 색상 변경
+        if (textMana != null) {
+            textMana.color = isUsable ? Color.white : Color.red; //마나 부족할시 값 색상 변경
+        }
         imgPower.color = isUsable ? Color.white : Color.gray; //마나 부족할시 값 색상 변경
     }
     IEnumerator ShowHighlight() {
