@@ -2171,9 +2171,9 @@ public class ScrollItemCard : FontMgr
 		// This local hides the isMW field. Only the stat calculation here uses this comparison
 		// against the current demon-lord data.
 		bool isMW = dataBefore == GC.current.dataMW;
-		CALMENO.BattleStat beforeStat = GC.GetBaseStat(dataBefore, dataBefore.bUpgrade, dataBefore.nUpgrade, isMW);
-		// The after stats are computed with dataBefore.nUpgrade, not dataAfter.nUpgrade.
-		CALMENO.BattleStat afterStat = GC.GetBaseStat(dataAfter, dataAfter.bUpgrade, dataBefore.nUpgrade, isMW);
+		// GetBaseStat adds each unit's own nUpgrade, so no extra upgrades are passed.
+		CALMENO.BattleStat beforeStat = GC.GetBaseStat(dataBefore, dataBefore.bUpgrade, 0, isMW);
+		CALMENO.BattleStat afterStat = GC.GetBaseStat(dataAfter, dataAfter.bUpgrade, 0, isMW);
 
 		int nDiffLv = dataAfter.nLevel - dataBefore.nLevel;
 		// Deltas are rounded after adding 0.001, which nudges exact .5 float differences upward.
