@@ -85,6 +85,8 @@ public class ScrollItemHeroUpgrade : FontMgr {
 			textName.text = strName;
 
 			imgNewThumb.gameObject.SetActive(false);
+			imgBuff.gameObject.SetActive(true);
+			imgUnitSet.gameObject.SetActive(true);
 			// The buff icon name is the buff's strReplace with square brackets removed, so "[X]"
 			// loads icon "X".
 			imgBuff.sprite = ResourceMgr.GetBuffIcon(BData.GetBuff(data.eBuffIcon).strReplace.Replace("[", string.Empty).Replace("]", string.Empty));
