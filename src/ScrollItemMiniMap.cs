@@ -56,11 +56,11 @@ public class ScrollItemMiniMap : MonoBehaviour
             if (bPass
                 && bNow == false)
             {
-                imgThumb.color = new Color(imgThumb.color.r, imgThumb.color.g, imgThumb.color.b, 0.3f);
+                imgThumb.color = new Color(1f, 1f, 1f, 0.3f);
             }
             else
             {
-                imgThumb.color = new Color(imgThumb.color.r, imgThumb.color.g, imgThumb.color.b, 1f);
+                imgThumb.color = new Color(1f, 1f, 1f, 1f);
             }
             btn.interactable = true;
         }
