@@ -206,24 +206,24 @@ public class ScrollPickMgr : MonoBehaviour
             return;
         }
 
-        // At position 1 the left arrow hides and at 0 the right arrow hides; any value in between
+        // At position 1 the right arrow hides and at 0 the left arrow hides; any value in between
         // shows both.
         if (rect.horizontalNormalizedPosition >= 1)
-        {
-            rtLeftPick.gameObject.SetActive(false);
-        }
-        else
-        {
-            rtLeftPick.gameObject.SetActive(true);
-        }
-
-        if (rect.horizontalNormalizedPosition <= 0)
         {
             rtRightPick.gameObject.SetActive(false);
         }
         else
         {
             rtRightPick.gameObject.SetActive(true);
+        }
+
+        if (rect.horizontalNormalizedPosition <= 0)
+        {
+            rtLeftPick.gameObject.SetActive(false);
+        }
+        else
+        {
+            rtLeftPick.gameObject.SetActive(true);
         }
     }
 
@@ -296,13 +296,13 @@ public class ScrollPickMgr : MonoBehaviour
         if (bVertical)
         {
             fDef = sr.verticalNormalizedPosition;
-            // Already within 0.01 of 0, so no move starts. Example: from 0.6 the move gets fDiff
-            // -0.6, eases 0.6 to 0, then ends at -0.05.
-            if (fDef >= 0 && fDef <= 0.01f)
+            // Already within 0.01 of 1, so no move starts. Example: from 0.6 the move gets fDiff
+            // 0.4, eases 0.6 to 1, then ends at 1.05.
+            if (fDef >= 0.99f && fDef <= 1)
             {
                 return;
             }
-            crMove = StartCoroutine(MoveScroll(0 - fDef, fDef, -0.05f));
+            crMove = StartCoroutine(MoveScroll(1 - fDef, fDef, 1.05f));
         }
         else if (bHorizontal)
         {
@@ -336,19 +336,16 @@ public class ScrollPickMgr : MonoBehaviour
         if (bVertical)
         {
             fDef = sr.verticalNormalizedPosition;
-            // Same target as the horizontal branch of MoveMax: vertical MoveMin drives the
-            // position toward 1.
-            if (fDef >= 0.99f && fDef <= 1)
+            // Vertical and horizontal MoveMin both drive the position toward 0.
+            if (fDef >= 0 && fDef <= 0.01f)
             {
                 return;
             }
-            crMove = StartCoroutine(MoveScroll(1 - fDef, fDef, 1.05f));
+            crMove = StartCoroutine(MoveScroll(0 - fDef, fDef, -0.05f));
         }
         else if (bHorizontal)
         {
             fDef = sr.horizontalNormalizedPosition;
-            // Same target as the vertical branch of MoveMax: horizontal MoveMin drives the
-            // position toward 0.
             if (fDef >= 0 && fDef <= 0.01f)
             {
                 return;
