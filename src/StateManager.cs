@@ -155,6 +155,10 @@ public class StateManager : MonoBehaviour
         if (listStates.Contains(obj))
         {
             listStates.Remove(obj);
+            if (nIdx >= listStates.Count)
+            {
+                nPoint = nIdx;
+            }
         }
     }
 
@@ -174,6 +178,10 @@ public class StateManager : MonoBehaviour
         // If objStan is not in the list, IndexOf gives -1 and obj is inserted at the front.
         int nIdx = listStates.IndexOf(objStan);
         listStates.Insert(nIdx + 1, obj);
+        if (nIdx < nPoint)
+        {
+            nPoint = nPoint + 1;
+        }
     }
 
     /// <summary>
