@@ -1293,7 +1293,7 @@ public class Unit : MonoBehaviour
 
     /// <summary>
     /// This re-initialises a pooled unit, so every field and list must be reset here. Order
-    /// matters: skills first, then derived fields, start buffs, stats, HP-based buffs and
+    /// matters: skills first, then derived fields, stats, start buffs, HP-based buffs and
     /// registration.
     /// </summary>
     public virtual void SetUnit(short _sID, int nLevel = 1, byte byGrade = 0, Area _nowArea = null, long _uID = -1L, bool _darkroad = false, bool _boss = false, CALMENO.UnitSkinKey eUnitSkin = CALMENO.UnitSkinKey.eNone)
@@ -1388,6 +1388,8 @@ public class Unit : MonoBehaviour
 
         listUnitSkill.Clear();
         listActiveSkill.Clear();
+        listUnitEquipment.Clear();
+        listUnitEquipmentSID.Clear();
 
         if (playerMonsterData != null)
         {
@@ -1448,7 +1450,7 @@ public class Unit : MonoBehaviour
                             listSkillKey.Remove(listUnitSkill[i]);
                         }
 
-                        listUnitSkill.Add(listSkillKey[GC.GetRandom(0, listSkillKey.Count)]);
+                        if (listSkillKey.Count > 0) listUnitSkill.Add(listSkillKey[GC.GetRandom(0, listSkillKey.Count)]);
                     }
                 }
             }
@@ -1590,18 +1592,6 @@ public class Unit : MonoBehaviour
                     break;
             }
             
-            // Start buffs get ceil(factor × current fFixAtk) on top of the base value. Attack,
-            // Defence and HP keys are skipped.
-            for (int j = 0; j < skillData.arrStartBuffKey.Length; j++)
-            {
-                if (skillData.arrStartBuffKey[j].Equals(CALMENO.BuffKey.eAttack)) continue;
-                if (skillData.arrStartBuffKey[j].Equals(CALMENO.BuffKey.eDefence)) continue;
-                if (skillData.arrStartBuffKey[j].Equals(CALMENO.BuffKey.eHP)) continue;
-
-                int nBonusAtkFactor = Mathf.CeilToInt(skillData.arrStartBuffAtkFac[j] * fFixAtk);
-
-                AddBuff(skillData.arrStartBuffKey[j], skillData.arrStartBuffValue[j] + nBonusAtkFactor, false);
-            }
         }
 
         bDungeonDeadSkill = listDungeonDead.Count > 0;
@@ -2068,6 +2058,24 @@ public class Unit : MonoBehaviour
         GetStat();
 
         RefreshStat();
+
+        for (int i = 0; i < listSkill.Count; i++)
+        {
+            CALMENO.SkillData skillData = BData.GetSkill(listSkill[i]);
+
+            // Start buffs get ceil(factor × current fFixAtk) on top of the base value. Attack,
+            // Defence and HP keys are skipped.
+            for (int j = 0; j < skillData.arrStartBuffKey.Length; j++)
+            {
+                if (skillData.arrStartBuffKey[j].Equals(CALMENO.BuffKey.eAttack)) continue;
+                if (skillData.arrStartBuffKey[j].Equals(CALMENO.BuffKey.eDefence)) continue;
+                if (skillData.arrStartBuffKey[j].Equals(CALMENO.BuffKey.eHP)) continue;
+
+                int nBonusAtkFactor = Mathf.CeilToInt(skillData.arrStartBuffAtkFac[j] * fFixAtk);
+
+                AddBuff(skillData.arrStartBuffKey[j], skillData.arrStartBuffValue[j] + nBonusAtkFactor, false);
+            }
+        }
 
         if (CheckSkill(CALMENO.SkillKey.ePlateArmor))
         {
