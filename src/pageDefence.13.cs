@@ -148,7 +148,7 @@ public partial class pageDefence : UIMgr
 
         #endregion
 
-        yield return new WaitForSeconds(0.1f);
+        yield return new WaitForSecondsRealtime(0.1f);
 
         fTime = 0f;
         #region Join Equipment
@@ -303,7 +303,7 @@ public partial class pageDefence : UIMgr
         }
         #endregion
 
-        yield return new WaitForSeconds(1f);
+        yield return new WaitForSecondsRealtime(1f);
 
         // Everything is hidden after a one-second hold, including objects that were already off,
         // so the screen always ends in the same state.

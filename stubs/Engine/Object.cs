@@ -177,6 +177,12 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
+    public class WaitForSecondsRealtime : YieldInstruction
+    {
+        internal readonly float seconds;
+        public WaitForSecondsRealtime(float seconds) { this.seconds = seconds; }
+    }
+
     /// <summary>A running coroutine: a stack of nested enumerators and what the top one waits for.</summary>
     public sealed class Coroutine : YieldInstruction
     {
@@ -184,6 +190,7 @@ namespace UnityEngine
         internal readonly IEnumerator root;
         readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         float resumeAt = -1;
+        float resumeAtUnscaled = -1;
         Coroutine waitFor;
         internal int lastFrame = -1;
         internal bool done;
@@ -195,13 +202,14 @@ namespace UnityEngine
             stack.Push(routine);
         }
 
-        internal bool Ready => !done && (waitFor == null || waitFor.done) && Time.time >= resumeAt && lastFrame != Time.frameCount;
+        internal bool Ready => !done && (waitFor == null || waitFor.done) && Time.time >= resumeAt && Time.unscaledTime >= resumeAtUnscaled && lastFrame != Time.frameCount;
 
         internal void Step()
         {
             lastFrame = Time.frameCount;
             waitFor = null;
             resumeAt = -1;
+            resumeAtUnscaled = -1;
             while (!done)
             {
                 var top = stack.Peek();
@@ -216,6 +224,7 @@ namespace UnityEngine
                     case IEnumerator nested: stack.Push(nested); continue;
                     case Coroutine other: waitFor = other; return;
                     case WaitForSeconds wait: resumeAt = Time.time + wait.seconds; return;
+                    case WaitForSecondsRealtime wait: resumeAtUnscaled = Time.unscaledTime + wait.seconds; return;
                     default: return;
                 }
             }

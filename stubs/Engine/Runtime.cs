@@ -18,15 +18,17 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float deltaTime => Loop.Step * timeScale;
         public static float unscaledDeltaTime => Loop.Step;
+        public static float unscaledTime { get; private set; }
         public static int frameCount { get; private set; }
 
         internal static void BeginFrame()
         {
             frameCount++;
             time += deltaTime;
+            unscaledTime += unscaledDeltaTime;
         }
 
-        internal static void Reset() { time = 0; frameCount = 0; timeScale = 1; }
+        internal static void Reset() { time = 0; unscaledTime = 0; frameCount = 0; timeScale = 1; }
     }
 
     public enum KeyCode { None = 0, Escape = 27 }
