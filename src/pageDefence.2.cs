@@ -672,10 +672,13 @@ public partial class pageDefence : UIMgr
                 // Ranks by level, then by fNewExpRate when levels are equal.
                 if (playerMonsterData == null || (int)playerMonsterData.nLevel < num5 || ((int)playerMonsterData.nLevel == num5 && (float)playerMonsterData.fNewExpRate < fNewExpRate))
                 {
+                    playerMonsterData3 = playerMonsterData2;
+                    playerMonsterData2 = playerMonsterData;
                     playerMonsterData = playerMonsterList[k];
                 }
                 else if (playerMonsterData2 == null || (int)playerMonsterData2.nLevel < num5 || ((int)playerMonsterData2.nLevel == num5 && (float)playerMonsterData2.fNewExpRate < fNewExpRate))
                 {
+                    playerMonsterData3 = playerMonsterData2;
                     playerMonsterData2 = playerMonsterList[k];
                 }
                 else if (playerMonsterData3 == null || (int)playerMonsterData3.nLevel < num5 || ((int)playerMonsterData3.nLevel == num5 && (float)playerMonsterData3.fNewExpRate < fNewExpRate))
