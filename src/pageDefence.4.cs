@@ -512,7 +512,7 @@ public partial class pageDefence : UIMgr
             GC.GetLong(ValueKey.eKillHeroByMW) >= 500)
         {
             GC.AddRelic(RelicKey.eAsceticToken3);
-            GC.SetLong(ValueKey.eKillHeroByMW, GC.GetLong(ValueKey.eKillHeroByMW) - 300);
+            GC.SetLong(ValueKey.eKillHeroByMW, GC.GetLong(ValueKey.eKillHeroByMW) - 500);
         }
         if (GC.CheckRelic(RelicKey.eAsceticMark) && !GC.CheckRelic(RelicKey.eAsceticToken4) &&
             GC.GetLong(ValueKey.eKillHeroByMW) >= 1000)
@@ -840,7 +840,7 @@ public partial class pageDefence : UIMgr
             nStack += Mathf.RoundToInt(GC.GetRelicValue01(RelicKey.ePoisonWithBurnDmg) * unit.GetBuffStack(BuffKey.eBurn));
         }
         // 화상 스택 추가 유물 보유 시
-        if (GC.CheckRelic(RelicKey.eCorpsebombWithBurn) && eBuff.Equals(BuffKey.eBurn))
+        if (GC.CheckRelic(RelicKey.eCorpsebombWithBurn) && eBuff.Equals(BuffKey.eCorpsebomb))
         {
             nStack += Mathf.RoundToInt(GC.GetRelicValue01(RelicKey.eCorpsebombWithBurn) * unit.GetBuffStack(BuffKey.eBurn));
         }
