@@ -33,6 +33,7 @@ public partial class pageTitle : UIMgr
         // 초월 버프를 받았으면 초기화
         if (GC.GetMWRebirthData(eSelectedMawang).isBeyond)
         {
+            goBattlePreviewBeyond.SetActive(true);
             // The label ends with spent stat points over beyond level plus one. OnNext uses the
             // same cap to warn about unspent beyond rewards.
             float fFloat = (float)GC.uUserBeyondExp / (float)GC.CalcNeedExpBeyond(GC.nUserBeyondLv);
