@@ -130,7 +130,7 @@ public class GetRelic : MonoBehaviour
             yield return null;
         }  // while.
 
-        yield return new WaitForSeconds(2f);
+        yield return new WaitForSecondsRealtime(2f);
 
         fTime = 0f;
         while (true)

@@ -190,7 +190,7 @@ public class PopupTorture : UIPage {
                 fTime = 0f;
                 fRemainMental -= fReduceMental;
                 imgPrisonerMental.fillAmount = fRemainMental;
-                yield return new WaitForSeconds(0.5f);
+                yield return new WaitForSecondsRealtime(0.5f);
                 imgTortureMonster.rectTransform.anchoredPosition = vDefPosition;
                 imgTortureMonster.sprite = spIdle;
                 nCnt++;

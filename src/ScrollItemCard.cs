@@ -1815,7 +1815,7 @@ public class ScrollItemCard : FontMgr
 
 		while (true)
 		{
-			// The pop-in takes about 0.5 s at double speed. The card then holds for 0.5 scaled
+			// The pop-in takes about 0.5 s at double speed. The card then holds for 0.5 unscaled
 			// seconds and fades over 1 s before being disabled.
 			fTime += Time.unscaledDeltaTime * 2f;
 			fRate = Easing.Exponential.Out(fTime);
@@ -1829,9 +1829,7 @@ public class ScrollItemCard : FontMgr
 			yield return null;
 		}
 
-		// This wait uses scaled time, unlike the unscaled fades around it, so a zero timeScale
-		// stalls it.
-		yield return new WaitForSeconds(0.5f);
+		yield return new WaitForSecondsRealtime(0.5f);
 
 		// Disapper.
 		fTime = 0f;

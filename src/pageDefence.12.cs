@@ -454,7 +454,7 @@ public partial class pageDefence : UIMgr
 
 		// Hold the grown cards for one second, then fade them over one second. Only cards that
 		// have a CanvasGroup fade and get hidden.
-		yield return new WaitForSeconds(1.0f);
+		yield return new WaitForSecondsRealtime(1.0f);
 
 		fTime = 0;
 		for (int i = 0; i < listCG.Count; ++i)
@@ -729,7 +729,7 @@ public partial class pageDefence : UIMgr
 		co.a = 1;
 		imgEquipment.color = co;
 
-		yield return new WaitForSeconds(1.0f);
+		yield return new WaitForSecondsRealtime(1.0f);
 
 		rtMonster.gameObject.SetActive(false);
 

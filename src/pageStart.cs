@@ -92,8 +92,8 @@ public class pageStart : UIMgr
             yield return null;
         }
 
-        // The logo holds at full opacity for one second in scaled time, unlike the unscaled fades.
-        yield return new WaitForSeconds(1);
+        // The logo holds at full opacity for one second of unscaled time, like the fades.
+        yield return new WaitForSecondsRealtime(1);
 
         //active
         fTime = 0;
