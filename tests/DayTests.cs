@@ -183,6 +183,20 @@ public class DayTests
     }
 
     [Fact]
+    public void TheTopBarShowsThePlacedMonstersOfHighestLevel()
+    {
+        Game.NewRun();
+        // The three placed monsters at rising levels, in the order the dungeon reads them.
+        var listPlaced = GC.GetPlayerMonsterList(true).Where(m => m.uBattleArea != 0L).ToList();
+        for (int i = 0; i < listPlaced.Count; i++) listPlaced[i].nLevel = i;
+        pageDefence.obj.RefreshBatchMonster();
+        string strShow = Player.Show();
+        Assert.Contains("textTopDungeonInfoBatchMonTop1Lv: \"Lv.3\"", strShow);
+        Assert.Contains("textTopDungeonInfoBatchMonTop2Lv: \"Lv.2\"", strShow);
+        Assert.Contains("textTopDungeonInfoBatchMonTop3Lv: \"Lv.1\"", strShow);
+    }
+
+    [Fact]
     public void MonsterSetListSortsByTheChosenOrder()
     {
         Game.NewRun();

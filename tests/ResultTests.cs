@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using CALMENO;
 using EngineStandIn;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>The ends of a battle: its rewards, the boss's hero-upgrade cards and the game over.</summary>
@@ -88,8 +89,13 @@ public class ResultTests
         Win();
         Game.Play("call pageDefence.OnOptionRetire", "call PopupMsg.OnYes", "wait 3");
         Assert.Contains(UIMgr.listPage, p => p is PopupGameOver);
-        // Battle panel, player panel (the first press ends its bars), then rebirth.
-        Game.Play("call PopupGameOver.GoToTitle", "wait 1", "call PopupGameOver.GoToTitle", "call PopupGameOver.GoToTitle", "wait 5");
+        // Player panel, a press that ends its bars, then rebirth.
+        Game.Play("call PopupGameOver.GoToTitle", "call PopupGameOver.GoToTitle", "wait 2");
+        // The press that ends the player's bars leaves the demon lord's bar to fill to its share.
+        Image imgMWExp = UIMgr.listPage.OfType<PopupGameOver>().Single().imgMWExp;
+        Assert.True(imgMWExp.fillAmount > 0f);
+        Assert.Equal(GC.dataRebirth.nExp * 1f / GC.CalcNeedExpMawangRebirth(GC.dataRebirth.nRebirthLv), imgMWExp.fillAmount, 3);
+        Game.Play("call PopupGameOver.GoToTitle", "wait 5");
         Assert.Equal("1_Title", Loop.sceneName);
         Assert.True(GC.GetLong(ValueKey.eUserRebirthExp) > 0 || GC.nUserRebirthLv > 0);
         Assert.DoesNotContain(Loop.log, l => l.Contains("Exception"));

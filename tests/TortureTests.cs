@@ -50,7 +50,10 @@ public class TortureTests
         Game.Play("call pageDefence.NextTorture");
         ScrollItemCard torturer = Material(c => c.eCardCmd == CardCmd.eMaterialTortureMonster);
         torturer.OnClick();
-        Game.Play("call pageDefence.StartTorture", "wait 0.5", "call PopupTorture.Confirm", "wait 3");
+        Game.Play("call pageDefence.StartTorture", "wait 0.5");
+        // The popup's gauge starts at the prisoner's mental value.
+        Assert.Equal((float)(prisoner.nMaxMental - prisoner.nDmgMental) / prisoner.nMaxMental, UIMgr.listPage.OfType<PopupTorture>().Single().imgPrisonerMental.fillAmount);
+        Game.Play("call PopupTorture.Confirm", "wait 3");
 
         PlayerTortureData data = GC.current.dictTorture.Values.Single();
         Assert.True(prisoner.isTorture && torturer.dataPlayerMonster.isTorture);
