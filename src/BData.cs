@@ -119,7 +119,7 @@ public partial class BData
 
         SetSprites();
 
-        // The tree draws no boss or sub card at random (Gc.2 SetActionTree), so their rates are left out.
+        // The tree draws no boss or sub card at random (GC.ActionTree SetActionTree), so their rates are left out.
         nActionTotalRate = dictAction.Values.Where(d => d.eKey != TaskKey.eBossBattle && d.eType != TaskType.eSub).Sum(d => d.nRate);
         listBasicTortureTool = dictTortureTool.Values.Where(d => d.bBasic).Select(d => d.eKey).ToList();
         listLearableSkill = dictSkill.Values.Where(d => d.bLearn && d.bMonster).Select(d => d.eID).ToList();
@@ -233,7 +233,7 @@ public partial class BData
         listUnlockWorld = dictWorld.Values.Where(isWorld).ToList();
         listUnlockEvent = dictEvent.Values.Where(isEvent).ToList();
 
-        // Locked worlds are drawn apart (Gc.2 world roll), so only the open ones make the total.
+        // Locked worlds are drawn apart (GC.ActionTree world roll), so only the open ones make the total.
         nWorldTotalChance = listUnlockWorld.Where(w => !w.bLock).Sum(w => w.nChance);
     }
 

@@ -56,7 +56,7 @@ public partial class UIMgr : MonoBehaviour
         gameMsgBox.gameObject.SetActive(false);
     }
 
-    /// <summary> Loads the save once (UIMgr.2.cs) </summary>
+    /// <summary> Loads the save once (UIMgr.LoadSave.cs) </summary>
     partial void LoadSave();
 
     protected virtual void Start()

@@ -3,7 +3,7 @@ namespace CALMENO
     /// <summary>
     /// eNone (-1) is an empty area and eDarkRoad, the demon lord's road, is 0. The code skips
     /// "(RoomKey)0" next to eNone where the dark road must not count as a built room (GC.cs
-    /// eBeginRoom against GC.11 "UI0111", GC.9 eNeedRoomCount, pageTitle succession), so eDarkRoad
+    /// eBeginRoom against GC.PrisonerScoreEventMsg "UI0111", GC.ChallengeAbsentEvent eNeedRoomCount, pageTitle succession), so eDarkRoad
     /// must stay first.
     /// </summary>
     public enum RoomKey

@@ -181,8 +181,8 @@ namespace CALMENO
         eOriFloria,
         eOriMeriel,
         /// <summary>
-        /// Every ShopID is turned into the ValueKey of the same name (GC.4 LockRebirthStoreItem,
-        /// Gc.2), so each ShopID member needs a member here too.
+        /// Every ShopID is turned into the ValueKey of the same name (GC.StoreUnlockRelic LockRebirthStoreItem,
+        /// GC.ActionTree), so each ShopID member needs a member here too.
         /// </summary>
         eOriBoostPack,
         /// <summary>

@@ -107,7 +107,7 @@ namespace CodeStage.AntiCheat.ObscuredTypes
     }
 }
 
-// GC.6.cs imports this namespace without using anything from it; a namespace exists in an assembly
+// GC.RandomQuestLog.cs imports this namespace without using anything from it; a namespace exists in an assembly
 // only through a type, so it holds this one.
 namespace CodeStage.AntiCheat.Storage
 {
