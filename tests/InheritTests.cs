@@ -4,7 +4,7 @@ using CALMENO;
 using EngineStandIn;
 using Xunit;
 
-/// <summary>Issue 33: an equipment's own skill, the monsters a run may pass on, a challenge's reward on normal.</summary>
+/// <summary>An equipment's own skill, the monsters a run may pass on, a challenge's reward on normal.</summary>
 public class InheritTests : EmptySaveAfterEach
 {
     [Fact]

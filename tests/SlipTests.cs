@@ -5,7 +5,7 @@ using CALMENO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The slips DUPS.md report 5 marks S: each test fails when its fault is back.</summary>
+/// <summary>Small slips in paging, a tooltip, an animation, bans, room bonuses, beyond stats, the quest upload and a purchase: each test fails when its fault is back.</summary>
 public class SlipTests
 {
     static ScrollItemCard NewCard()

@@ -3,7 +3,7 @@ using CALMENO;
 using EngineStandIn;
 using Xunit;
 
-/// <summary>Special modification (job 39): a recipe picked from the store's list, its materials picked, the special room or monster made.</summary>
+/// <summary>Special modification: a recipe picked from the store's list, its materials picked, the special room or monster made.</summary>
 public class SpecialModiTests
 {
     // A new run past a gold start offer, on a dealer's node, with materials, and the store's goods bought.
