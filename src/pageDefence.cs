@@ -296,18 +296,18 @@ public partial class pageDefence : UIMgr
             // Needs listEquipmentSaleItem[0] to exist; an empty list throws here. The clone copies
             // the template's current state. Since every card is active at this point, the new card
             // comes back already active.
-            GameObject obj = UnityEngine.Object.Instantiate<GameObject>(this.listEquipmentSaleItem[0].gameObject);
-            RectTransform component = obj.transform as RectTransform;
+            GameObject goClone = UnityEngine.Object.Instantiate<GameObject>(this.listEquipmentSaleItem[0].gameObject);
+            RectTransform rtClone = goClone.transform as RectTransform;
             // Passing false keeps the template's local values, so the copy sits in the same
             // container with the same layout.
-            obj.transform.SetParent(this.listEquipmentSaleItem[0].transform.parent, false);
-            obj.transform.localScale = Vector2.one;
+            goClone.transform.SetParent(this.listEquipmentSaleItem[0].transform.parent, false);
+            goClone.transform.localScale = Vector2.one;
             // The new card starts on top of the template until something else positions it.
-            obj.transform.localPosition = this.listEquipmentSaleItem[0].transform.localPosition;
-            ScrollItemActionStore component2 = obj.GetComponent<ScrollItemActionStore>();
+            goClone.transform.localPosition = this.listEquipmentSaleItem[0].transform.localPosition;
+            ScrollItemActionStore scClone = goClone.GetComponent<ScrollItemActionStore>();
             // Added so later scans can reuse it. The list only grows here, never shrinks.
-            this.listEquipmentSaleItem.Add(component2);
-            return component2;
+            this.listEquipmentSaleItem.Add(scClone);
+            return scClone;
         }
     }
 
@@ -326,14 +326,14 @@ public partial class pageDefence : UIMgr
                 }
             }
 
-            GameObject obj = UnityEngine.Object.Instantiate<GameObject>(this.listEquipChangeList[0].gameObject);
-            RectTransform component = obj.transform as RectTransform;
-            obj.transform.SetParent(this.listEquipChangeList[0].transform.parent, false);
-            obj.transform.localScale = Vector2.one;
-            obj.transform.localPosition = this.listEquipChangeList[0].transform.localPosition;
-            ScrollItemCard component2 = obj.GetComponent<ScrollItemCard>();
-            this.listEquipChangeList.Add(component2);
-            return component2;
+            GameObject goClone = UnityEngine.Object.Instantiate<GameObject>(this.listEquipChangeList[0].gameObject);
+            RectTransform rtClone = goClone.transform as RectTransform;
+            goClone.transform.SetParent(this.listEquipChangeList[0].transform.parent, false);
+            goClone.transform.localScale = Vector2.one;
+            goClone.transform.localPosition = this.listEquipChangeList[0].transform.localPosition;
+            ScrollItemCard scClone = goClone.GetComponent<ScrollItemCard>();
+            this.listEquipChangeList.Add(scClone);
+            return scClone;
         }
     }
 
@@ -352,14 +352,14 @@ public partial class pageDefence : UIMgr
                 }
             }
 
-            GameObject obj = UnityEngine.Object.Instantiate<GameObject>(this.listDarkDealerActionCard[0].gameObject);
-            RectTransform component = obj.transform as RectTransform;
-            obj.transform.SetParent(this.listDarkDealerActionCard[0].transform.parent, false);
-            obj.transform.localScale = Vector2.one;
-            obj.transform.localPosition = this.listDarkDealerActionCard[0].transform.localPosition;
-            ActionCard component2 = obj.GetComponent<ActionCard>();
-            this.listDarkDealerActionCard.Add(component2);
-            return component2;
+            GameObject goClone = UnityEngine.Object.Instantiate<GameObject>(this.listDarkDealerActionCard[0].gameObject);
+            RectTransform rtClone = goClone.transform as RectTransform;
+            goClone.transform.SetParent(this.listDarkDealerActionCard[0].transform.parent, false);
+            goClone.transform.localScale = Vector2.one;
+            goClone.transform.localPosition = this.listDarkDealerActionCard[0].transform.localPosition;
+            ActionCard scClone = goClone.GetComponent<ActionCard>();
+            this.listDarkDealerActionCard.Add(scClone);
+            return scClone;
         }
     }
 
@@ -378,14 +378,14 @@ public partial class pageDefence : UIMgr
                 }
             }
 
-            GameObject obj = UnityEngine.Object.Instantiate<GameObject>(this.listDarkStoreCard[0].gameObject);
-            RectTransform component = obj.transform as RectTransform;
-            obj.transform.SetParent(this.listDarkStoreCard[0].transform.parent, false);
-            obj.transform.localScale = Vector2.one;
-            obj.transform.localPosition = this.listDarkStoreCard[0].transform.localPosition;
-            ScrollItemDarkStore component2 = obj.GetComponent<ScrollItemDarkStore>();
-            this.listDarkStoreCard.Add(component2);
-            return component2;
+            GameObject goClone = UnityEngine.Object.Instantiate<GameObject>(this.listDarkStoreCard[0].gameObject);
+            RectTransform rtClone = goClone.transform as RectTransform;
+            goClone.transform.SetParent(this.listDarkStoreCard[0].transform.parent, false);
+            goClone.transform.localScale = Vector2.one;
+            goClone.transform.localPosition = this.listDarkStoreCard[0].transform.localPosition;
+            ScrollItemDarkStore scClone = goClone.GetComponent<ScrollItemDarkStore>();
+            this.listDarkStoreCard.Add(scClone);
+            return scClone;
         }
     }
 
@@ -404,14 +404,14 @@ public partial class pageDefence : UIMgr
                 }
             }
 
-            GameObject obj = UnityEngine.Object.Instantiate<GameObject>(this.listTortureMaterialCard[0].gameObject);
-            RectTransform component = obj.transform as RectTransform;
-            obj.transform.SetParent(this.listTortureMaterialCard[0].transform.parent, false);
-            obj.transform.localScale = Vector2.one;
-            obj.transform.localPosition = this.listTortureMaterialCard[0].transform.localPosition;
-            ScrollItemCard component2 = obj.GetComponent<ScrollItemCard>();
-            this.listTortureMaterialCard.Add(component2);
-            return component2;
+            GameObject goClone = UnityEngine.Object.Instantiate<GameObject>(this.listTortureMaterialCard[0].gameObject);
+            RectTransform rtClone = goClone.transform as RectTransform;
+            goClone.transform.SetParent(this.listTortureMaterialCard[0].transform.parent, false);
+            goClone.transform.localScale = Vector2.one;
+            goClone.transform.localPosition = this.listTortureMaterialCard[0].transform.localPosition;
+            ScrollItemCard scClone = goClone.GetComponent<ScrollItemCard>();
+            this.listTortureMaterialCard.Add(scClone);
+            return scClone;
         }
     }
 
@@ -430,14 +430,14 @@ public partial class pageDefence : UIMgr
                 }
             }
 
-            GameObject obj = UnityEngine.Object.Instantiate<GameObject>(this.listMiniMapImg[0].gameObject);
-            RectTransform component = obj.transform as RectTransform;
-            obj.transform.SetParent(this.listMiniMapImg[0].transform.parent, false);
-            obj.transform.localScale = Vector2.one;
-            obj.transform.localPosition = this.listMiniMapImg[0].transform.localPosition;
-            ScrollItemMiniMap component2 = obj.GetComponent<ScrollItemMiniMap>();
-            this.listMiniMapImg.Add(component2);
-            return component2;
+            GameObject goClone = UnityEngine.Object.Instantiate<GameObject>(this.listMiniMapImg[0].gameObject);
+            RectTransform rtClone = goClone.transform as RectTransform;
+            goClone.transform.SetParent(this.listMiniMapImg[0].transform.parent, false);
+            goClone.transform.localScale = Vector2.one;
+            goClone.transform.localPosition = this.listMiniMapImg[0].transform.localPosition;
+            ScrollItemMiniMap scClone = goClone.GetComponent<ScrollItemMiniMap>();
+            this.listMiniMapImg.Add(scClone);
+            return scClone;
         }
     }
 
@@ -456,14 +456,14 @@ public partial class pageDefence : UIMgr
                 }
             }
 
-            GameObject obj = UnityEngine.Object.Instantiate<GameObject>(this.listFreeSelectItem[0].gameObject);
-            RectTransform component = obj.transform as RectTransform;
-            obj.transform.SetParent(this.listFreeSelectItem[0].transform.parent, false);
-            obj.transform.localScale = Vector2.one;
-            obj.transform.localPosition = this.listFreeSelectItem[0].transform.localPosition;
-            DicItem component2 = obj.GetComponent<DicItem>();
-            this.listFreeSelectItem.Add(component2);
-            return component2;
+            GameObject goClone = UnityEngine.Object.Instantiate<GameObject>(this.listFreeSelectItem[0].gameObject);
+            RectTransform rtClone = goClone.transform as RectTransform;
+            goClone.transform.SetParent(this.listFreeSelectItem[0].transform.parent, false);
+            goClone.transform.localScale = Vector2.one;
+            goClone.transform.localPosition = this.listFreeSelectItem[0].transform.localPosition;
+            DicItem scClone = goClone.GetComponent<DicItem>();
+            this.listFreeSelectItem.Add(scClone);
+            return scClone;
         }
     }
 
@@ -482,14 +482,14 @@ public partial class pageDefence : UIMgr
                 }
             }
 
-            GameObject obj = UnityEngine.Object.Instantiate<GameObject>(this.listMonsterSaleItem[0].gameObject);
-            RectTransform component = obj.transform as RectTransform;
-            obj.transform.SetParent(this.listMonsterSaleItem[0].transform.parent, false);
-            obj.transform.localScale = Vector2.one;
-            obj.transform.localPosition = this.listMonsterSaleItem[0].transform.localPosition;
-            ScrollItemActionStore component2 = obj.GetComponent<ScrollItemActionStore>();
-            this.listMonsterSaleItem.Add(component2);
-            return component2;
+            GameObject goClone = UnityEngine.Object.Instantiate<GameObject>(this.listMonsterSaleItem[0].gameObject);
+            RectTransform rtClone = goClone.transform as RectTransform;
+            goClone.transform.SetParent(this.listMonsterSaleItem[0].transform.parent, false);
+            goClone.transform.localScale = Vector2.one;
+            goClone.transform.localPosition = this.listMonsterSaleItem[0].transform.localPosition;
+            ScrollItemActionStore scClone = goClone.GetComponent<ScrollItemActionStore>();
+            this.listMonsterSaleItem.Add(scClone);
+            return scClone;
         }
     }
 
@@ -508,14 +508,14 @@ public partial class pageDefence : UIMgr
                 }
             }
 
-            GameObject obj = UnityEngine.Object.Instantiate<GameObject>(this.listHeroUpgradeItem[0].gameObject);
-            RectTransform component = obj.transform as RectTransform;
-            obj.transform.SetParent(this.listHeroUpgradeItem[0].transform.parent, false);
-            obj.transform.localScale = Vector2.one;
-            obj.transform.localPosition = this.listHeroUpgradeItem[0].transform.localPosition;
-            ScrollItemHeroUpgrade component2 = obj.GetComponent<ScrollItemHeroUpgrade>();
-            this.listHeroUpgradeItem.Add(component2);
-            return component2;
+            GameObject goClone = UnityEngine.Object.Instantiate<GameObject>(this.listHeroUpgradeItem[0].gameObject);
+            RectTransform rtClone = goClone.transform as RectTransform;
+            goClone.transform.SetParent(this.listHeroUpgradeItem[0].transform.parent, false);
+            goClone.transform.localScale = Vector2.one;
+            goClone.transform.localPosition = this.listHeroUpgradeItem[0].transform.localPosition;
+            ScrollItemHeroUpgrade scClone = goClone.GetComponent<ScrollItemHeroUpgrade>();
+            this.listHeroUpgradeItem.Add(scClone);
+            return scClone;
         }
     }
 
@@ -535,14 +535,14 @@ public partial class pageDefence : UIMgr
                 }
             }
 
-            GameObject obj = UnityEngine.Object.Instantiate<GameObject>(this.listSelectedRoomExchangeItem[0].gameObject);
-            RectTransform component = obj.transform as RectTransform;
-            obj.transform.SetParent(this.listSelectedRoomExchangeItem[0].transform.parent, false);
-            obj.transform.localScale = Vector2.one;
-            obj.transform.localPosition = this.listSelectedRoomExchangeItem[0].transform.localPosition;
-            ScrollItemPlayerRoom component2 = obj.GetComponent<ScrollItemPlayerRoom>();
-            this.listSelectedRoomExchangeItem.Add(component2);
-            return component2;
+            GameObject goClone = UnityEngine.Object.Instantiate<GameObject>(this.listSelectedRoomExchangeItem[0].gameObject);
+            RectTransform rtClone = goClone.transform as RectTransform;
+            goClone.transform.SetParent(this.listSelectedRoomExchangeItem[0].transform.parent, false);
+            goClone.transform.localScale = Vector2.one;
+            goClone.transform.localPosition = this.listSelectedRoomExchangeItem[0].transform.localPosition;
+            ScrollItemPlayerRoom scClone = goClone.GetComponent<ScrollItemPlayerRoom>();
+            this.listSelectedRoomExchangeItem.Add(scClone);
+            return scClone;
         }
     }
 
@@ -561,14 +561,14 @@ public partial class pageDefence : UIMgr
                 }
             }
 
-            GameObject obj = UnityEngine.Object.Instantiate<GameObject>(this.listSkillCngItem[0].gameObject);
-            RectTransform component = obj.transform as RectTransform;
-            obj.transform.SetParent(this.listSkillCngItem[0].transform.parent, false);
-            obj.transform.localScale = Vector2.one;
-            obj.transform.localPosition = this.listSkillCngItem[0].transform.localPosition;
-            ScrollItemSkill component2 = obj.GetComponent<ScrollItemSkill>();
-            this.listSkillCngItem.Add(component2);
-            return component2;
+            GameObject goClone = UnityEngine.Object.Instantiate<GameObject>(this.listSkillCngItem[0].gameObject);
+            RectTransform rtClone = goClone.transform as RectTransform;
+            goClone.transform.SetParent(this.listSkillCngItem[0].transform.parent, false);
+            goClone.transform.localScale = Vector2.one;
+            goClone.transform.localPosition = this.listSkillCngItem[0].transform.localPosition;
+            ScrollItemSkill scClone = goClone.GetComponent<ScrollItemSkill>();
+            this.listSkillCngItem.Add(scClone);
+            return scClone;
         }
     }
 
@@ -587,14 +587,14 @@ public partial class pageDefence : UIMgr
                 }
             }
 
-            GameObject obj = UnityEngine.Object.Instantiate<GameObject>(this.listChoiceMonCom[0].gameObject);
-            RectTransform component = obj.transform as RectTransform;
-            obj.transform.SetParent(this.listChoiceMonCom[0].transform.parent, false);
-            obj.transform.localScale = Vector2.one;
-            obj.transform.localPosition = this.listChoiceMonCom[0].transform.localPosition;
-            ScrollItemCard component2 = obj.GetComponent<ScrollItemCard>();
-            this.listChoiceMonCom.Add(component2);
-            return component2;
+            GameObject goClone = UnityEngine.Object.Instantiate<GameObject>(this.listChoiceMonCom[0].gameObject);
+            RectTransform rtClone = goClone.transform as RectTransform;
+            goClone.transform.SetParent(this.listChoiceMonCom[0].transform.parent, false);
+            goClone.transform.localScale = Vector2.one;
+            goClone.transform.localPosition = this.listChoiceMonCom[0].transform.localPosition;
+            ScrollItemCard scClone = goClone.GetComponent<ScrollItemCard>();
+            this.listChoiceMonCom.Add(scClone);
+            return scClone;
         }
     }
 
@@ -613,14 +613,14 @@ public partial class pageDefence : UIMgr
                 }
             }
 
-            GameObject obj = UnityEngine.Object.Instantiate<GameObject>(this.listSpecialMonsterModiMaterial[0].gameObject);
-            RectTransform component = obj.transform as RectTransform;
-            obj.transform.SetParent(this.listSpecialMonsterModiMaterial[0].transform.parent, false);
-            obj.transform.localScale = Vector2.one;
-            obj.transform.localPosition = this.listSpecialMonsterModiMaterial[0].transform.localPosition;
-            ScrollItemCard component2 = obj.GetComponent<ScrollItemCard>();
-            this.listSpecialMonsterModiMaterial.Add(component2);
-            return component2;
+            GameObject goClone = UnityEngine.Object.Instantiate<GameObject>(this.listSpecialMonsterModiMaterial[0].gameObject);
+            RectTransform rtClone = goClone.transform as RectTransform;
+            goClone.transform.SetParent(this.listSpecialMonsterModiMaterial[0].transform.parent, false);
+            goClone.transform.localScale = Vector2.one;
+            goClone.transform.localPosition = this.listSpecialMonsterModiMaterial[0].transform.localPosition;
+            ScrollItemCard scClone = goClone.GetComponent<ScrollItemCard>();
+            this.listSpecialMonsterModiMaterial.Add(scClone);
+            return scClone;
         }
     }
 
@@ -639,16 +639,16 @@ public partial class pageDefence : UIMgr
                 }
             }
 
-            GameObject obj = UnityEngine.Object.Instantiate<GameObject>(this.listBattleRewardItem[0].gameObject);
-            RectTransform component = obj.transform as RectTransform;
-            component.SetParent(this.listBattleRewardItem[0].transform.parent, false);
-            component.localScale = Vector2.one;
+            GameObject goClone = UnityEngine.Object.Instantiate<GameObject>(this.listBattleRewardItem[0].gameObject);
+            RectTransform rtClone = goClone.transform as RectTransform;
+            rtClone.SetParent(this.listBattleRewardItem[0].transform.parent, false);
+            rtClone.localScale = Vector2.one;
             // Unlike the other getters, the clone starts at the container's local origin, not at
             // the template's position.
-            component.localPosition = Vector2.zero;
-            ScrollItemBattleReward component2 = obj.GetComponent<ScrollItemBattleReward>();
-            this.listBattleRewardItem.Add(component2);
-            return component2;
+            rtClone.localPosition = Vector2.zero;
+            ScrollItemBattleReward scClone = goClone.GetComponent<ScrollItemBattleReward>();
+            this.listBattleRewardItem.Add(scClone);
+            return scClone;
         }
     }
 
@@ -667,14 +667,14 @@ public partial class pageDefence : UIMgr
                 }
             }
 
-            GameObject obj = UnityEngine.Object.Instantiate<GameObject>(this.listDungeonInfoMonsters[0].gameObject);
-            RectTransform component = obj.transform as RectTransform;
-            obj.transform.SetParent(this.listDungeonInfoMonsters[0].transform.parent, false);
-            obj.transform.localScale = Vector2.one;
-            obj.transform.localPosition = this.listDungeonInfoMonsters[0].transform.localPosition;
-            ScrollItemCard component2 = obj.GetComponent<ScrollItemCard>();
-            this.listDungeonInfoMonsters.Add(component2);
-            return component2;
+            GameObject goClone = UnityEngine.Object.Instantiate<GameObject>(this.listDungeonInfoMonsters[0].gameObject);
+            RectTransform rtClone = goClone.transform as RectTransform;
+            goClone.transform.SetParent(this.listDungeonInfoMonsters[0].transform.parent, false);
+            goClone.transform.localScale = Vector2.one;
+            goClone.transform.localPosition = this.listDungeonInfoMonsters[0].transform.localPosition;
+            ScrollItemCard scClone = goClone.GetComponent<ScrollItemCard>();
+            this.listDungeonInfoMonsters.Add(scClone);
+            return scClone;
         }
     }
 
@@ -712,14 +712,14 @@ public partial class pageDefence : UIMgr
                 }
             }
 
-            GameObject obj = UnityEngine.Object.Instantiate<GameObject>(this.listEventReward[0].gameObject);
-            RectTransform component = obj.transform as RectTransform;
-            obj.transform.SetParent(this.listEventReward[0].transform.parent, false);
-            obj.transform.localScale = Vector2.one;
-            obj.transform.localPosition = this.listEventReward[0].transform.localPosition;
-            ScrollItemCard component2 = obj.GetComponent<ScrollItemCard>();
-            this.listEventReward.Add(component2);
-            return component2;
+            GameObject goClone = UnityEngine.Object.Instantiate<GameObject>(this.listEventReward[0].gameObject);
+            RectTransform rtClone = goClone.transform as RectTransform;
+            goClone.transform.SetParent(this.listEventReward[0].transform.parent, false);
+            goClone.transform.localScale = Vector2.one;
+            goClone.transform.localPosition = this.listEventReward[0].transform.localPosition;
+            ScrollItemCard scClone = goClone.GetComponent<ScrollItemCard>();
+            this.listEventReward.Add(scClone);
+            return scClone;
         }
     }
 
@@ -738,14 +738,14 @@ public partial class pageDefence : UIMgr
                 }
             }
 
-            GameObject obj = UnityEngine.Object.Instantiate<GameObject>(this.listMWBuff[0].gameObject);
-            RectTransform component = obj.transform as RectTransform;
-            obj.transform.SetParent(this.listMWBuff[0].transform.parent, false);
-            obj.transform.localScale = Vector2.one;
-            obj.transform.localPosition = this.listMWBuff[0].transform.localPosition;
-            ScrollItemPlayerBuff component2 = obj.GetComponent<ScrollItemPlayerBuff>();
-            this.listMWBuff.Add(component2);
-            return component2;
+            GameObject goClone = UnityEngine.Object.Instantiate<GameObject>(this.listMWBuff[0].gameObject);
+            RectTransform rtClone = goClone.transform as RectTransform;
+            goClone.transform.SetParent(this.listMWBuff[0].transform.parent, false);
+            goClone.transform.localScale = Vector2.one;
+            goClone.transform.localPosition = this.listMWBuff[0].transform.localPosition;
+            ScrollItemPlayerBuff scClone = goClone.GetComponent<ScrollItemPlayerBuff>();
+            this.listMWBuff.Add(scClone);
+            return scClone;
         }
     }
 
@@ -772,13 +772,13 @@ public partial class pageDefence : UIMgr
             }
             if (tempBufftext == null)
             {
-                GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.listBuffText[0].gameObject);
-                gameObject.transform.SetParent(this.listBuffText[0].transform.parent, false);
-                gameObject.transform.localPosition = UnityEngine.Vector3.zero;
+                GameObject goClone = UnityEngine.Object.Instantiate<GameObject>(this.listBuffText[0].gameObject);
+                goClone.transform.SetParent(this.listBuffText[0].transform.parent, false);
+                goClone.transform.localPosition = UnityEngine.Vector3.zero;
                 // The clone copies the template's scale, unlike the other pools, which reset the
                 // scale to one.
-                gameObject.transform.localScale = this.listBuffText[0].transform.localScale;
-                this.tempBufftext = gameObject.GetComponent<BuffText>();
+                goClone.transform.localScale = this.listBuffText[0].transform.localScale;
+                this.tempBufftext = goClone.GetComponent<BuffText>();
                 this.listBuffText.Add(this.tempBufftext);
             }
             return this.tempBufftext;
