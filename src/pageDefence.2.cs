@@ -13,15 +13,15 @@ public partial class pageDefence : UIMgr
     {
         get
         {
-            return this.fAttachVal;
+            return this.fBattleSpeedValue;
         }
         set
         {
-            this.fAttachVal = value;
+            this.fBattleSpeedValue = value;
             // This writes the global Time.timeScale, so every scaled timer, animation and
             // WaitForSeconds follows the battle speed. Example: 2 shows the label "x2".
-            Time.timeScale = this.fAttachVal;
-            this.AttachTxt.text = "x" + this.fAttachVal;
+            Time.timeScale = this.fBattleSpeedValue;
+            this.AttachTxt.text = "x" + this.fBattleSpeedValue;
         }
     }
 

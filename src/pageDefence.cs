@@ -146,7 +146,7 @@ public partial class pageDefence : UIMgr
 
     private float fTempHeroCreateTime = 59f;
 
-    private float fAttachVal = 1f;
+    private float fBattleSpeedValue = 1f;
 
     /// <summary>
     /// Keyed by Transform reference. An entry stays after its object is destroyed until it is
