@@ -62,8 +62,8 @@ public partial class pageDefence : UIMgr
             }
             if (scrollItemCard == null)
             {
-                GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.listShowCard[0].gameObject);
-                scrollItemCard = gameObject.GetComponent<ScrollItemCard>();
+                GameObject goClone = UnityEngine.Object.Instantiate<GameObject>(this.listShowCard[0].gameObject);
+                scrollItemCard = goClone.GetComponent<ScrollItemCard>();
                 this.listShowCard.Add(scrollItemCard);
             }
             RectTransform rectTransform = scrollItemCard.transform as RectTransform;
@@ -74,10 +74,10 @@ public partial class pageDefence : UIMgr
             rectTransform.anchoredPosition = Vector2.zero;
             rectTransform.localRotation = Quaternion.Euler(0f, 0f, 0f);
             rectTransform.localScale = Vector3.one;
-            CanvasGroup component = scrollItemCard.gameObject.GetComponent<CanvasGroup>();
-            if (component != null)
+            CanvasGroup cgCard = scrollItemCard.gameObject.GetComponent<CanvasGroup>();
+            if (cgCard != null)
             {
-                component.alpha = 1f;
+                cgCard.alpha = 1f;
             }
             scrollItemCard.btnCard.enabled = false;
             if (scrollItemCard.btnMonEquipment == null)
@@ -110,8 +110,8 @@ public partial class pageDefence : UIMgr
             }
             if (image == null)
             {
-                GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.listShowGoods[0].gameObject);
-                image = gameObject.GetComponent<Image>();
+                GameObject goClone = UnityEngine.Object.Instantiate<GameObject>(this.listShowGoods[0].gameObject);
+                image = goClone.GetComponent<Image>();
                 this.listShowGoods.Add(image);
             }
             RectTransform rectTransform = image.transform as RectTransform;
@@ -294,11 +294,11 @@ public partial class pageDefence : UIMgr
             // Iterates over a copy because SetMessageBox adds the message back to
             // GC.listWaitMessage when no box is free. Re-queued messages stay there for
             // NextWaitMessageBox and are not revisited by this loop.
-            List<MessageContent> list2 = new List<MessageContent>();
-            list2.AddRange(GC.listWaitMessage);
-            for (int j = 0; j < list2.Count; j++)
+            List<MessageContent> listMessage = new List<MessageContent>();
+            listMessage.AddRange(GC.listWaitMessage);
+            for (int j = 0; j < listMessage.Count; j++)
             {
-                MessageContent messageContent = list2[j];
+                MessageContent messageContent = listMessage[j];
                 ItemType eType = messageContent.eType;
                 string strName = messageContent.strName;
                 string strMessageType = messageContent.strMessageType;
@@ -543,16 +543,16 @@ public partial class pageDefence : UIMgr
             }
         }
         List<ObscuredInt> list = new List<ObscuredInt>(GC.current.dictRelic.Values);
-        int num = 0;
+        int nRelicTotal = 0;
         for (int j = 0; j < list.Count; j++)
         {
             // Only positive counts are summed. Example: counts {2, 0, 3} show "x5".
             if ((int)list[j] > 0)
             {
-                num += (int)list[j];
+                nRelicTotal += (int)list[j];
             }
         }
-        this.textTopDungeonInfoHaveRelicCount.text = "x" + num.ToString("N0");
+        this.textTopDungeonInfoHaveRelicCount.text = "x" + nRelicTotal.ToString("N0");
     }
 
     public void RefreshTopGold()
@@ -570,7 +570,7 @@ public partial class pageDefence : UIMgr
         this.listAreaData.Clear();
         this.listAreaData.AddRange(GC.current.dictAreaBlueprint.Values);
         List<PlayerMonsterData> playerMonsterList = GC.GetPlayerMonsterList(true);
-        int num = 0;
+        int nBatchLeft = 0;
         for (int i = 0; i < this.listAreaData.Count; i++)
         {
             // Unusable areas are skipped, so their monsters keep their assignment without any
@@ -587,16 +587,16 @@ public partial class pageDefence : UIMgr
             }
             // The limit is read even for areas with no room (eRoomID eNone), so BData.GetRoom must
             // accept that key.
-            num = BData.GetRoom(this.listAreaData[i].eRoomID).nBatchMonster;
+            nBatchLeft = BData.GetRoom(this.listAreaData[i].eRoomID).nBatchMonster;
             for (int j = 0; j < playerMonsterList.Count; j++)
             {
                 if (playerMonsterList[j].uBattleArea != this.listAreaData[i].uID)
                 {
                     continue;
                 }
-                if (num > 0)
+                if (nBatchLeft > 0)
                 {
-                    num--;
+                    nBatchLeft--;
                 }
                 else
                 {
@@ -625,13 +625,13 @@ public partial class pageDefence : UIMgr
         this.MWUnit = this.MWRoom.CreateMonster(GC.current.dataMW);
         this.MWUnit.RefreshStat();
         this.RefreshMWBuff();
-        int num2 = 0;
+        int nBatchMonCount = 0;
         GC.nBatchFallenHeroCount = 0;
-        PlayerMonsterData playerMonsterData = null;
-        PlayerMonsterData playerMonsterData2 = null;
-        PlayerMonsterData playerMonsterData3 = null;
-        int num3 = 0;
-        int num4 = 0;
+        PlayerMonsterData dataTop1 = null;
+        PlayerMonsterData dataTop2 = null;
+        PlayerMonsterData dataTop3 = null;
+        int nLevelSum = 0;
+        int nLevelCount = 0;
         for (int k = 0; k < playerMonsterList.Count; k++)
         {
             if (playerMonsterList[k].uBattleArea == 0L)
@@ -650,7 +650,7 @@ public partial class pageDefence : UIMgr
             {
                 Unit unit = area.scRoom.CreateMonster(playerMonsterList[k]);
                 this.SetHeroUpgradeCard(unit);
-                num2++;
+                nBatchMonCount++;
                 if (playerMonsterList[k].byGrade > 1)
                 {
                     GC.SetQuestFail(QuestType.eSurvivalLeastGradeMonster2);
@@ -668,54 +668,54 @@ public partial class pageDefence : UIMgr
                     GC.SetQuestFail(QuestType.eSurvivalLeastGradeMonster5);
                 }
                 float fNewExpRate = playerMonsterList[k].fNewExpRate;
-                int num5 = (int)playerMonsterList[k].nLevel;
+                int nMonLevel = (int)playerMonsterList[k].nLevel;
                 // Ranks by level, then by fNewExpRate when levels are equal.
-                if (playerMonsterData == null || (int)playerMonsterData.nLevel < num5 || ((int)playerMonsterData.nLevel == num5 && (float)playerMonsterData.fNewExpRate < fNewExpRate))
+                if (dataTop1 == null || (int)dataTop1.nLevel < nMonLevel || ((int)dataTop1.nLevel == nMonLevel && (float)dataTop1.fNewExpRate < fNewExpRate))
                 {
-                    playerMonsterData3 = playerMonsterData2;
-                    playerMonsterData2 = playerMonsterData;
-                    playerMonsterData = playerMonsterList[k];
+                    dataTop3 = dataTop2;
+                    dataTop2 = dataTop1;
+                    dataTop1 = playerMonsterList[k];
                 }
-                else if (playerMonsterData2 == null || (int)playerMonsterData2.nLevel < num5 || ((int)playerMonsterData2.nLevel == num5 && (float)playerMonsterData2.fNewExpRate < fNewExpRate))
+                else if (dataTop2 == null || (int)dataTop2.nLevel < nMonLevel || ((int)dataTop2.nLevel == nMonLevel && (float)dataTop2.fNewExpRate < fNewExpRate))
                 {
-                    playerMonsterData3 = playerMonsterData2;
-                    playerMonsterData2 = playerMonsterList[k];
+                    dataTop3 = dataTop2;
+                    dataTop2 = playerMonsterList[k];
                 }
-                else if (playerMonsterData3 == null || (int)playerMonsterData3.nLevel < num5 || ((int)playerMonsterData3.nLevel == num5 && (float)playerMonsterData3.fNewExpRate < fNewExpRate))
+                else if (dataTop3 == null || (int)dataTop3.nLevel < nMonLevel || ((int)dataTop3.nLevel == nMonLevel && (float)dataTop3.fNewExpRate < fNewExpRate))
                 {
-                    playerMonsterData3 = playerMonsterList[k];
+                    dataTop3 = playerMonsterList[k];
                 }
                 // nLevel is zero-based, hence +1 to match the "Lv." labels. Example: levels 0 and
                 // 2 give (1 + 3) / 2 = 2, shown as "Avg Lv. 2". N0 rounds any fraction.
-                num3 += num5 + 1;
-                num4++;
+                nLevelSum += nMonLevel + 1;
+                nLevelCount++;
             }
         }
         this.textTopDungeonInfoHaveMonsterCount.text = "x" + GC.current.dictMonster.Count.ToString("N0");
-        this.textTopDungeonInfoBatchMonster.text = "x" + num2.ToString("N0");
-        this.imgTopDungeonInfoBatchMonTop1.gameObject.SetActive(playerMonsterData != null);
-        this.imgTopDungeonInfoBatchMonTop2.gameObject.SetActive(playerMonsterData2 != null);
-        this.imgTopDungeonInfoBatchMonTop3.gameObject.SetActive(playerMonsterData3 != null);
-        if (playerMonsterData != null)
+        this.textTopDungeonInfoBatchMonster.text = "x" + nBatchMonCount.ToString("N0");
+        this.imgTopDungeonInfoBatchMonTop1.gameObject.SetActive(dataTop1 != null);
+        this.imgTopDungeonInfoBatchMonTop2.gameObject.SetActive(dataTop2 != null);
+        this.imgTopDungeonInfoBatchMonTop3.gameObject.SetActive(dataTop3 != null);
+        if (dataTop1 != null)
         {
-            this.imgTopDungeonInfoBatchMonTop1.sprite = BData.GetUnit(playerMonsterData.sID).imgIcon;
-            this.textTopDungeonInfoBatchMonTop1Lv.text = "Lv." + ((int)playerMonsterData.nLevel + 1).ToString("N0");
+            this.imgTopDungeonInfoBatchMonTop1.sprite = BData.GetUnit(dataTop1.sID).imgIcon;
+            this.textTopDungeonInfoBatchMonTop1Lv.text = "Lv." + ((int)dataTop1.nLevel + 1).ToString("N0");
         }
-        if (playerMonsterData2 != null)
+        if (dataTop2 != null)
         {
             this.imgTopDungeonInfoBatchMonTop2.gameObject.SetActive(true);
-            this.imgTopDungeonInfoBatchMonTop2.sprite = BData.GetUnit(playerMonsterData2.sID).imgIcon;
-            this.textTopDungeonInfoBatchMonTop2Lv.text = "Lv." + ((int)playerMonsterData2.nLevel + 1).ToString("N0");
+            this.imgTopDungeonInfoBatchMonTop2.sprite = BData.GetUnit(dataTop2.sID).imgIcon;
+            this.textTopDungeonInfoBatchMonTop2Lv.text = "Lv." + ((int)dataTop2.nLevel + 1).ToString("N0");
         }
-        if (playerMonsterData3 != null)
+        if (dataTop3 != null)
         {
             this.imgTopDungeonInfoBatchMonTop3.gameObject.SetActive(true);
-            this.imgTopDungeonInfoBatchMonTop3.sprite = BData.GetUnit(playerMonsterData3.sID).imgIcon;
-            this.textTopDungeonInfoBatchMonTop3Lv.text = "Lv." + ((int)playerMonsterData3.nLevel + 1).ToString("N0");
+            this.imgTopDungeonInfoBatchMonTop3.sprite = BData.GetUnit(dataTop3.sID).imgIcon;
+            this.textTopDungeonInfoBatchMonTop3Lv.text = "Lv." + ((int)dataTop3.nLevel + 1).ToString("N0");
         }
-        this.textTopDungeonInfoBatchMonAvgLv.text = "Avg Lv. " + ((num3 > 0 && num4 > 0) ? ((float)num3 / (float)num4) : 0f).ToString("N0");
+        this.textTopDungeonInfoBatchMonAvgLv.text = "Avg Lv. " + ((nLevelSum > 0 && nLevelCount > 0) ? ((float)nLevelSum / (float)nLevelCount) : 0f).ToString("N0");
         List<Area> list = new List<Area>(this.dictArea.Values);
-        List<Unit> list2 = new List<Unit>();
+        List<Unit> listAdjacent = new List<Unit>();
         for (int k = 0; k < list.Count; k++)
         {
             if (list[k].scRoom == null)
@@ -725,36 +725,36 @@ public partial class pageDefence : UIMgr
             switch (list[k].scRoom.eRoom)
             {
                 case RoomKey.eDarkVeil:
-                    list2 = this.GetAdjacentUnit(list[k].uAreaUID, false);
-                    for (int l = 0; l < list2.Count; l++)
+                    listAdjacent = this.GetAdjacentUnit(list[k].uAreaUID, false);
+                    for (int l = 0; l < listAdjacent.Count; l++)
                     {
                         // Each buff amount is the room's fValue1 rounded to a whole number.
                         // Mathf.RoundToInt rounds halves to even, so 12.5 gives 12 and 13.5 gives
                         // 14.
-                        list2[l].AddBuff(BuffKey.eBlock, (long)Mathf.RoundToInt(list[k].scRoom.fValue1), false);
+                        listAdjacent[l].AddBuff(BuffKey.eBlock, (long)Mathf.RoundToInt(list[k].scRoom.fValue1), false);
                     }
                     break;
                 case RoomKey.eTreeofLife:
-                    list2 = this.GetAdjacentUnit(list[k].uAreaUID, false);
-                    for (int l = 0; l < list2.Count; l++)
+                    listAdjacent = this.GetAdjacentUnit(list[k].uAreaUID, false);
+                    for (int l = 0; l < listAdjacent.Count; l++)
                     {
-                        list2[l].AddBuff(BuffKey.eAbsorb, (long)Mathf.RoundToInt(list[k].scRoom.fValue1), false);
+                        listAdjacent[l].AddBuff(BuffKey.eAbsorb, (long)Mathf.RoundToInt(list[k].scRoom.fValue1), false);
                     }
                     break;
                 case RoomKey.eSteelShield:
                 case RoomKey.eIronWall:
-                    list2 = this.GetAdjacentUnit(list[k].uAreaUID, false);
-                    for (int l = 0; l < list2.Count; l++)
+                    listAdjacent = this.GetAdjacentUnit(list[k].uAreaUID, false);
+                    for (int l = 0; l < listAdjacent.Count; l++)
                     {
-                        list2[l].AddBuff(BuffKey.eShield, (long)Mathf.RoundToInt(list[k].scRoom.fValue1), false);
+                        listAdjacent[l].AddBuff(BuffKey.eShield, (long)Mathf.RoundToInt(list[k].scRoom.fValue1), false);
                     }
                     break;
             }
         }
         // The log keeps the highest number of monsters ever placed at once.
-        if (GC.GetLog(LogKey.eBatchMonsterCnt) < num2)
+        if (GC.GetLog(LogKey.eBatchMonsterCnt) < nBatchMonCount)
         {
-            GC.SetLog(LogKey.eBatchMonsterCnt, num2);
+            GC.SetLog(LogKey.eBatchMonsterCnt, nBatchMonCount);
         }
         GC.RefreshHaveUnit();
         GC.CompleteQuest(QuestType.eMonsterBatch);
@@ -764,67 +764,67 @@ public partial class pageDefence : UIMgr
 
     public void RefreshMonsterStartBuff()
     {
-        bool flag = false;
-        bool flag2 = false;
-        bool flag3 = false;
-        bool flag4 = false;
-        bool flag5 = false;
-        bool flag6 = false;
-        bool flag7 = false;
-        int i = 0;
+        bool bNatureSeed = false;
+        bool bDarkSeed = false;
+        bool bFireGreatElemental = false;
+        bool bWaterGreatElemental = false;
+        bool bNatureGreatElemental = false;
+        bool bLightGreatElemental = false;
+        bool bDarkGreatElemental = false;
+        int nFallenEmperor = 0;
         // Each monster with any listed skill applies its effect to every monster, itself included.
         // Two monsters with the same skill apply it twice. The flags are reassigned for every
         // source monster.
         for (int j = 0; j < this.listAllMonster.Count; j++)
         {
-            flag = this.listAllMonster[j].CheckSkill(SkillKey.eNatureSeed);
-            flag2 = this.listAllMonster[j].CheckSkill(SkillKey.eDarkSeed);
-            flag3 = this.listAllMonster[j].CheckSkill(SkillKey.eFireGreatElemental);
-            flag4 = this.listAllMonster[j].CheckSkill(SkillKey.eWaterGreatElemental);
-            flag5 = this.listAllMonster[j].CheckSkill(SkillKey.eNatureGreatElemental);
-            flag6 = this.listAllMonster[j].CheckSkill(SkillKey.eLightGreatElemental);
-            flag7 = this.listAllMonster[j].CheckSkill(SkillKey.eDarkGreatElemental);
-            i = this.listAllMonster[j].GetSkillValue01ToInt(SkillKey.eFallenEmperor);
-            if (!flag && !flag2 && !flag3 && !flag4 && !flag5 && !flag6 && !flag7 && i <= 0)
+            bNatureSeed = this.listAllMonster[j].CheckSkill(SkillKey.eNatureSeed);
+            bDarkSeed = this.listAllMonster[j].CheckSkill(SkillKey.eDarkSeed);
+            bFireGreatElemental = this.listAllMonster[j].CheckSkill(SkillKey.eFireGreatElemental);
+            bWaterGreatElemental = this.listAllMonster[j].CheckSkill(SkillKey.eWaterGreatElemental);
+            bNatureGreatElemental = this.listAllMonster[j].CheckSkill(SkillKey.eNatureGreatElemental);
+            bLightGreatElemental = this.listAllMonster[j].CheckSkill(SkillKey.eLightGreatElemental);
+            bDarkGreatElemental = this.listAllMonster[j].CheckSkill(SkillKey.eDarkGreatElemental);
+            nFallenEmperor = this.listAllMonster[j].GetSkillValue01ToInt(SkillKey.eFallenEmperor);
+            if (!bNatureSeed && !bDarkSeed && !bFireGreatElemental && !bWaterGreatElemental && !bNatureGreatElemental && !bLightGreatElemental && !bDarkGreatElemental && nFallenEmperor <= 0)
             {
                 continue;
             }
             for (int k = 0; k < this.listAllMonster.Count; k++)
             {
                 // Each great elemental passes one debuff key and one buff key to AddReplaceBuff.
-                if (flag3)
+                if (bFireGreatElemental)
                 {
                     this.listAllMonster[k].AddReplaceBuff(BuffKey.eBurn, BuffKey.eRage);
                 }
-                if (flag4)
+                if (bWaterGreatElemental)
                 {
                     this.listAllMonster[k].AddReplaceBuff(BuffKey.eSlow, BuffKey.eHate);
                 }
-                if (flag5)
+                if (bNatureGreatElemental)
                 {
                     this.listAllMonster[k].AddReplaceBuff(BuffKey.ePoison, BuffKey.eRegen);
                 }
-                if (flag6)
+                if (bLightGreatElemental)
                 {
                     this.listAllMonster[k].AddReplaceBuff(BuffKey.eShock, BuffKey.eRage);
                 }
-                if (flag7)
+                if (bDarkGreatElemental)
                 {
                     this.listAllMonster[k].AddReplaceBuff(BuffKey.eFear, BuffKey.eHate);
                 }
-                if (flag)
+                if (bNatureSeed)
                 {
                     this.listAllMonster[k].AddBuff(SkillKey.eNatureSeed, this.listAllMonster[j]);
                 }
-                if (flag2)
+                if (bDarkSeed)
                 {
                     this.listAllMonster[k].AddBuff(SkillKey.eDarkSeed, this.listAllMonster[j]);
                 }
                 // The eFallenEmperor value sets both the immune and the shield amount.
-                if (i > 0)
+                if (nFallenEmperor > 0)
                 {
-                    this.listAllMonster[k].AddBuff(BuffKey.eImmune, (long)i, false);
-                    this.listAllMonster[k].AddBuff(BuffKey.eShield, (long)i, false);
+                    this.listAllMonster[k].AddBuff(BuffKey.eImmune, (long)nFallenEmperor, false);
+                    this.listAllMonster[k].AddBuff(BuffKey.eShield, (long)nFallenEmperor, false);
                 }
             }
         }
