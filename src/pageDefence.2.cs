@@ -640,7 +640,7 @@ public partial class pageDefence : UIMgr
             }
             // Fallen heroes are counted for every assigned monster before the fight-room check, so
             // ones in other room types count too.
-            if (BData.GetUnit((short)playerMonsterList[k].sID).eUnitType == UnitType.eHeroFallen)
+            if (BData.GetUnit(playerMonsterList[k].sID).eUnitType == UnitType.eHeroFallen)
             {
                 GC.nBatchFallenHeroCount++;
             }
@@ -670,18 +670,18 @@ public partial class pageDefence : UIMgr
                 float fNewExpRate = playerMonsterList[k].fNewExpRate;
                 int nMonLevel = (int)playerMonsterList[k].nLevel;
                 // Ranks by level, then by fNewExpRate when levels are equal.
-                if (dataTop1 == null || (int)dataTop1.nLevel < nMonLevel || ((int)dataTop1.nLevel == nMonLevel && (float)dataTop1.fNewExpRate < fNewExpRate))
+                if (dataTop1 == null || (int)dataTop1.nLevel < nMonLevel || ((int)dataTop1.nLevel == nMonLevel && dataTop1.fNewExpRate < fNewExpRate))
                 {
                     dataTop3 = dataTop2;
                     dataTop2 = dataTop1;
                     dataTop1 = playerMonsterList[k];
                 }
-                else if (dataTop2 == null || (int)dataTop2.nLevel < nMonLevel || ((int)dataTop2.nLevel == nMonLevel && (float)dataTop2.fNewExpRate < fNewExpRate))
+                else if (dataTop2 == null || (int)dataTop2.nLevel < nMonLevel || ((int)dataTop2.nLevel == nMonLevel && dataTop2.fNewExpRate < fNewExpRate))
                 {
                     dataTop3 = dataTop2;
                     dataTop2 = playerMonsterList[k];
                 }
-                else if (dataTop3 == null || (int)dataTop3.nLevel < nMonLevel || ((int)dataTop3.nLevel == nMonLevel && (float)dataTop3.fNewExpRate < fNewExpRate))
+                else if (dataTop3 == null || (int)dataTop3.nLevel < nMonLevel || ((int)dataTop3.nLevel == nMonLevel && dataTop3.fNewExpRate < fNewExpRate))
                 {
                     dataTop3 = playerMonsterList[k];
                 }
