@@ -38,7 +38,7 @@ public partial class pageDefence : UIMgr
         get
         {
             // Example: difficulty 3 on day 15 gives 3 * 2 + ceil(1.5) = 8.
-            return (int)GC.nDifficult * 2 + Mathf.CeilToInt((int)GC.nRefDay * 0.1f);
+            return GC.nDifficult * 2 + Mathf.CeilToInt((int)GC.nRefDay * 0.1f);
         }
     }
 
@@ -275,7 +275,7 @@ public partial class pageDefence : UIMgr
         }
         else
         {
-            TaskKey taskCard = GC.GetTaskCard((int)GC.current.arrLastActionPoint[0, 0], (int)GC.current.arrLastActionPoint[0, 1]);
+            TaskKey taskCard = GC.GetTaskCard(GC.current.arrLastActionPoint[0, 0], GC.current.arrLastActionPoint[0, 1]);
             // Battle tasks, and events whose last action was a battle, reload as a battle. Every
             // other task reloads its card.
             if (taskCard == TaskKey.eGeneralBattle || taskCard == TaskKey.eSpecialBattle || taskCard == TaskKey.eBossBattle || (taskCard == TaskKey.eEvent && GC.current.eLastActionEventKey == EventKey.eBattle))
