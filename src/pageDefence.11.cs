@@ -36,43 +36,43 @@ public partial class pageDefence : UIMgr
                 // every pair as equal.
                 list.Sort(delegate(short x, short y)
                 {
-                    CALMENO.UnitData unit = BData.GetUnit(x);
-                    CALMENO.UnitData unit2 = BData.GetUnit(y);
-                    float a = 0f;
-                    float to = 0f;
+                    CALMENO.UnitData unitX = BData.GetUnit(x);
+                    CALMENO.UnitData unitY = BData.GetUnit(y);
+                    float fX = 0f;
+                    float fY = 0f;
                     if (this.eFreeSelectSortType == pageDefence.SortType.eAtk)
                     {
-                        a = unit.fATKBase;
-                        to = unit2.fATKBase;
+                        fX = unitX.fATKBase;
+                        fY = unitY.fATKBase;
                     }
                     else if (this.eFreeSelectSortType == pageDefence.SortType.eHP)
                     {
-                        a = unit.fHPBase;
-                        to = unit2.fHPBase;
+                        fX = unitX.fHPBase;
+                        fY = unitY.fHPBase;
                     }
                     else if (this.eFreeSelectSortType == pageDefence.SortType.eDef)
                     {
-                        a = unit.fDEFBase;
-                        to = unit2.fDEFBase;
+                        fX = unitX.fDEFBase;
+                        fY = unitY.fDEFBase;
                     }
                     else if (this.eFreeSelectSortType == pageDefence.SortType.eGrade)
                     {
-                        a = (float)unit.byGrade;
-                        to = (float)unit2.byGrade;
+                        fX = (float)unitX.byGrade;
+                        fY = (float)unitY.byGrade;
                     }
-                    if (a < to)
+                    if (fX < fY)
                     {
                         return 1;
                     }
-                    if (to < a)
+                    if (fY < fX)
                     {
                         return -1;
                     }
                     return 0;
                 });
-                foreach (short num2 in list)
+                foreach (short sUnitID in list)
                 {
-                    CALMENO.UnitData unit = BData.GetUnit(num2);
+                    CALMENO.UnitData unit = BData.GetUnit(sUnitID);
                     // Monsters that have a recipe, fallen heroes, event units and id 21 are left
                     // out of the free pick.
                     if (unit.listRecipe.Count <= 0)
@@ -93,45 +93,45 @@ public partial class pageDefence : UIMgr
             }
             case CALMENO.DicKinds.eRoom:
             {
-                List<CALMENO.RoomKey> list2 = new List<CALMENO.RoomKey>();
-                list2.AddRange(GC.current.listLogRoom);
+                List<CALMENO.RoomKey> listRoomKey = new List<CALMENO.RoomKey>();
+                listRoomKey.AddRange(GC.current.listLogRoom);
                 for (int l = 0; l < BData.listUnlockRoom.Count; l++)
                 {
-                    if (!list2.Contains(BData.listUnlockRoom[l].eRoomKey))
+                    if (!listRoomKey.Contains(BData.listUnlockRoom[l].eRoomKey))
                     {
-                        list2.Add(BData.listUnlockRoom[l].eRoomKey);
+                        listRoomKey.Add(BData.listUnlockRoom[l].eRoomKey);
                     }
                 }
                 // Rooms can only be ordered by grade. Any other sort type leaves every key at 0.
-                list2.Sort(delegate(CALMENO.RoomKey x, CALMENO.RoomKey y)
+                listRoomKey.Sort(delegate(CALMENO.RoomKey x, CALMENO.RoomKey y)
                 {
-                    CALMENO.RoomData room = BData.GetRoom(x);
-                    CALMENO.RoomData room2 = BData.GetRoom(y);
-                    float a = 0f;
-                    float to = 0f;
+                    CALMENO.RoomData roomX = BData.GetRoom(x);
+                    CALMENO.RoomData roomY = BData.GetRoom(y);
+                    float fX = 0f;
+                    float fY = 0f;
                     if (this.eFreeSelectSortType == pageDefence.SortType.eGrade)
                     {
-                        a = (float)room.byGrade;
-                        to = (float)room2.byGrade;
+                        fX = (float)roomX.byGrade;
+                        fY = (float)roomY.byGrade;
                     }
-                    if (a < to)
+                    if (fX < fY)
                     {
                         return 1;
                     }
-                    if (to < a)
+                    if (fY < fX)
                     {
                         return -1;
                     }
                     return 0;
                 });
-                foreach (CALMENO.RoomKey num3 in list2)
+                foreach (CALMENO.RoomKey eRoomKey in listRoomKey)
                 {
-                    CALMENO.RoomData room = BData.GetRoom(num3);
+                    CALMENO.RoomData room = BData.GetRoom(eRoomKey);
                     // Both the eNone key and the raw zero value are rejected, since either may
                     // appear among the logged keys.
-                    if (num3 != CALMENO.RoomKey.eNone && num3 != (CALMENO.RoomKey)0)
+                    if (eRoomKey != CALMENO.RoomKey.eNone && eRoomKey != (CALMENO.RoomKey)0)
                     {
-                        if (BData.GetRoom(num3).eRoomType != CALMENO.RoomType.eShrine)
+                        if (BData.GetRoom(eRoomKey).eRoomType != CALMENO.RoomType.eShrine)
                         {
                             if (room.listRecipe.Count <= 0)
                             {
@@ -153,63 +153,63 @@ public partial class pageDefence : UIMgr
             }
             case CALMENO.DicKinds.eEquipment:
             {
-                List<short> list3 = new List<short>();
-                list3.AddRange(GC.current.listLogEquipment);
+                List<short> listEquipID = new List<short>();
+                listEquipID.AddRange(GC.current.listLogEquipment);
                 for (int m = 0; m < BData.listUnlockEquipment.Count; m++)
                 {
-                    if (!list3.Contains(BData.listUnlockEquipment[m].sID))
+                    if (!listEquipID.Contains(BData.listUnlockEquipment[m].sID))
                     {
-                        list3.Add(BData.listUnlockEquipment[m].sID);
+                        listEquipID.Add(BData.listUnlockEquipment[m].sID);
                     }
                 }
                 // Rare unlocked equipment joins the same pool, and the Contains check keeps ids
                 // unique.
                 for (int n = 0; n < BData.listUnlockRareEquip.Count; n++)
                 {
-                    if (!list3.Contains(BData.listUnlockRareEquip[n].sID))
+                    if (!listEquipID.Contains(BData.listUnlockRareEquip[n].sID))
                     {
-                        list3.Add(BData.listUnlockRareEquip[n].sID);
+                        listEquipID.Add(BData.listUnlockRareEquip[n].sID);
                     }
                 }
-                list3.Sort(delegate(short x, short y)
+                listEquipID.Sort(delegate(short x, short y)
                 {
-                    CALMENO.EquipmentData equipment = BData.GetEquipment(x);
-                    CALMENO.EquipmentData equipment2 = BData.GetEquipment(y);
-                    int num3 = 0;
-                    int to = 0;
+                    CALMENO.EquipmentData equipX = BData.GetEquipment(x);
+                    CALMENO.EquipmentData equipY = BData.GetEquipment(y);
+                    int nX = 0;
+                    int nY = 0;
                     if (this.eFreeSelectSortType == pageDefence.SortType.eAtk)
                     {
-                        num3 = equipment.nAttack;
-                        to = equipment2.nAttack;
+                        nX = equipX.nAttack;
+                        nY = equipY.nAttack;
                     }
                     else if (this.eFreeSelectSortType == pageDefence.SortType.eHP)
                     {
-                        num3 = equipment.nHP;
-                        to = equipment2.nHP;
+                        nX = equipX.nHP;
+                        nY = equipY.nHP;
                     }
                     else if (this.eFreeSelectSortType == pageDefence.SortType.eDef)
                     {
-                        num3 = equipment.nDefence;
-                        to = equipment2.nDefence;
+                        nX = equipX.nDefence;
+                        nY = equipY.nDefence;
                     }
                     else if (this.eFreeSelectSortType == pageDefence.SortType.eGrade)
                     {
-                        num3 = (int)equipment.byGrade;
-                        to = (int)equipment2.byGrade;
+                        nX = (int)equipX.byGrade;
+                        nY = (int)equipY.byGrade;
                     }
-                    if (num3 < to)
+                    if (nX < nY)
                     {
                         return 1;
                     }
-                    if (to < num3)
+                    if (nY < nX)
                     {
                         return -1;
                     }
                     return 0;
                 });
-                foreach (short num4 in list3)
+                foreach (short sEquipID in listEquipID)
                 {
-                    CALMENO.EquipmentData equipment = BData.GetEquipment(num4);
+                    CALMENO.EquipmentData equipment = BData.GetEquipment(sEquipID);
                     // Equipment is not filtered any further: every merged id is offered.
                     this.nextFreeSelectItem.InitEquipment(eType, equipment, false, false);
                 }
@@ -322,13 +322,13 @@ public partial class pageDefence : UIMgr
         {
             return;
         }
-        int num = list.IndexOf(this.eFreeSelectSortType);
-        num++;
-        if (num >= list.Count)
+        int nSortIdx = list.IndexOf(this.eFreeSelectSortType);
+        nSortIdx++;
+        if (nSortIdx >= list.Count)
         {
-            num = 0;
+            nSortIdx = 0;
         }
-        this.eFreeSelectSortType = list[num];
+        this.eFreeSelectSortType = list[nSortIdx];
         this.RefreshFreeSelectItemList(this.eFreeSelectKind);
     }
 
@@ -367,19 +367,19 @@ public partial class pageDefence : UIMgr
         {
             this.listMiniMapImg[i].gameObject.SetActive(false);
         }
-        int length = GC.current.eTaskTree.GetLength(0);
-        int length2 = GC.current.eTaskTree.GetLength(1);
+        int nTreeCols = GC.current.eTaskTree.GetLength(0);
+        int nTreeRows = GC.current.eTaskTree.GetLength(1);
         // Content height spans the rows below the first: with R rows, cell height h and spacing s,
         // it is (R-1)*h + (R-1)*s. For example, 5 rows with h=100 and s=20 give 480, and 200 is
         // added below as padding.
-        float num = (float)(length2 - 1) * this.glgMiniMapScroll.cellSize.y + (float)(length2 - 1) * this.glgMiniMapScroll.spacing.y;
+        float fContentHeight = (float)(nTreeRows - 1) * this.glgMiniMapScroll.cellSize.y + (float)(nTreeRows - 1) * this.glgMiniMapScroll.spacing.y;
         int nNowTaskTreeY = GC.nNowTaskTreeY;
         int nNowTaskTreeX = GC.nNowTaskTreeX;
         // Rows and columns are walked from last to first, so minimap items are spawned in reverse
         // grid order. The grid layout fills them in that order.
-        for (int j = length2 - 1; j >= 0; j--)
+        for (int j = nTreeRows - 1; j >= 0; j--)
         {
-            for (int k = length - 1; k >= 0; k--)
+            for (int k = nTreeCols - 1; k >= 0; k--)
             {
                 CALMENO.TaskKey taskCard = GC.GetTaskCard(k, j);
                 // Boss-battle cells never get a minimap item, so that slot is skipped rather than
@@ -393,15 +393,15 @@ public partial class pageDefence : UIMgr
                 }
             }
         }
-        this.rtMiniMapContent.sizeDelta = new Vector2(this.rtMiniMapContent.sizeDelta.x, 200f + num);
+        this.rtMiniMapContent.sizeDelta = new Vector2(this.rtMiniMapContent.sizeDelta.x, 200f + fContentHeight);
         float height = this.srMiniMap.viewport.rect.height;
         // Scroll target for the current row. The spacing term uses (row-1), so on row 0 it goes
         // negative by one spacing. For example, with row 3, h=100 and s=20 it is 300+40=340.
-        float num2 = (float)nNowTaskTreeY * this.glgMiniMapScroll.cellSize.y + (float)(nNowTaskTreeY - 1) * this.glgMiniMapScroll.spacing.y;
+        float fScrollOffset = (float)nNowTaskTreeY * this.glgMiniMapScroll.cellSize.y + (float)(nNowTaskTreeY - 1) * this.glgMiniMapScroll.spacing.y;
         // Normalized position is the offset divided by the scrollable range (content height minus
         // viewport). If the content is no taller than the viewport, the divisor is zero or
         // negative.
-        this.miniMapPos = num2 / (num + 200f - height);
+        this.miniMapPos = fScrollOffset / (fContentHeight + 200f - height);
         this.srMiniMap.verticalNormalizedPosition = this.miniMapPos;
     }
 
@@ -470,11 +470,11 @@ public partial class pageDefence : UIMgr
             {
                 this.RefreshTorturePrisonerList();
             };
-            List<SortMgr.SortType> list2 = new List<SortMgr.SortType>();
-            list2.AddRange(this.mgrSortTorture.listPrisonerSrotStan);
+            List<SortMgr.SortType> listPrisonerSort = new List<SortMgr.SortType>();
+            listPrisonerSort.AddRange(this.mgrSortTorture.listPrisonerSrotStan);
             list.AddRange(GC.GetPlayerPrisonerListByUID(true));
             this.mgrPageTorture.Init(list.Count, regenAction, list, false, bRefreshPage, 5);
-            this.mgrSortTorture.Init(list2, SortMgr.SortType.eNone, "TorturePrisoner", regenAction, list, false);
+            this.mgrSortTorture.Init(listPrisonerSort, SortMgr.SortType.eNone, "TorturePrisoner", regenAction, list, false);
         }
         else if (this.nTortureProcessIdx == 1)
         {
@@ -482,16 +482,16 @@ public partial class pageDefence : UIMgr
             {
                 this.RefreshTortureToolList();
             };
-            List<CALMENO.TortureToolKey> list3 = new List<CALMENO.TortureToolKey>();
-            list3.AddRange(BData.listBasicTortureTool);
-            list3.AddRange(GC.current.listUnlockTortureTool);
+            List<CALMENO.TortureToolKey> listTool = new List<CALMENO.TortureToolKey>();
+            listTool.AddRange(BData.listBasicTortureTool);
+            listTool.AddRange(GC.current.listUnlockTortureTool);
             // Tools already in use are removed from the choices. Remove drops only one copy per
             // use.
             for (int j = 0; j < GC.current.listUseTortureTool.Count; j++)
             {
-                list3.Remove(GC.current.listUseTortureTool[j]);
+                listTool.Remove(GC.current.listUseTortureTool[j]);
             }
-            this.mgrPageTorture.Init(list3.Count, regenAction, list3, true, bRefreshPage, 5);
+            this.mgrPageTorture.Init(listTool.Count, regenAction, listTool, true, bRefreshPage, 5);
         }
         else if (this.nTortureProcessIdx == 2)
         {
@@ -499,12 +499,12 @@ public partial class pageDefence : UIMgr
             {
                 this.RefreshTortureMonsterList();
             };
-            List<SortMgr.SortType> list4 = new List<SortMgr.SortType>();
-            list4.AddRange(this.mgrSortTorture.listMonsterSortStan);
-            list4.Add(SortMgr.SortType.eNonBatch);
+            List<SortMgr.SortType> listMonsterSort = new List<SortMgr.SortType>();
+            listMonsterSort.AddRange(this.mgrSortTorture.listMonsterSortStan);
+            listMonsterSort.Add(SortMgr.SortType.eNonBatch);
             list.AddRange(GC.GetPlayerMonsterListByUID(true));
             this.mgrPageTorture.Init(list.Count, regenAction, list, false, bRefreshPage, 5);
-            this.mgrSortTorture.Init(list4, SortMgr.SortType.eNone, "TortureMonster", regenAction, list, false);
+            this.mgrSortTorture.Init(listMonsterSort, SortMgr.SortType.eNone, "TortureMonster", regenAction, list, false);
         }
         this.RefreshTortureExpectMental(this.dataTempTorture);
     }
@@ -529,19 +529,19 @@ public partial class pageDefence : UIMgr
             this.mgrPageTorture.objItems = list;
         }
         list = (List<CALMENO.TortureToolKey>)this.mgrPageTorture.objItems;
-        List<CALMENO.TortureToolKey> list2 = this.mgrPageTorture.Paging(list);
+        List<CALMENO.TortureToolKey> listPageTool = this.mgrPageTorture.Paging(list);
         int k = 0;
-        while (k < list2.Count)
+        while (k < listPageTool.Count)
         {
             // Cached keys are checked again against in-use tools, because the cache may predate a
             // tool being put to use.
-            if (!GC.current.listUseTortureTool.Contains(list2[k]))
+            if (!GC.current.listUseTortureTool.Contains(listPageTool[k]))
             {
-                CALMENO.TortureToolData tortureToolData = BData.GetTortureToolData(list2[k]);
+                CALMENO.TortureToolData tortureToolData = BData.GetTortureToolData(listPageTool[k]);
                 ScrollItemCard scrollItemCard = this.itemTortureMaterial;
-                scrollItemCard.InitSimpleCard(CALMENO.CardCmd.eMaterialTortureTool, tortureToolData.strName, BData.GetStrings("ui_torturetool"), tortureToolData.strDesc, tortureToolData.icon, GC.vComposeCardSize, 0.8f, list2[k]);
+                scrollItemCard.InitSimpleCard(CALMENO.CardCmd.eMaterialTortureTool, tortureToolData.strName, BData.GetStrings("ui_torturetool"), tortureToolData.strDesc, tortureToolData.icon, GC.vComposeCardSize, 0.8f, listPageTool[k]);
                 // The card for the tool currently held in the temp selection is highlighted.
-                scrollItemCard.isClick = (this.dataTempTorture.eTortureKey == list2[k]);
+                scrollItemCard.isClick = (this.dataTempTorture.eTortureKey == listPageTool[k]);
             }
             k++;
         }
@@ -695,26 +695,26 @@ public partial class pageDefence : UIMgr
         {
             return;
         }
-        int num = 0;
-        int num2 = 0;
-        int num3 = 0;
+        int nDmgMental = 0;
+        int nMental = 0;
+        int nMaxMental = 0;
         // -1 means no effect was looked up. It stays -1 when no prisoner is selected.
-        int num4 = -1;
-        float num5 = 0f;
+        int nTortureEffect = -1;
+        float fExpectFill = 0f;
         float fillAmount = 0f;
-        CALMENO.PlayerPrisonerData unitDataForID = null;
-        bool flag = false;
+        CALMENO.PlayerPrisonerData dataPrisoner = null;
+        bool bExperienced = false;
         if (data.uPrisonerID > 0L)
         {
-            unitDataForID = GC.GetPlayerPrisoner(data.uPrisonerID);
-            if (unitDataForID != null)
+            dataPrisoner = GC.GetPlayerPrisoner(data.uPrisonerID);
+            if (dataPrisoner != null)
             {
-                num2 = unitDataForID.nMental;
-                num3 = unitDataForID.nMaxMental;
-                num = unitDataForID.nDmgMental;
+                nMental = dataPrisoner.nMental;
+                nMaxMental = dataPrisoner.nMaxMental;
+                nDmgMental = dataPrisoner.nDmgMental;
                 // Current mental bar as a fraction of max. A prisoner with zero max mental would
                 // divide by zero here.
-                fillAmount = (float)num2 / (float)num3;
+                fillAmount = (float)nMental / (float)nMaxMental;
             }
         }
         if (data.eTortureKey != CALMENO.TortureToolKey.eNone)
@@ -725,23 +725,23 @@ public partial class pageDefence : UIMgr
             {
                 isSadism = playerMonster.listSkill.Contains(CALMENO.SkillKey.eSadism);
             }
-            if (unitDataForID != null)
+            if (dataPrisoner != null)
             {
-                num4 = BData.GetTortureEffect(unitDataForID.sID, data.eTortureKey);
-                flag = GC.GetExperienceTorture(unitDataForID.sID, data.eTortureKey);
+                nTortureEffect = BData.GetTortureEffect(dataPrisoner.sID, data.eTortureKey);
+                bExperienced = GC.GetExperienceTorture(dataPrisoner.sID, data.eTortureKey);
                 // The damage preview is computed only when this prisoner has already met this
                 // tool. Otherwise the outcome stays hidden and the bar shows current mental with
                 // an unknown-effect icon.
-                if (flag)
+                if (bExperienced)
                 {
                     // Previewed mental after this session is current mental minus (accumulated
                     // damage plus tool damage scaled by 1 + bonus), rounded to an int. For
                     // example, mental 80, damage taken 10 and tool damage 20 with bonus 0.5 give
                     // 80-(10+30)=40.
-                    int num6 = num2 - (num + Mathf.RoundToInt(GC.GetTortureDmgValue(data.eTortureKey, num4, isSadism) * (1f + GC.GetTortureDmgBonus(data.eTortureKey))));
+                    int nExpectMental = nMental - (nDmgMental + Mathf.RoundToInt(GC.GetTortureDmgValue(data.eTortureKey, nTortureEffect, isSadism) * (1f + GC.GetTortureDmgBonus(data.eTortureKey))));
                     // Clamped at zero so the preview bar never fills negatively.
-                    num6 = ((num6 >= 0) ? num6 : 0);
-                    num5 = (float)num6 / (float)num3;
+                    nExpectMental = ((nExpectMental >= 0) ? nExpectMental : 0);
+                    fExpectFill = (float)nExpectMental / (float)nMaxMental;
                 }
             }
         }
@@ -749,7 +749,7 @@ public partial class pageDefence : UIMgr
         {
             // Unknown outcome: only the current level is shown in the expect bar, and the backing
             // bar is emptied.
-            if (!flag)
+            if (!bExperienced)
             {
                 this.imgTortureExpectMental.fillAmount = fillAmount;
                 this.imgTortureDefMental.fillAmount = 0f;
@@ -759,12 +759,12 @@ public partial class pageDefence : UIMgr
                 // Known outcome: the backing bar shows the current level, and the expect bar in
                 // front shows the lower post-torture level. The gap between them shows the loss.
                 this.imgTortureDefMental.fillAmount = fillAmount;
-                this.imgTortureExpectMental.fillAmount = num5;
+                this.imgTortureExpectMental.fillAmount = fExpectFill;
             }
             this.imgTortureExpectEffect.gameObject.SetActive(true);
             // The effect icon name is built from the effect value. When the outcome is unknown,
             // icon 0 is used.
-            this.imgTortureExpectEffect.sprite = ((!flag) ? ResourceMgr.GetEtcSprite("tl_0") : ResourceMgr.GetEtcSprite("tl_" + num4));
+            this.imgTortureExpectEffect.sprite = ((!bExperienced) ? ResourceMgr.GetEtcSprite("tl_0") : ResourceMgr.GetEtcSprite("tl_" + nTortureEffect));
         }
         else if (data.uPrisonerID > 0L)
         {
@@ -820,13 +820,13 @@ public partial class pageDefence : UIMgr
         };
         if (cardcmd == CALMENO.CardCmd.eMonConsciousness)
         {
-            List<long> list2 = new List<long>();
-            list2.AddRange(GC.GetPlayerMonsterListByUID(true));
+            List<long> listMonsterUID = new List<long>();
+            listMonsterUID.AddRange(GC.GetPlayerMonsterListByUID(true));
             this.SetTopDesc(true, BData.GetStrings("ui_consciousness_action_desc"));
             list.AddRange(this.mgrSortDarkDealer.listMonsterSortStan);
-            this.mgrPageDarkDealer.Init(list2.Count, regenAction, list2, false, true, 5);
+            this.mgrPageDarkDealer.Init(listMonsterUID.Count, regenAction, listMonsterUID, false, true, 5);
             // Each action uses its own sorter key, so each remembers its sort choice separately.
-            this.mgrSortDarkDealer.Init(list, SortMgr.SortType.eNone, "DDConsciousness", regenAction, list2, false);
+            this.mgrSortDarkDealer.Init(list, SortMgr.SortType.eNone, "DDConsciousness", regenAction, listMonsterUID, false);
             return;
         }
         if (cardcmd == CALMENO.CardCmd.ePrisonerDeca)
@@ -840,11 +840,11 @@ public partial class pageDefence : UIMgr
         }
         if (cardcmd == CALMENO.CardCmd.ePrisonerSacrifice)
         {
-            List<long> playerPrisonerListByUID2 = GC.GetPlayerPrisonerListByUID(true);
+            List<long> playerPrisonerListByUID = GC.GetPlayerPrisonerListByUID(true);
             this.SetTopDesc(true, BData.GetStrings("ui_sacrifice_action_desc"));
             list.AddRange(this.mgrSortDarkDealer.listPrisonerSrotStan);
-            this.mgrPageDarkDealer.Init(playerPrisonerListByUID2.Count, regenAction, playerPrisonerListByUID2, false, true, 5);
-            this.mgrSortDarkDealer.Init(list, SortMgr.SortType.eNone, "DDSacrifice", regenAction, playerPrisonerListByUID2, false);
+            this.mgrPageDarkDealer.Init(playerPrisonerListByUID.Count, regenAction, playerPrisonerListByUID, false, true, 5);
+            this.mgrSortDarkDealer.Init(list, SortMgr.SortType.eNone, "DDSacrifice", regenAction, playerPrisonerListByUID, false);
         }
     }
 
@@ -855,7 +855,7 @@ public partial class pageDefence : UIMgr
             this.listDarkStoreCard[i].gameObject.SetActive(false);
         }
         List<long> list = null;
-        List<long> list2 = null;
+        List<long> listPage = null;
         if (this.eNowDarkDealerAction == CALMENO.CardCmd.eMonConsciousness)
         {
             // The sorted list cached by the sorter is reused when it exists. Otherwise a fresh
@@ -869,10 +869,10 @@ public partial class pageDefence : UIMgr
                 list = GC.GetPlayerMonsterListByUID(true);
             }
             this.mgrSortDarkDealer.Sort(list, CALMENO.ItemType.ePlayerMonster);
-            list2 = this.mgrPageDarkDealer.Paging(list);
-            for (int j = 0; j < list2.Count; j++)
+            listPage = this.mgrPageDarkDealer.Paging(list);
+            for (int j = 0; j < listPage.Count; j++)
             {
-                CALMENO.PlayerMonsterData playerMonster = GC.GetPlayerMonster(list2[j]);
+                CALMENO.PlayerMonsterData playerMonster = GC.GetPlayerMonster(listPage[j]);
                 if (playerMonster != null)
                 {
                     ScrollItemDarkStore scrollItemDarkStore = this.nextDarkStoreCard;
@@ -880,9 +880,9 @@ public partial class pageDefence : UIMgr
                     ScrollItemDarkStore scrollItemDarkStore2 = scrollItemDarkStore;
                     // A card is highlighted if the monster object is among the selected values.
                     // Matching is by the value itself, not by id.
-                    bool flag = this.listSelectDarkDealerItemMonster.ContainsValue(playerMonster);
-                    scrollItemDarkStore.itemCard.isClick = flag;
-                    scrollItemDarkStore2.isClick = flag;
+                    bool bSelected = this.listSelectDarkDealerItemMonster.ContainsValue(playerMonster);
+                    scrollItemDarkStore.itemCard.isClick = bSelected;
+                    scrollItemDarkStore2.isClick = bSelected;
                 }
             }
         }
@@ -897,18 +897,18 @@ public partial class pageDefence : UIMgr
                 list = GC.GetPlayerPrisonerListByUID(true);
             }
             this.mgrSortDarkDealer.Sort(list, CALMENO.ItemType.ePlayerPrisoner);
-            list2 = this.mgrPageDarkDealer.Paging(list);
-            for (int k = 0; k < list2.Count; k++)
+            listPage = this.mgrPageDarkDealer.Paging(list);
+            for (int k = 0; k < listPage.Count; k++)
             {
-                CALMENO.PlayerPrisonerData playerPrisoner = GC.GetPlayerPrisoner(list2[k]);
+                CALMENO.PlayerPrisonerData playerPrisoner = GC.GetPlayerPrisoner(listPage[k]);
                 if (playerPrisoner != null)
                 {
-                    ScrollItemDarkStore scrollItemDarkStore3 = this.nextDarkStoreCard;
-                    scrollItemDarkStore3.InitStoreItem(this.eNowDarkDealerAction, playerPrisoner, (long)GC.GetDecadencePrice(playerPrisoner.sID));
-                    ScrollItemDarkStore scrollItemDarkStore4 = scrollItemDarkStore3;
-                    bool flag2 = this.listSelectDarkDealerItemPrisoner.ContainsValue(playerPrisoner);
-                    scrollItemDarkStore3.itemCard.isClick = flag2;
-                    scrollItemDarkStore4.isClick = flag2;
+                    ScrollItemDarkStore scrollItemDarkStore = this.nextDarkStoreCard;
+                    scrollItemDarkStore.InitStoreItem(this.eNowDarkDealerAction, playerPrisoner, (long)GC.GetDecadencePrice(playerPrisoner.sID));
+                    ScrollItemDarkStore scrollItemDarkStore4 = scrollItemDarkStore;
+                    bool bSelected = this.listSelectDarkDealerItemPrisoner.ContainsValue(playerPrisoner);
+                    scrollItemDarkStore.itemCard.isClick = bSelected;
+                    scrollItemDarkStore4.isClick = bSelected;
                 }
             }
         }
@@ -923,18 +923,18 @@ public partial class pageDefence : UIMgr
                 list = GC.GetPlayerPrisonerListByUID(true);
             }
             this.mgrSortDarkDealer.Sort(list, CALMENO.ItemType.ePlayerPrisoner);
-            list2 = this.mgrPageDarkDealer.Paging(list);
-            for (int l = 0; l < list2.Count; l++)
+            listPage = this.mgrPageDarkDealer.Paging(list);
+            for (int l = 0; l < listPage.Count; l++)
             {
-                CALMENO.PlayerPrisonerData playerPrisoner2 = GC.GetPlayerPrisoner(list2[l]);
-                if (playerPrisoner2 != null)
+                CALMENO.PlayerPrisonerData playerPrisoner = GC.GetPlayerPrisoner(listPage[l]);
+                if (playerPrisoner != null)
                 {
-                    ScrollItemDarkStore scrollItemDarkStore5 = this.nextDarkStoreCard;
-                    scrollItemDarkStore5.InitStoreItem(this.eNowDarkDealerAction, playerPrisoner2, (long)GC.GetSacrificePrice(playerPrisoner2.sID));
-                    ScrollItemDarkStore scrollItemDarkStore6 = scrollItemDarkStore5;
-                    bool flag3 = this.listSelectDarkDealerItemPrisoner.ContainsValue(playerPrisoner2);
-                    scrollItemDarkStore5.itemCard.isClick = flag3;
-                    scrollItemDarkStore6.isClick = flag3;
+                    ScrollItemDarkStore scrollItemDarkStore = this.nextDarkStoreCard;
+                    scrollItemDarkStore.InitStoreItem(this.eNowDarkDealerAction, playerPrisoner, (long)GC.GetSacrificePrice(playerPrisoner.sID));
+                    ScrollItemDarkStore scrollItemDarkStore6 = scrollItemDarkStore;
+                    bool bSelected = this.listSelectDarkDealerItemPrisoner.ContainsValue(playerPrisoner);
+                    scrollItemDarkStore.itemCard.isClick = bSelected;
+                    scrollItemDarkStore6.isClick = bSelected;
                 }
             }
         }
