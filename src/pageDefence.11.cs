@@ -877,12 +877,11 @@ public partial class pageDefence : UIMgr
                 {
                     ScrollItemDarkStore scrollItemDarkStore = this.nextDarkStoreCard;
                     scrollItemDarkStore.InitStoreItem(this.eNowDarkDealerAction, playerMonster, (long)GC.GetConsciousnessPrice(playerMonster.sID));
-                    ScrollItemDarkStore scrollItemDarkStore2 = scrollItemDarkStore;
                     // A card is highlighted if the monster object is among the selected values.
                     // Matching is by the value itself, not by id.
                     bool bSelected = this.listSelectDarkDealerItemMonster.ContainsValue(playerMonster);
                     scrollItemDarkStore.itemCard.isClick = bSelected;
-                    scrollItemDarkStore2.isClick = bSelected;
+                    scrollItemDarkStore.isClick = bSelected;
                 }
             }
         }
@@ -905,10 +904,9 @@ public partial class pageDefence : UIMgr
                 {
                     ScrollItemDarkStore scrollItemDarkStore = this.nextDarkStoreCard;
                     scrollItemDarkStore.InitStoreItem(this.eNowDarkDealerAction, playerPrisoner, (long)GC.GetDecadencePrice(playerPrisoner.sID));
-                    ScrollItemDarkStore scrollItemDarkStore4 = scrollItemDarkStore;
                     bool bSelected = this.listSelectDarkDealerItemPrisoner.ContainsValue(playerPrisoner);
                     scrollItemDarkStore.itemCard.isClick = bSelected;
-                    scrollItemDarkStore4.isClick = bSelected;
+                    scrollItemDarkStore.isClick = bSelected;
                 }
             }
         }
@@ -931,10 +929,9 @@ public partial class pageDefence : UIMgr
                 {
                     ScrollItemDarkStore scrollItemDarkStore = this.nextDarkStoreCard;
                     scrollItemDarkStore.InitStoreItem(this.eNowDarkDealerAction, playerPrisoner, (long)GC.GetSacrificePrice(playerPrisoner.sID));
-                    ScrollItemDarkStore scrollItemDarkStore6 = scrollItemDarkStore;
                     bool bSelected = this.listSelectDarkDealerItemPrisoner.ContainsValue(playerPrisoner);
                     scrollItemDarkStore.itemCard.isClick = bSelected;
-                    scrollItemDarkStore6.isClick = bSelected;
+                    scrollItemDarkStore.isClick = bSelected;
                 }
             }
         }
