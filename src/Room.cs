@@ -41,7 +41,7 @@ public class Room : MonoBehaviour
 
     public float fDamage
     {
-        get { return dataBattle != null ? (float)dataBattle.fDamage : 0f; }
+        get { return dataBattle != null ? dataBattle.fDamage : 0f; }
     }
 
     public BuffKey[] arrBuffKey
@@ -56,7 +56,7 @@ public class Room : MonoBehaviour
 
     public int nMaxBatchMonster
     {
-        get { return (int)BData.GetRoom(eRoom).nBatchMonster; }
+        get { return BData.GetRoom(eRoom).nBatchMonster; }
     }
 
     /// <summary> Monsters assigned to this area in the save, placed or not yet. </summary>
@@ -115,7 +115,7 @@ public class Room : MonoBehaviour
         bool bMW = data == GC.current.dataMW;
         Unit unit = pageDefence.obj.GetMonsterPrefab();
         unit.gameObject.SetActive(true);
-        unit.SetUnit((short)data.sID, (int)data.nLevel, (byte)(int)data.byGrade, scArea, data.uID, bMW, false, data.eSkinKey);
+        unit.SetUnit(data.sID, (int)data.nLevel, data.byGrade, scArea, data.uID, bMW, false, data.eSkinKey);
 
         listMonster.Add(unit);
         if (!bMW)
