@@ -47,11 +47,11 @@ public partial class pageDefence : UIMgr
 
             // The boss uses up one notoriety point, so it counts toward the wave size.
             nTempNotoriety--;
-            listTempCreateHero.Add((short)bossData.sID);
+            listTempCreateHero.Add(bossData.sID);
             if(GC.CheckDifficult(15) && bossData != null)
             {
                 // The second boss copy at difficulty 15 uses no notoriety point.
-                listTempCreateHero.Add((short)bossData.sID);
+                listTempCreateHero.Add(bossData.sID);
             }
 
             List<CALMENO.UnitData> listMinion = new List<CALMENO.UnitData>();
