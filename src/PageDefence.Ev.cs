@@ -905,14 +905,14 @@ public partial class pageDefence : UIMgr {
 				case CC.EventCmd.eRemoveSpecificMonster: {
 						List<CC.PlayerMonsterData> listTarget = GC.GetPlayerMonsterList();
 						short sid = short.Parse(aryCmd[1]);
-						List<CC.PlayerMonsterData> listTarget2 = new List<CC.PlayerMonsterData>();
+						List<CC.PlayerMonsterData> listMatch = new List<CC.PlayerMonsterData>();
 						for (int j = 0; j < listTarget.Count; ++j) {
 							if (listTarget[j].sID == sid) {
-								listTarget2.Add(listTarget[j]);
+								listMatch.Add(listTarget[j]);
 							}
 						}
-						if (listTarget2.Count > 0) {
-							GC.RemovePlayerMonster(listTarget2[GC.GetRandom(0, listTarget2.Count)].uID);
+						if (listMatch.Count > 0) {
+							GC.RemovePlayerMonster(listMatch[GC.GetRandom(0, listMatch.Count)].uID);
 						}
 
 						RefreshBatchMonster();
@@ -951,14 +951,14 @@ public partial class pageDefence : UIMgr {
 				case CC.EventCmd.eRemoveSpecificPrisoner: {
 						List<CC.PlayerPrisonerData> listTarget = GC.GetPlayerPrisonerList();
 						short sid = short.Parse(aryCmd[1]);
-						List<CC.PlayerPrisonerData> listTarget2 = new List<CC.PlayerPrisonerData>();
+						List<CC.PlayerPrisonerData> listMatch = new List<CC.PlayerPrisonerData>();
 						for (int j = 0; j < listTarget.Count; ++j) {
 							if (listTarget[j].sID == sid) {
-								listTarget2.Add(listTarget[j]);
+								listMatch.Add(listTarget[j]);
 							}
 						}
-						if (listTarget2.Count > 0) {
-							GC.RemovePlayerPrisoner(listTarget2[GC.GetRandom(0, listTarget2.Count)].uID);
+						if (listMatch.Count > 0) {
+							GC.RemovePlayerPrisoner(listMatch[GC.GetRandom(0, listMatch.Count)].uID);
 						}
 						break;
 					}
