@@ -42,38 +42,38 @@ public partial class GC : MonoBehaviour
 
 	public static int GetTortureDmgValue(TortureToolKey eKey, int nEffect, bool isSkillBonus)
 	{
-		float num = BData.GetTortureToolData(eKey).fValue;
-		int num2 = 0;
+		float fValue = BData.GetTortureToolData(eKey).fValue;
+		int nDmg = 0;
 		switch (nEffect)
 		{
 		case 1:
 			// Effect level 1 always yields 0 damage. Any level outside 1..6 also leaves 0.
-			num2 = Mathf.RoundToInt(num * 0f);
+			nDmg = Mathf.RoundToInt(fValue * 0f);
 			break;
 		case 2:
 			// For example, fValue 30 at level 3 gives round(19.8) = 20. With a sadism fValue01 of
 			// 0.25 that becomes round(25) = 25.
-			num2 = Mathf.RoundToInt(num * 0.33f);
+			nDmg = Mathf.RoundToInt(fValue * 0.33f);
 			break;
 		case 3:
-			num2 = Mathf.RoundToInt(num * 0.66f);
+			nDmg = Mathf.RoundToInt(fValue * 0.66f);
 			break;
 		case 4:
-			num2 = Mathf.RoundToInt(num);
+			nDmg = Mathf.RoundToInt(fValue);
 			break;
 		case 5:
-			num2 = Mathf.RoundToInt(num * 1.5f);
+			nDmg = Mathf.RoundToInt(fValue * 1.5f);
 			break;
 		case 6:
-			num2 = Mathf.RoundToInt(num * 2f);
+			nDmg = Mathf.RoundToInt(fValue * 2f);
 			break;
 		}
 		if (isSkillBonus)
 		{
 			// The sadism bonus is applied after the level scaling, so the value is rounded twice.
-			num2 = Mathf.RoundToInt((float)num2 * (1f + BData.GetSkill(SkillKey.eSadism).fValue01));
+			nDmg = Mathf.RoundToInt((float)nDmg * (1f + BData.GetSkill(SkillKey.eSadism).fValue01));
 		}
-		return num2;
+		return nDmg;
 	}
 
 	public static bool isRemovablePrisoner(long uID)
@@ -110,42 +110,42 @@ public partial class GC : MonoBehaviour
 	public static int GetDecadencePrice(short sID)
 	{
 		// Ids missing from dictUnit are priced as grade 5.
-		byte b = 5;
+		byte byGrade = 5;
 		if (BData.dictUnit.ContainsKey(sID))
 		{
-			b = BData.GetUnit(sID).byGrade;
+			byGrade = BData.GetUnit(sID).byGrade;
 		}
 		// The price is (grade + 1) * 100, plus a per-fallen-hero increment, plus 5 per total
 		// fallen hero grade. For example, grade 2 with no fallen heroes gives 300.
-		int num = Mathf.RoundToInt((b + 1) * 100 + (int)nHaveFallenHeroGrades * fDecadencePriceIncPerFallenHero + nTotalFalledHeroGrade * 5);
+		int nPrice = Mathf.RoundToInt((byGrade + 1) * 100 + (int)nHaveFallenHeroGrades * fDecadencePriceIncPerFallenHero + nTotalFalledHeroGrade * 5);
 		// The sale only applies when fDecadencePriceSale is positive; at 0 or below the full price
 		// stands.
 		if (fDecadencePriceSale > 0f)
 		{
-			num = Mathf.RoundToInt((float)num * fDecadencePriceSale);
+			nPrice = Mathf.RoundToInt((float)nPrice * fDecadencePriceSale);
 		}
-		return num;
+		return nPrice;
 	}
 
 	public static int GetConsciousnessPrice(short sID)
 	{
-		byte b = 5;
+		byte byGrade = 5;
 		if (BData.dictUnit.ContainsKey(sID))
 		{
-			b = BData.GetUnit(sID).byGrade;
+			byGrade = BData.GetUnit(sID).byGrade;
 		}
 		// The price is (grade + 1) * 50 plus 10 per total converted monster grade. For example,
 		// grade 1 with a total of 4 gives 140. A relic value of 0.2 then makes it round(112) =
 		// 112.
-		int num = (b + 1) * 50 + nTotalConsMonsterGrade * 10;
-		num = Mathf.RoundToInt((float)num * (1f - GetRelicValue01(RelicKey.eFallenSoulMarble)));
+		int nPrice = (byGrade + 1) * 50 + nTotalConsMonsterGrade * 10;
+		nPrice = Mathf.RoundToInt((float)nPrice * (1f - GetRelicValue01(RelicKey.eFallenSoulMarble)));
 		// The black market discount stacks multiplicatively on top of the relic discount, and only
 		// while that world is active.
 		if (CheckPlayerWorld(WorldKey.eBlackmarketSale))
 		{
-			num = Mathf.RoundToInt((float)num * (1f - GetWorldValue(WorldKey.eBlackmarketSale)));
+			nPrice = Mathf.RoundToInt((float)nPrice * (1f - GetWorldValue(WorldKey.eBlackmarketSale)));
 		}
-		return num;
+		return nPrice;
 	}
 
 	public static int GetSacrificePrice(short sID)
@@ -264,30 +264,30 @@ public partial class GC : MonoBehaviour
 	{
 		get
 		{
-			string[] array = new string[2] { "UI0109", "ui_hero_upgrade_card_count" };
-			long num = 0L;
-			for (int i = 0; i < array.Length; i++)
+			string[] arrKey = new string[2] { "UI0109", "ui_hero_upgrade_card_count" };
+			long uPT = 0L;
+			for (int i = 0; i < arrKey.Length; i++)
 			{
 				long pt;
-				if ((pt = GetPt(array[i])) <= 0)
+				if ((pt = GetPt(arrKey[i])) <= 0)
 				{
 					continue;
 				}
-				switch (array[i])
+				switch (arrKey[i])
 				{
 				case "UI0109":
-					num += Mathf.FloorToInt((float)pt / 100f);
+					uPT += Mathf.FloorToInt((float)pt / 100f);
 					break;
 				case "ui_hero_upgrade_card_count":
-					num += Mathf.FloorToInt((float)pt / 5f);
+					uPT += Mathf.FloorToInt((float)pt / 5f);
 					break;
 				}
 			}
 			// The prestige score is floor(days / 100) + floor(cards / 5), scaled by 1 + 0.1 per
 			// difficulty exp. For example, day 250 and 12 cards give 2 + 2 = 4; with exp 2 that is
 			// 4 * 1.2 = 4.8, which truncates to 4.
-			num = (long)((double)num * (1.0 + (double)GetDifficultExp(nDifficult) * (double)0.1f));
-			return num;
+			uPT = (long)((double)uPT * (1.0 + (double)GetDifficultExp(nDifficult) * (double)0.1f));
+			return uPT;
 		}
 	}
 
@@ -297,25 +297,25 @@ public partial class GC : MonoBehaviour
 		{
 			// Every key listed here is read through GetPt. A key left out of this array never
 			// reaches the score.
-			string[] array = new string[14]
+			string[] arrKey = new string[14]
 			{
 				"UI0107", "UI0108", "UI0109", "UI0110", "UI0111", "UI0112", "UI0113", "UI0164", "UI0165", "UI0166",
 				"UI0167", "UI0307", "UI0168", "ui_boss_clear"
 			};
-			long num = 0L;
-			for (int i = 0; i < array.Length; i++)
+			long uPT = 0L;
+			for (int i = 0; i < arrKey.Length; i++)
 			{
 				long pt;
-				if ((pt = GetPt(array[i])) <= 0)
+				if ((pt = GetPt(arrKey[i])) <= 0)
 				{
 					continue;
 				}
 				// These are the score weights per key. Day counts x100, UI0110 x25, UI0113 x50,
 				// UI0108 x2, the grouped keys x10, and any other key x1.
-				switch (array[i])
+				switch (arrKey[i])
 				{
 				case "UI0109":
-					num += pt * 100;
+					uPT += pt * 100;
 					break;
 				case "UI0164":
 				case "UI0165":
@@ -324,121 +324,121 @@ public partial class GC : MonoBehaviour
 				case "UI0168":
 				case "UI0111":
 				case "UI0112":
-					num += pt * 10;
+					uPT += pt * 10;
 					break;
 				case "UI0110":
-					num += pt * 25;
+					uPT += pt * 25;
 					break;
 				case "UI0113":
-					num += pt * 50;
+					uPT += pt * 50;
 					break;
 				case "UI0108":
-					num += pt * 2;
+					uPT += pt * 2;
 					break;
 				default:
-					num += pt;
+					uPT += pt;
 					break;
 				}
 			}
 			// The difficulty exp multiplies the weighted sum as a whole, and the result is
 			// truncated. For example, 30 days alone give 3000 * exp.
-			num = (long)((double)num * (double)GetDifficultExp(nDifficult));
-			return num;
+			uPT = (long)((double)uPT * (double)GetDifficultExp(nDifficult));
+			return uPT;
 		}
 	}
 
 	public static long GetPt(string strCmd)
 	{
-		long num = 0L;
+		long uPT = 0L;
 		switch (strCmd)
 		{
 		case "UI0107":
-			num = GetLong(ValueKey.eNormalHeroKill);
+			uPT = GetLong(ValueKey.eNormalHeroKill);
 			break;
 		case "UI0108":
-			num = GetLong(ValueKey.eEliteHeroKill);
+			uPT = GetLong(ValueKey.eEliteHeroKill);
 			break;
 		case "UI0109":
-			num = nDay;
+			uPT = nDay;
 			break;
 		case "UI0110":
-			num = current.dictRelic.Count;
+			uPT = current.dictRelic.Count;
 			break;
 		case "UI0111":
 		{
-			List<PlayerAreaData> list3 = new List<PlayerAreaData>(current.dictAreaBlueprint.Values);
-			for (int j = 0; j < list3.Count; j++)
+			List<PlayerAreaData> listArea = new List<PlayerAreaData>(current.dictAreaBlueprint.Values);
+			for (int j = 0; j < listArea.Count; j++)
 			{
 				// Empty slots and dark road tiles are not counted as built rooms.
-				if (!(list3[j].eRoomID == RoomKey.eNone) && !(list3[j].eRoomID == RoomKey.eDarkRoad))
+				if (!(listArea[j].eRoomID == RoomKey.eNone) && !(listArea[j].eRoomID == RoomKey.eDarkRoad))
 				{
-					num++;
+					uPT++;
 				}
 			}
 			// Rooms present at the start are subtracted, and the result is clamped so it never
 			// goes negative.
-			num = (long)Mathf.Max(0f, (float)(num - GetInt(ValueKey.eBeginRoom)));
+			uPT = (long)Mathf.Max(0f, (float)(uPT - GetInt(ValueKey.eBeginRoom)));
 			break;
 		}
 		case "UI0112":
 			// Monsters present at the start are subtracted in the same way, with a floor of 0.
-			num = Mathf.Max(0, GetPlayerMonsterList(false).Count - GetInt(ValueKey.eBeginMonster));
+			uPT = Mathf.Max(0, GetPlayerMonsterList(false).Count - GetInt(ValueKey.eBeginMonster));
 			break;
 		case "UI0113":
-			num = GetLong(ValueKey.eEventPass);
+			uPT = GetLong(ValueKey.eEventPass);
 			break;
 		case "UI0164":
-			num = GetLong(ValueKey.eMWRein);
+			uPT = GetLong(ValueKey.eMWRein);
 			break;
 		case "UI0165":
-			num = GetLong(ValueKey.eMonsterCompose);
+			uPT = GetLong(ValueKey.eMonsterCompose);
 			break;
 		case "UI0166":
-			num = GetLong(ValueKey.eRoomChange);
+			uPT = GetLong(ValueKey.eRoomChange);
 			break;
 		case "UI0167":
-			num = GetLong(ValueKey.eRoomRein);
+			uPT = GetLong(ValueKey.eRoomRein);
 			break;
 		case "UI0168":
-			num = GetLong(ValueKey.eGetMonEquipment);
+			uPT = GetLong(ValueKey.eGetMonEquipment);
 			break;
 		case "UI0307":
 		{
-			List<PlayerHeroUpgradeData> list2 = new List<PlayerHeroUpgradeData>(current.dictHeroUpgrade.Values);
-			for (int k = 0; k < list2.Count; k++)
+			List<PlayerHeroUpgradeData> listHeroUpgrade = new List<PlayerHeroUpgradeData>(current.dictHeroUpgrade.Values);
+			for (int k = 0; k < listHeroUpgrade.Count; k++)
 			{
 				// Each held hero upgrade card scores its nBonus for every day held since
 				// nStartDay. For example, a bonus of 3 held from day 10 to day 15 adds 15.
-				num += BData.GetHeroUpgradeData(list2[k].eKey).nBonus * ((int)nRefDay - list2[k].nStartDay);
+				uPT += BData.GetHeroUpgradeData(listHeroUpgrade[k].eKey).nBonus * ((int)nRefDay - listHeroUpgrade[k].nStartDay);
 			}
 			break;
 		}
 		case "ui_boss_clear":
 		{
 			List<PlayerHeroUpgradeData> list = new List<PlayerHeroUpgradeData>(current.dictHeroUpgrade.Values);
-			int num2 = 0;
+			int nMaxBossID = 0;
 			for (int i = 0; i < current.listClearBossBattle.Count; i++)
 			{
-				if (num2 < current.listClearBossBattle[i])
+				if (nMaxBossID < current.listClearBossBattle[i])
 				{
-					num2 = current.listClearBossBattle[i];
+					nMaxBossID = current.listClearBossBattle[i];
 				}
 			}
 			// If no boss is cleared, or the highest id is 0, the array is empty and no card is
 			// counted.
-			int[] array = new int[num2];
-			if (array.Length > 0)
+			int[] arrCardCount = new int[nMaxBossID];
+			if (arrCardCount.Length > 0)
 			{
 				for (int l = 0; l < list.Count; l++)
 				{
 					// Each hero upgrade card adds one to every boss bucket from 0 up to
 					// floor(nStartDay / 20), capped at the array length. For example, a card
 					// started on day 45 gives floor(2.25) = 2 and bumps buckets 2, 1 and 0.
-					int num3 = Mathf.FloorToInt((float)list[l].nStartDay / 20f);
-					while (num3 >= 0 && array.Length > num3)
+					int nBucket = Mathf.FloorToInt((float)list[l].nStartDay / 20f);
+					while (nBucket >= 0 && arrCardCount.Length > nBucket)
 					{
-						array[num3]++;
-						num3--;
+						arrCardCount[nBucket]++;
+						nBucket--;
 					}
 				}
 			}
@@ -446,18 +446,18 @@ public partial class GC : MonoBehaviour
 			{
 				// A cleared boss id only gets a bonus if it is below the array length. The array
 				// is as long as the highest cleared id, so that highest id always reads 0 here.
-				int num4 = ((array.Length > current.listClearBossBattle[m]) ? array[current.listClearBossBattle[m]] : 0);
+				int nCardCount = ((arrCardCount.Length > current.listClearBossBattle[m]) ? arrCardCount[current.listClearBossBattle[m]] : 0);
 				// Each bucket count adds 1% to the boss score. For example, uScore 1000 with 3
 				// counted cards gives 1000 * 1.03 = 1030, truncated to long.
-				num += (long)((float)BData.GetBossBattleData(current.listClearBossBattle[m]).uScore * (1f + 0.01f * (float)num4));
+				uPT += (long)((float)BData.GetBossBattleData(current.listClearBossBattle[m]).uScore * (1f + 0.01f * (float)nCardCount));
 			}
 			break;
 		}
 		case "ui_hero_upgrade_card_count":
-			num = current.dictHeroUpgrade.Count;
+			uPT = current.dictHeroUpgrade.Count;
 			break;
 		}
-		return num;
+		return uPT;
 	}
 
 	public static DateTime ConvertStringToDateTime(string str)
@@ -530,16 +530,16 @@ public partial class GC : MonoBehaviour
 		// rolls the same level-ups.
 		SetRandomSeed(RandomKey.eMonLvUpFromStore, (int)(GetInt(ValueKey.eStoreBuyMonLvUp) + data.uID));
 		// For example, day 7 gives RoundToInt(3.5) = 4, so 400 exp.
-		long num = Mathf.RoundToInt((int)nRefDay * 0.5f) * 100;
-		AddExpPlayerMonster(data, num);
+		long nExp = Mathf.RoundToInt((int)nRefDay * 0.5f) * 100;
+		AddExpPlayerMonster(data, nExp);
 		AutoLevelUpMonster(data, true);
 		return data;
 	}
 
 	public static PlayerAreaData AddRoomExpFromStore(PlayerAreaData data)
 	{
-		long num = Mathf.RoundToInt((int)nRefDay * 0.5f) * 100;
-		AddExpPlayerRoom(data, num);
+		long nExp = Mathf.RoundToInt((int)nRefDay * 0.5f) * 100;
+		AddExpPlayerRoom(data, nExp);
 		AutoLevelUpRoom(data);
 		return data;
 	}
@@ -550,12 +550,12 @@ public partial class GC : MonoBehaviour
 		{
 			// Both lists are copied before swapping, so each monster ends up with its own list
 			// instance.
-			List<PlayerEquipmentData> list = new List<PlayerEquipmentData>();
-			list.AddRange(data1.listNewEquipment);
-			List<PlayerEquipmentData> list2 = new List<PlayerEquipmentData>();
-			list2.AddRange(data2.listNewEquipment);
-			data1.listNewEquipment = list2;
-			data2.listNewEquipment = list;
+			List<PlayerEquipmentData> listEquip1 = new List<PlayerEquipmentData>();
+			listEquip1.AddRange(data1.listNewEquipment);
+			List<PlayerEquipmentData> listEquip2 = new List<PlayerEquipmentData>();
+			listEquip2.AddRange(data2.listNewEquipment);
+			data1.listNewEquipment = listEquip2;
+			data2.listNewEquipment = listEquip1;
 		}
 	}
 
