@@ -491,12 +491,12 @@ public partial class GC : MonoBehaviour
 	public static string GetWorldDesc(WorldKey eKey)
 	{
 		WorldData world = BData.GetWorld(eKey);
-		string text = world.strDesc.Replace("[V1P]", "<color='orange'>" + world.fValue.ToString("P0") + "</color>");
+		string strDesc = world.strDesc.Replace("[V1P]", "<color='orange'>" + world.fValue.ToString("P0") + "</color>");
 		if (world.eBuff != BuffKey.eNone)
 		{
-			text = text.Replace("[BUFF]", "<color='orange'>" + BData.GetBuff(world.eBuff).strName + "</color>");
+			strDesc = strDesc.Replace("[BUFF]", "<color='orange'>" + BData.GetBuff(world.eBuff).strName + "</color>");
 		}
-		return text;
+		return strDesc;
 	}
 
 	public static float GetWorldValue(WorldKey eKey)
@@ -724,20 +724,20 @@ public partial class GC : MonoBehaviour
 
 	public static string ConvertEventMsgAndColor(EventCmd _cmd, string strVal, bool bActive = true)
 	{
-		string text = string.Empty;
+		string strMsg = string.Empty;
 		if (strVal != string.Empty)
 		{
 			// Both placeholders receive the same converted value.
-			text += BData.GetEventCmdMsg(_cmd).Replace("[V1]", ConvertEventMsg(_cmd, strVal)).Replace("[V1P]", ConvertEventMsg(_cmd, strVal));
+			strMsg += BData.GetEventCmdMsg(_cmd).Replace("[V1]", ConvertEventMsg(_cmd, strVal)).Replace("[V1P]", ConvertEventMsg(_cmd, strVal));
 		}
 		else
 		{
-			text += BData.GetEventCmdMsg(_cmd);
+			strMsg += BData.GetEventCmdMsg(_cmd);
 		}
 		// An inactive entry returns uncoloured text.
 		if (!bActive)
 		{
-			return text;
+			return strMsg;
 		}
 		switch (_cmd)
 		{
@@ -778,7 +778,7 @@ public partial class GC : MonoBehaviour
 		case EventCmd.eGainSpecificBook:
 		case EventCmd.eGainMWEquipment:
 		case EventCmd.eGainGoldBuyDream:
-			text = "<color='#00FF00'>" + text + "</color>";
+			strMsg = "<color='#00FF00'>" + strMsg + "</color>";
 			break;
 		case EventCmd.eLoseHP:
 		case EventCmd.eLoseHPRate:
@@ -804,7 +804,7 @@ public partial class GC : MonoBehaviour
 		case EventCmd.eBuyDream:
 		case EventCmd.eRemoveAllPrisoner:
 		case EventCmd.eRemoveSpecificRoom:
-			text = "<color='#FF0000'>" + text + "</color>";
+			strMsg = "<color='#FF0000'>" + strMsg + "</color>";
 			break;
 		case EventCmd.eRandom:
 		case EventCmd.eChangeRoom:
@@ -829,7 +829,7 @@ public partial class GC : MonoBehaviour
 		case EventCmd.eTrapDamageRate:
 		case EventCmd.eAllTrapAdditiveEffectRate:
 		case EventCmd.eSelectPrisonerToFallenHero:
-			text = "<color=yellow>" + text + "</color>";
+			strMsg = "<color=yellow>" + strMsg + "</color>";
 			break;
 		// Commands not listed here are logged and left uncoloured; eNext is left uncoloured
 		// without a log.
@@ -839,7 +839,7 @@ public partial class GC : MonoBehaviour
 		case EventCmd.eNext:
 			break;
 		}
-		return text;
+		return strMsg;
 	}
 
 	public static void OnChangeRelic(RelicKey eBefore, RelicKey eAfter)
