@@ -775,7 +775,7 @@ public class ScrollItemCard : FontMgr
 	{
 		isMW = false;
 		Dictionary<LevelUpKey, ObscuredInt> dictLevelUp = new Dictionary<LevelUpKey, ObscuredInt>();
-		long u전투지역 = 0L;
+		long uBattleArea = 0L;
 
 		if (dataPlayerMonster != null)
 		{
@@ -798,7 +798,7 @@ public class ScrollItemCard : FontMgr
 				imgCardFrame.color = new Color(1f, 0f, 0.23f);
 
 			// 유닛 배치 표시.
-			u전투지역 = dataPlayerMonster.uBattleArea;
+			uBattleArea = dataPlayerMonster.uBattleArea;
 			// The placement icon shows for units placed in a battle area, except the demon lord,
 			// or for units under torture. bBatchIcon can suppress it.
 			bool bIcon = (bBatchIcon && ((dataPlayerMonster.uBattleArea > 0 && !isMW) || dataPlayerMonster.isTorture));
@@ -813,7 +813,7 @@ public class ScrollItemCard : FontMgr
 			listUnitSkill = listTempSkill;
 		}
 		// 유닛 테이블.
-		UnitData tme = BData.GetUnit(sUnitID);
+		UnitData dataUnit = BData.GetUnit(sUnitID);
 
 		if (txtDesc.enabled == true)
 		{
@@ -829,7 +829,7 @@ public class ScrollItemCard : FontMgr
 			imgMon.sprite = BData.GetUnitSkinData(eUnitSkin).imgIdle;
 		}
 		else
-			imgMon.sprite = tme.imgIdle;
+			imgMon.sprite = dataUnit.imgIdle;
 
 		// Only the first equipped item gets an icon. listUnitEquipment must be non-null here.
 		if (listUnitEquipment.Count > 0)
@@ -854,19 +854,19 @@ public class ScrollItemCard : FontMgr
 		// nRefUpgrade above 0.
 		if (bTryUpgrade || bUnitUpgrade)
 		{
-			txtName.text = BData.GetStrings("UI0098").Replace("[1]", tme.strName) + (nRefUpgrade > 0 ? " +" + nRefUpgrade.ToString() : string.Empty);
+			txtName.text = BData.GetStrings("UI0098").Replace("[1]", dataUnit.strName) + (nRefUpgrade > 0 ? " +" + nRefUpgrade.ToString() : string.Empty);
 			txtName.color = new Color(0.75f, 0.06f, 1f);
 		}
 		else
 		{
-			txtName.text = tme.strName;
+			txtName.text = dataUnit.strName;
 			txtName.color = Color.white;
 		}
 		if (isMW)
 		{
 			textType.text = BData.GetStrings("UI0014");
 		}
-		else if (tme.isHero)
+		else if (dataUnit.isHero)
 		{
 			textType.text = BData.GetStrings("UI0103");
 		}
@@ -896,20 +896,20 @@ public class ScrollItemCard : FontMgr
 		// stats other than the freshly computed ones.
 		BattleStat cStat = dataFixBattleStat;
 		if (cStat == null)
-			cStat = GC.CalcBaseStat(tme.sID, bUnitUpgrade || bTryUpgrade, nRefUpgrade, tme.isHero, isMW, nUnitLv, byUnitGrade, listUnitSkill, dictLevelUp, listUnitEquipment, u전투지역);
+			cStat = GC.CalcBaseStat(dataUnit.sID, bUnitUpgrade || bTryUpgrade, nRefUpgrade, dataUnit.isHero, isMW, nUnitLv, byUnitGrade, listUnitSkill, dictLevelUp, listUnitEquipment, uBattleArea);
 
 		if (goNewStat == null)
 		{
-			SetUnitStatOldText(tme.isHero, cStat.fCalcHP, cStat.fCalcAtk, cStat.fCalcDef, listUnitSkill, listTempEquipment, nGrowHP, nGrowAtk, nGrowDef, bCompare, bTryUpgrade, false);
+			SetUnitStatOldText(dataUnit.isHero, cStat.fCalcHP, cStat.fCalcAtk, cStat.fCalcDef, listUnitSkill, listTempEquipment, nGrowHP, nGrowAtk, nGrowDef, bCompare, bTryUpgrade, false);
 		}
 		else
 		{
-			SetUnitStatNewText(tme.isHero, cStat.fCalcHP, cStat.fCalcAtk, cStat.fCalcDef, listUnitSkill, listTempEquipment, nGrowHP, nGrowAtk, nGrowDef, bCompare, bTryUpgrade, false);
+			SetUnitStatNewText(dataUnit.isHero, cStat.fCalcHP, cStat.fCalcAtk, cStat.fCalcDef, listUnitSkill, listTempEquipment, nGrowHP, nGrowAtk, nGrowDef, bCompare, bTryUpgrade, false);
 		}
 
 		// The tooltip receives the finished type line, including level and exp, as its level
 		// section.
-		SetUnitTooltip(textType.text, cStat.fCalcHP, cStat.fCalcAtk, cStat.fCalcDef, dataPlayerMonster.listSkill, nGrowHP, nGrowAtk, nGrowDef, BData.GetUnit(tme.sID).bInherit);
+		SetUnitTooltip(textType.text, cStat.fCalcHP, cStat.fCalcAtk, cStat.fCalcDef, dataPlayerMonster.listSkill, nGrowHP, nGrowAtk, nGrowDef, BData.GetUnit(dataUnit.sID).bInherit);
 	}
 
 	// 아군 유닛의 능력치 정보 갱신.
