@@ -134,7 +134,7 @@ public partial class GC : MonoBehaviour
         // Default exp is a day-scaled random value rounded to the hundred. On day 10 it falls in
         // 500 to 1000.
         pMonsterData.nNewExp = nExp == -1 ? Mathf.RoundToInt(GetRandom((int)nRefDay * 0.5f, (int)nRefDay)) * 100: nExp;
-        pMonsterData.nGrade = (int)(nGrade < 0 ? BData.GetUnit(sID).byGrade : nGrade);
+        pMonsterData.nGrade = nGrade < 0 ? BData.GetUnit(sID).byGrade : nGrade;
         AutoLevelUpMonster(pMonsterData);
 
         long nEggExp = 0;
@@ -512,7 +512,7 @@ public partial class GC : MonoBehaviour
     public static void LevelUpMawangRebirth(PlayerRebirthData data)
     {
         // At the current Mawang's max level, no level is gained and no exp is spent.
-        if ((int)data.nRebirthLv == GetMawangMaxLevel(GC.current.eMawang)) return;
+        if (data.nRebirthLv == GetMawangMaxLevel(GC.current.eMawang)) return;
 
         data.nExp -= CalcNeedExpMawangRebirth(data.nRebirthLv);
         data.nRebirthLv++;

@@ -90,7 +90,7 @@ public partial class GC : MonoBehaviour
 				for (LevelUpKey k = LevelUpKey.eLVDEF1; k <= LevelUpKey.eLVDEF11; k++)
 				{
 					if (dictLevelUp.TryGetValue(k, out ct))
-						stat.fCalcDef += (float)BData.GetLevelUp(k).fValue * ct;
+						stat.fCalcDef += BData.GetLevelUp(k).fValue * ct;
 				}
 				stat.fCalcHP += fUnitBonusHP;
 				stat.fCalcHP *= fUnitBonusHPRate;

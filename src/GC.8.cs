@@ -886,7 +886,7 @@ public partial class GC : MonoBehaviour
             return 0;
 
         // The grade comes from the equipment's base data, and each skill adds 0.1.
-        return Mathf.RoundToInt((BData.GetEquipment(data.sID).byGrade + 1) * 5 + ((int)data.listSkill.Count * 0.1f));
+        return Mathf.RoundToInt((BData.GetEquipment(data.sID).byGrade + 1) * 5 + (data.listSkill.Count * 0.1f));
     }
 
     public static PlayerChallengeBattle GetPlayerChallengeBattle(ChallengeBattleKey eKey)

@@ -914,7 +914,7 @@ public partial class GC : MonoBehaviour
             case EventTerms.eUnNeedGold:
             case EventTerms.eNeedSoul:
             case EventTerms.eUnNeedSoul:
-                return (long)Int64.Parse(strTermsVal);
+                return Int64.Parse(strTermsVal);
             case EventTerms.eNeedDays:
             case EventTerms.eUnNeedDays:
             case EventTerms.eNeedRelicCount:

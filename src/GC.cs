@@ -794,7 +794,7 @@ public partial class GC : MonoBehaviour
     {
         get
         {
-            return (int)GetMWRebirthData(current.eMawang).nRebirthLv;
+            return GetMWRebirthData(current.eMawang).nRebirthLv;
         }
     }
 
