@@ -470,7 +470,7 @@ public class ScrollItemCard : FontMgr
 		}
 		else if (2000 <= data.sID && data.sID < 3000)
 		{
-			txtName.text = BData.GetStrings("ui_monster_equip").Replace("[V1]", BData.GetStrings("ui_fallen").Replace("[V1]", BData.GetUnit((short)((short)data.sID - 2000 + 10000)).strName));
+			txtName.text = BData.GetStrings("ui_monster_equip").Replace("[V1]", BData.GetStrings("ui_fallen").Replace("[V1]", BData.GetUnit((short)(data.sID - 2000 + 10000)).strName));
 		}
 
 		goNewStat.SetActive(true);
@@ -506,7 +506,7 @@ public class ScrollItemCard : FontMgr
 		}
 		else if (2000 <= data.sID && data.sID < 3000)
 		{
-			txtName.text = BData.GetStrings("ui_monster_equip").Replace("[V1]", BData.GetStrings("ui_fallen").Replace("[V1]", BData.GetUnit((short)((short)data.sID - 2000 + 10000)).strName));
+			txtName.text = BData.GetStrings("ui_monster_equip").Replace("[V1]", BData.GetStrings("ui_fallen").Replace("[V1]", BData.GetUnit((short)(data.sID - 2000 + 10000)).strName));
 		}
 
 		textMonDescL.gameObject.SetActive(true);
