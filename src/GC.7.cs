@@ -458,8 +458,8 @@ public partial class GC : MonoBehaviour
 
 	public static float GetMWRebirthValue(MWRebirthKey eID)
 	{
-		MWRebirthCharData dataRebirth = BData.GetMWRebirthChar(eID);
-		return dataRebirth.fValue01;
+		MWRebirthCharData dataRebirthChar = BData.GetMWRebirthChar(eID);
+		return dataRebirthChar.fValue01;
 	}
 
 	public static int GetMWRebirthValueToInt(MWRebirthKey eID)
@@ -469,8 +469,8 @@ public partial class GC : MonoBehaviour
 
 	public static float GetMWRebirthValue2(MWRebirthKey eID)
 	{
-		MWRebirthCharData dataRebirth = BData.GetMWRebirthChar(eID);
-		return dataRebirth.fValue02;
+		MWRebirthCharData dataRebirthChar = BData.GetMWRebirthChar(eID);
+		return dataRebirthChar.fValue02;
 	}
 
 	public static int GetMWRebirthValue2ToInt(MWRebirthKey eID)
