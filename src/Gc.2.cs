@@ -266,21 +266,21 @@ public partial class GC : MonoBehaviour
             int nRandom = GetRandom(0, BData.nWorldTotalChance);
             int nFrom = 0;
 
-            List<WorldData> temp = new List<WorldData>(BData.dictWorld.Values);
-            for (int i=0; i<temp.Count; i++)
+            List<WorldData> listWorld = new List<WorldData>(BData.dictWorld.Values);
+            for (int i=0; i<listWorld.Count; i++)
             {
                 //기본값은 체크하지 않음
-                if (!BData.listUnlockWorld.Contains(temp[i])) { continue; }
-                if (temp[i].bLock) { continue; }
+                if (!BData.listUnlockWorld.Contains(listWorld[i])) { continue; }
+                if (listWorld[i].bLock) { continue; }
 
-                int nTo = nFrom + temp[i].nChance;
+                int nTo = nFrom + listWorld[i].nChance;
                 if (nFrom <= nRandom && nRandom < nTo)
                 {
-                    eNowWorldKey = temp[i].eKey;
+                    eNowWorldKey = listWorld[i].eKey;
                     break;
                 }
 
-                nFrom += temp[i].nChance;
+                nFrom += listWorld[i].nChance;
             }
 
             if (nUnlockWorldChance > 0 && eNowWorldKey == WorldKey.eNormal)
@@ -338,7 +338,7 @@ public partial class GC : MonoBehaviour
     }
 
     //영역 미사용 횟수
-    public static void SetAreaDisuseTimes(long uID, int nVal) { PlayerAreaData temp = GetPlayerAreaData(uID); temp.nDisuseTimes = nVal; current.dictAreaBlueprint[uID] = temp; }
+    public static void SetAreaDisuseTimes(long uID, int nVal) { PlayerAreaData dataArea = GetPlayerAreaData(uID); dataArea.nDisuseTimes = nVal; current.dictAreaBlueprint[uID] = dataArea; }
 
     //트리 포인트 제작 / 추가
     public static void SetTaskTreePoint(int x, int y) { int[,] arr = new int[,] { { x, y } }; current.listTaskTreePoint.Add(arr); }
