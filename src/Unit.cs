@@ -3039,7 +3039,7 @@ public class Unit : MonoBehaviour
     /// Indexed by (int)BuffKey, so every BuffKey value must stay below 60. arrBuffDiminish has the
     /// same size for the same reason. listUnitBuff lists the keys with a non-zero stack.
     /// </summary>
-    protected long[] arrUnitBuff = new long[60];
+    protected long[] arrUnitBuff = new long[(int)CALMENO.BuffKey.eMax];
 
     public Dictionary<CALMENO.SkillKey, int> dictSkillCharge = new Dictionary<CALMENO.SkillKey, int>();
 
@@ -3064,7 +3064,7 @@ public class Unit : MonoBehaviour
     static readonly string strDeadNormal03 = "Dead2";
 
     private float fDiminsh = 1f;
-    protected float[] arrBuffDiminish = new float[60];
+    protected float[] arrBuffDiminish = new float[(int)CALMENO.BuffKey.eMax];
 
     Vector2 v2HP = new Vector2(1f, 1f);
 
