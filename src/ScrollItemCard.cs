@@ -775,7 +775,7 @@ public class ScrollItemCard : FontMgr
 	{
 		isMW = false;
 		Dictionary<LevelUpKey, ObscuredInt> dictLevelUp = new Dictionary<LevelUpKey, ObscuredInt>();
-		long uBattleArea = 0L;
+		long u전투지역 = 0L;
 
 		if (dataPlayerMonster != null)
 		{
@@ -798,7 +798,7 @@ public class ScrollItemCard : FontMgr
 				imgCardFrame.color = new Color(1f, 0f, 0.23f);
 
 			// 유닛 배치 표시.
-			uBattleArea = dataPlayerMonster.uBattleArea;
+			u전투지역 = dataPlayerMonster.uBattleArea;
 			// The placement icon shows for units placed in a battle area, except the demon lord,
 			// or for units under torture. bBatchIcon can suppress it.
 			bool bIcon = (bBatchIcon && ((dataPlayerMonster.uBattleArea > 0 && !isMW) || dataPlayerMonster.isTorture));
@@ -896,7 +896,7 @@ public class ScrollItemCard : FontMgr
 		// stats other than the freshly computed ones.
 		BattleStat cStat = dataFixBattleStat;
 		if (cStat == null)
-			cStat = GC.CalcBaseStat(dataUnit.sID, bUnitUpgrade || bTryUpgrade, nRefUpgrade, dataUnit.isHero, isMW, nUnitLv, byUnitGrade, listUnitSkill, dictLevelUp, listUnitEquipment, uBattleArea);
+			cStat = GC.CalcBaseStat(dataUnit.sID, bUnitUpgrade || bTryUpgrade, nRefUpgrade, dataUnit.isHero, isMW, nUnitLv, byUnitGrade, listUnitSkill, dictLevelUp, listUnitEquipment, u전투지역);
 
 		if (goNewStat == null)
 		{
