@@ -664,20 +664,18 @@ public partial class pageDefence : UIMgr
         #endregion
 
         #region (전설 유물) 베를린 [붉은 두루마리] : 영웅이 마왕방 입장시, 모든 영웅에게 피해를 줍니다.
-        // An early return here also skips the stiff effect that follows, so that effect runs only
-        // when this relic is held.
-        if ( !GC.CheckRelic(RelicKey.eUnknowRelic16) )
-            return;
-
-        float fDmRate = GC.GetRelicValue01(RelicKey.eUnknowRelic16);
-        List<Unit> list = listAllHero;
-        for ( int i = 0; i < list.Count; i++ )
+        if ( GC.CheckRelic(RelicKey.eUnknowRelic16) )
         {
-            if ( list[i].isDead )
-                continue;
+            float fDmRate = GC.GetRelicValue01(RelicKey.eUnknowRelic16);
+            List<Unit> list = listAllHero;
+            for ( int i = 0; i < list.Count; i++ )
+            {
+                if ( list[i].isDead )
+                    continue;
 
-            // The relic value is passed as the damage amount itself, not as a share of HP.
-            list[i].SetDamage(fDmRate, false, false);
+                // The relic value is passed as the damage amount itself, not as a share of HP.
+                list[i].SetDamage(fDmRate, false, false);
+            }
         }
         #endregion
         #region (전설 유물) 베를린 [타코] : 모든 몬스터에게 경직을 부여합니다.

@@ -41,6 +41,19 @@ public class BattleTests
     }
 
     [Fact]
+    public void TheStiffGoddessStiffensTheMonstersWhenAHeroEntersTheDemonLordsRoom()
+    {
+        var page = ToBattle();
+        page.dictGoddess[GoddessType.eGoddessStiffOnMWRoom] = 1f;
+        GC.RefreshGlobalBonus();
+        Assert.False(GC.CheckRelic(RelicKey.eUnknowRelic16));
+        Assert.NotEmpty(page.listAllMonster);
+        page.OnMWRoomEnter(page.listAllHero.First(), page.MWRoom);
+        // The goddess acts without the red scroll relic.
+        Assert.All(page.listAllMonster, m => Assert.True(m.CheckBuff(BuffKey.eStiff)));
+    }
+
+    [Fact]
     public void TheMapJoinsTheEntranceToTheDarkRoad()
     {
         var page = ToBattle();
